@@ -1,0 +1,27 @@
+using Handelabra.Bot9.Engine.Model;
+
+namespace Handelabra.Bot9.Engine.Controller
+{
+    /// <summary>
+    /// Adds runs to the batting team's score.
+    /// </summary>
+    public class IncreaseRunsAction : GameAction
+	{
+        public Team TeamThatScoredRuns { get; private set; }
+        public int NumberOfRuns { get; private set; }
+
+        public IncreaseRunsAction(GameController gameController, int numberOfRuns, AbilityController abilitySource = null)
+            : base(gameController, abilitySource)
+        {
+            // The team is captured when the action is created, in case the batting team has
+            // changed by the time it runs.
+            TeamThatScoredRuns = gameController.Game.BattingTeam;
+            NumberOfRuns = numberOfRuns;
+        }
+
+        public override void DoAction()
+        {
+            GameController.Game.IncreaseRuns(NumberOfRuns);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Handelabra.Bot9.View
+{
+    /// <summary>
+    /// Uses the single-button layout of SimpleAbilityView unchanged.
+    /// </summary>
+    public class ForceRerollAbilityView : SimpleAbilityView
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Handelabra.Bot9.View
+{
+    public class IgnoreAbilityActionView : GameActionView
+    {
+    }
+}
