@@ -71,4 +71,68 @@ public static class GenericEnumerationExtensions
 
         return output;
     }
+
+    /// <summary>
+    /// Runs the action on each item of a copy of the list, so the action may change the source.
+    /// </summary>
+    public static void ForEach<T>(this IEnumerable<T> list, Action<T> action)
+    {
+        foreach (T item in list.ToList())
+        {
+            action(item);
+        }
+    }
+
+    /// <summary>
+    /// Up to count distinct items of the list, in random order.
+    /// </summary>
+    public static IEnumerable<T> TakeRandom<T>(this IEnumerable<T> list, int count, Random random)
+    {
+        return list.OrderBy(item => random.Next()).Take(count).ToList();
+    }
+
+    /// <summary>
+    /// The items' strings joined with the separator.
+    /// </summary>
+    public static string ToRecursiveString<T>(this IEnumerable<T> list, string separator = ", ")
+    {
+        return list == null ? "" : string.Join(separator, list.Select(item => item == null ? "null" : item.ToString()));
+    }
+
+    /// <summary>
+    /// True when every one of the items is in the list.
+    /// </summary>
+    public static bool ContainsAll<T>(this IEnumerable<T> list, IEnumerable<T> items)
+    {
+        return items.All(item => list.Contains(item));
+    }
+
+    /// <summary>
+    /// The index of the first item equal to the given one, or null when there is none.
+    /// </summary>
+    public static int? IndexOf<T>(this IEnumerable<T> list, T item)
+    {
+        int index = 0;
+        foreach (T entry in list)
+        {
+            if (EqualityComparer<T>.Default.Equals(entry, item))
+            {
+                return index;
+            }
+            index++;
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// Puts newItem in the place of the first oldItem in the list.
+    /// </summary>
+    public static void Replace<T>(this List<T> list, T oldItem, T newItem)
+    {
+        int index = list.IndexOf(oldItem);
+        if (index >= 0)
+        {
+            list[index] = newItem;
+        }
+    }
 }

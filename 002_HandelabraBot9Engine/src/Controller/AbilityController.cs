@@ -878,7 +878,7 @@ namespace Handelabra.Bot9.Engine.Controller
 
         public bool IsStrikeOut(GameAction gameAction)
         {
-            if (gameAction is IncreaseOutsAction && (gameAction as IncreaseOutsAction).OutReason == OutReason.Strikeout)
+            if (gameAction is IncreaseOutsAction && (gameAction as IncreaseOutsAction).OutReason == OutReason.ThreeStrikes)
             {
                 return (true);
             }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Handelabra.Engine.Entity;
 using Handelabra.Bot9.Engine.Model;
 using Handelabra.Bot9.Engine.Controller;
 

@@ -14,7 +14,7 @@ namespace Handelabra.Bot9.Engine.Controller
         /// Every other constructor chains here, so RerollCrush always starts false and the
         /// controller and probability are always set.
         /// </summary>
-        public AbilityOutcome(AbilityController abilityController, float probabilty)
+        public AbilityOutcome(AbilityController abilityController, float probabilty = 1f)
         {
             this.AbilityController = abilityController;
             this.Probability = probabilty;
@@ -24,17 +24,17 @@ namespace Handelabra.Bot9.Engine.Controller
         /// The control value is flagged natural or not so later logic can tell a raw die face from
         /// an adjusted one.
         /// </summary>
-        public AbilityOutcome(AbilityController abilityController, PitchType pitchType, int controlValue, bool isControlValueNatural, float probability) : this(abilityController, probability)
+        public AbilityOutcome(AbilityController abilityController, PitchType pitchType, int controlValue, bool isControlValueNatural = false, float probability = 1f) : this(abilityController, probability)
         {
             this.PitchDicePair = new PitchDicePair(pitchType, controlValue, isControlValueNatural);
         }
 
-        public AbilityOutcome(AbilityController abilityController, PitchDicePair pair, float probability) : this(abilityController, probability)
+        public AbilityOutcome(AbilityController abilityController, PitchDicePair pair, float probability = 1f) : this(abilityController, probability)
         {
             this.PitchDicePair = pair;
         }
 
-        public AbilityOutcome(AbilityController abilityController, int swingValue, int naturalSwingValue, float probability) : this(abilityController, probability)
+        public AbilityOutcome(AbilityController abilityController, int swingValue, int naturalSwingValue, float probability = 1f) : this(abilityController, probability)
         {
             this.SwingDieResult = new SwingDieResult(swingValue, naturalSwingValue);
         }

@@ -1,5 +1,4 @@
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Common;
 
 namespace Handelabra.Bot9.Engine.Controller
 {

@@ -120,7 +120,7 @@ namespace Handelabra.Bot9.Engine.Controller
 
         private bool ShouldAdvanceAllRunners()
         {
-            return this.AdvanceRunnersReason != AdvanceRunnersReason.RunnerOutBatterAdvance && AdvanceRunnersReason != AdvanceRunnersReason.Unknown && AdvanceRunnersReason != AdvanceRunnersReason.HitByPitch;
+            return this.AdvanceRunnersReason != AdvanceRunnersReason.RunnerOutBatterAdvance && AdvanceRunnersReason != AdvanceRunnersReason.FourBalls && AdvanceRunnersReason != AdvanceRunnersReason.HitByPitch;
         }
     }
 }

@@ -44,9 +44,9 @@ namespace Handelabra.Bot9.Engine.Controller
                 GameController.Game.Journal.RecordSetPitcherJournalEntry(PreviousPitcher.PitcherCard, nextPitcherCard, batter);
 
                 if (ChangePitcherReason == ChangePitcherReason.PitcherBenched)
-                    GameController.BenchCard(PreviousPitcher);
+                    GameController.BenchCard(PreviousPitcher, AbilitySource);
                 else if (ChangePitcherReason == ChangePitcherReason.PitcherEjected)
-                    GameController.EjectCard(PreviousPitcher);
+                    GameController.EjectCard(PreviousPitcher, AbilitySource);
             }
             else
                 Log.Warning("The pitcher could not be changed because ChangePitcherAction.NextPitcher was null.");

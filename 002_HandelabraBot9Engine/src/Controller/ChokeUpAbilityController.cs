@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Common;
 using Handelabra.Bot9.Engine.Controller;
 
 namespace Handelabra.Bot9.Engine.Controller
@@ -11,7 +10,7 @@ namespace Handelabra.Bot9.Engine.Controller
     public class ChokeUpAbilityController : AbilityController
     {
         public ChokeUpAbilityController(GameController gameController, Ability ability, int definitionIndex)
-            : base(gameController, ability, definitionIndex)
+            : base(gameController, ability, definitionIndex, true)
         {
         }
 

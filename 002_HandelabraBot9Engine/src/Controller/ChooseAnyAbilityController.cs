@@ -1,5 +1,4 @@
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Engine.Entity;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Common;
 using Handelabra.Bot9.Engine.Controller;
 
 namespace Handelabra.Bot9.Engine.Controller

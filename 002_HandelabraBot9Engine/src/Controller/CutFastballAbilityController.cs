@@ -8,7 +8,7 @@ namespace Handelabra.Bot9.Engine.Controller
     {
         const string RerollCount = "RerollCount";
         public CutFastballAbilityController(GameController gameController, Ability ability, int definitionIndex)
-            : base(gameController, ability, definitionIndex, true, null)
+            : base(gameController, ability, definitionIndex, true, null, null, null, null)
         {
             DiceThatCanBeModified = new List<IDie> { ControlDie };
             DieToReroll = ControlDie;

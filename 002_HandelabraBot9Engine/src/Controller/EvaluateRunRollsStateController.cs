@@ -52,7 +52,7 @@ namespace Handelabra.Bot9.Engine.Controller
                     // reuse it.
                     Game.SetRunWinningTeam(null);
                 }
-                else if (winningTeam.TeamRole == TeamRole.Fielding)
+                else if (winningTeam.TeamRole == TeamRole.Pitching)
                 {
                     // This may be null when no runner is on base; the out and the advance below
                     // are given the runner as is.

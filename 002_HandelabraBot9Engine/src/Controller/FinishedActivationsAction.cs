@@ -1,4 +1,3 @@
-using Handelabra.Engine.Entity;
 
 namespace Handelabra.Bot9.Engine.Controller
 {

@@ -9,7 +9,7 @@ namespace Handelabra.Bot9.Engine.Controller
         public IDie Die { get; private set; }
 
         public FlipDieAbilityController(GameController gameController, Ability ability, int definitionIndex, IDie dieToFlip, IDie ifDie, IEnumerable<int> ifNaturalNumberRange)
-            : base(gameController, ability, definitionIndex, true, dieToFlip)
+            : base(gameController, ability, definitionIndex, true, new IDie[] { dieToFlip })
         {
             Die = dieToFlip;
             IfDie = ifDie;

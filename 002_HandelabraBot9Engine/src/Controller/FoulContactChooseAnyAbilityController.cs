@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Common;
 using Handelabra.Bot9.Engine.Controller;
 
 namespace Handelabra.Bot9.Engine.Controller

@@ -906,7 +906,7 @@ namespace Handelabra.Bot9.Engine.Controller
             return false;
         }
 
-        public void ActivateRelief(int amountOfReliefToUse, IEnumerable<PitcherCardController> reliefPitchers, AbilityController abilitySource)
+        public void ActivateRelief(int amountOfReliefToUse, IEnumerable<PitcherCardController> reliefPitchers, AbilityController abilitySource = null)
         {
             PitcherReliefActivation action = new PitcherReliefActivation(this, amountOfReliefToUse, reliefPitchers, abilitySource);
             Activate(action);
@@ -1304,7 +1304,7 @@ namespace Handelabra.Bot9.Engine.Controller
                 if ( !DoesAbilityActivationExist(abilityController) )
                 {
 
-                    var abilityActivation = new AbilityActivation(this, abilityController);
+                    var abilityActivation = new AbilityActivation(this, abilityController, abilitySource);
                     Activate(abilityActivation);
 
                     // This uses the team of the ability's controller, not the team of any source.
@@ -2525,7 +2525,7 @@ namespace Handelabra.Bot9.Engine.Controller
             return this.Teams.Where(t => t.TeamRole == teamRole).FirstOrDefault();
         }
 
-        public void SetRunWinningTeam(Team newRunWinningTeam, AbilityController abilitySource)
+        public void SetRunWinningTeam(Team newRunWinningTeam, AbilityController abilitySource = null)
         {
             // The current run-winning team goes into the action together with the new one.
             var action = new SetRunWinningTeamAction(this, Game.RunWinningTeam, newRunWinningTeam, abilitySource);

@@ -56,7 +56,7 @@ namespace Handelabra.Bot9.Engine.Controller
             if (incomingPitchType != null
                 && incomingNaturalControlValue != null
                 && incomingControlValue != null
-                && incomingPitchType == PitchType.Bean
+                && incomingPitchType == PitchType.Ball
                 && incomingNaturalControlValue == 1
                 && incomingControlValue == 1)
             {

@@ -22,7 +22,8 @@ namespace Handelabra.Bot9.Engine.Controller
                 ability,
                 definitionIndex,
                 numberOfChoices,
-                choices)
+                choices,
+                null)
         {
             IfNoOneOnBaseNumberOfChoices = ifNoOneOnBaseNumber;
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Common;
 using Handelabra.Bot9.Engine.Controller;
 
 namespace Handelabra.Bot9.Engine.Controller
@@ -12,7 +11,7 @@ namespace Handelabra.Bot9.Engine.Controller
     public class PowerSwingAbilityController : AbilityController
     {
         public PowerSwingAbilityController(GameController gameController, Ability ability, int definitionIndex)
-            : base(gameController, ability, definitionIndex)
+            : base(gameController, ability, definitionIndex, false)
         {
         }
 

@@ -1,4 +1,3 @@
-using Handelabra.Bot9.Engine.IoC;
 using Handelabra.Bot9.Engine.Model;
 using System;
 using System.Collections.Generic;

@@ -84,11 +84,11 @@ namespace Handelabra.Bot9.Engine.Controller
             {
                 // Pitchers who are fully fatigued instead eject on a roll of 1-3.
                 int ejectionRateCap = 1;
-                if (GetPropertyBool(UsedWhileFatigued))
+                if (GetPropertyBool(UsedWhileFatigued, false))
                 {
                     ejectionRateCap = 3;
                 }
-                if (IsControlDieLessThanOrEqualTo(ejectionRateCap))
+                if (IsControlDieLessThanOrEqualTo(ejectionRateCap, false))
                 {
                     GameController.EjectActivePitcher(this);
                 }

@@ -56,7 +56,7 @@ namespace Handelabra.Bot9.Engine.Controller
             {
                 // Once the pitch is known, a Bean becomes a Ball and a Strike or Corner becomes a
                 // Strike. Any other pitch type yields no outcome.
-                if (initialPitchTypeValue.Value == PitchType.Bean)
+                if (initialPitchTypeValue.Value == PitchType.Ball)
                 {
                     outcomes.Add(new AbilityOutcome(this, PitchResult.Ball, 1f));
                 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Common;
 using Handelabra.Bot9.Engine.Controller;
 
 namespace Handelabra.Bot9.Engine.Controller
@@ -102,7 +101,7 @@ namespace Handelabra.Bot9.Engine.Controller
                     if (value >= minimumWinningRunRoll)
                     {
                         GameController.SetRunWinningTeam(Team, this);
-                        GameController.AdvanceRunners(AdvanceRunnersReason.UnopposedRunRoll, 1, batterTakesFreeBase: true);
+                        GameController.AdvanceRunners(AdvanceRunnersReason.UnopposedRunRoll, 1, isBatterRunning: true);
                         SetNextState(StateType.PitcherRelief);
                     }
                     else

@@ -108,11 +108,11 @@ namespace Handelabra.Bot9.Engine.Model
             // body is the full description of the ability
             Body = GetString(jsonObject, "body");
 
-            DieChoices = GetArrayStr(jsonObject, "dieChoices");
+            DieChoices = GetArrayStr(jsonObject, "dieChoices", true);
 
-            Number = GetInteger(jsonObject, "number");
+            Number = GetInteger(jsonObject, "number", true);
 
-            NumberChoices = GetArrayInt(jsonObject, "numberChoices");
+            NumberChoices = GetArrayInt(jsonObject, "numberChoices", true);
             // This default depends on AbilityClassType, so it must run after the class type is
             // parsed.
             if (NumberChoices == null)
@@ -126,9 +126,9 @@ namespace Handelabra.Bot9.Engine.Model
                 }
             }
 
-            AbilityChoices = GetArrayAbilityTypes(jsonObject, "abilityChoices");            
+            AbilityChoices = GetArrayAbilityTypes(jsonObject, "abilityChoices", true);            
 
-            AndOr = GetAndOr(jsonObject, "andOr");
+            AndOr = GetAndOr(jsonObject, "andOr", true);
 
             // set die to a specific value for specific ability classes, overriding whatever value the cards might have set.
             if(AbilityClassType == AbilityClassType.RerollSwing || AbilityClassType == AbilityClassType.AdjustSwing)
@@ -141,7 +141,7 @@ namespace Handelabra.Bot9.Engine.Model
             }
             else
             {
-                Die = GetString(jsonObject, "die");
+                Die = GetString(jsonObject, "die", true);
             }
             // RerollPitch always offers pitch and control, replacing the dieChoices read earlier.
             if (AbilityClassType == AbilityClassType.RerollPitch)
@@ -150,28 +150,28 @@ namespace Handelabra.Bot9.Engine.Model
             }
             else
             {
-                DieChoices = GetArrayStr(jsonObject, "dieChoices");
+                DieChoices = GetArrayStr(jsonObject, "dieChoices", true);
             }
 
-            IfDie = GetString(jsonObject, "ifDie");
+            IfDie = GetString(jsonObject, "ifDie", true);
 
-            IfNaturalNumberRange = GetArrayInt(jsonObject, "ifNaturalNumberRange");
+            IfNaturalNumberRange = GetArrayInt(jsonObject, "ifNaturalNumberRange", true);
 
-            IfHandedness = GetHandedness(jsonObject, "ifHandedness");
+            IfHandedness = GetHandedness(jsonObject, "ifHandedness", true);
 
-            AbilityToGain = GetAbilityType(jsonObject, "abilityToGain");
+            AbilityToGain = GetAbilityType(jsonObject, "abilityToGain", true);
 
-            Adjustment = GetInteger(jsonObject, "adjustment");
+            Adjustment = GetInteger(jsonObject, "adjustment", true);
 
-            HigherLower = GetHigherLower(jsonObject, "higherLower");
+            HigherLower = GetHigherLower(jsonObject, "higherLower", true);
 
-            IfPitchDicePairs = GetArrayPitchDicePairs(jsonObject, "ifPitchDicePairs");
+            IfPitchDicePairs = GetArrayPitchDicePairs(jsonObject, "ifPitchDicePairs", true);
 
-            PitchDicePair = GetPitchDicePair(jsonObject, "pitchDicePair");
+            PitchDicePair = GetPitchDicePair(jsonObject, "pitchDicePair", true);
 
-            IfNoOneOnBaseNumber = GetInteger(jsonObject, "ifNoOneOnBaseNumber");
+            IfNoOneOnBaseNumber = GetInteger(jsonObject, "ifNoOneOnBaseNumber", true);
 
-            IfPitchTypes = GetPitchTypes(jsonObject, "ifPitchTypes");
+            IfPitchTypes = GetPitchTypes(jsonObject, "ifPitchTypes", true);
         }
 
 		#endregion Methods 

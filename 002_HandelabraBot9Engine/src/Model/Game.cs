@@ -428,14 +428,14 @@ namespace Handelabra.Bot9.Engine.Model
 		}
 
         /// <summary>
-        /// The list order sets the phase order within a pitch. BatterSwitch appears both in AtBat
-        /// and in Cleanup.
+        /// The list order sets the phase order within a pitch. The first batter of the game is
+        /// prepared in AtBat; each later one comes up through BatterSwitch in Cleanup.
         /// </summary>
         public void CreatePhases()
         {
             _phases = new List<Phase>();
 
-            Phase atBat = new Phase(PhaseType.AtBat, StateType.BatterSwitch);
+            Phase atBat = new Phase(PhaseType.AtBat, StateType.PrepareToBat);
             Phase stareDown = new Phase(PhaseType.StareDown, StateType.ChoosePitchTokens, StateType.ComparePitchTokens);
             Phase pitch = new Phase(PhaseType.ThePitch, StateType.PitcherRolls, StateType.ModifyPitchRoll, StateType.UpdateFatigue);
             Phase swing = new Phase(PhaseType.TheSwing, StateType.BatterRolls, StateType.ModifySwingRoll, StateType.ThrowPitch);
@@ -576,7 +576,7 @@ namespace Handelabra.Bot9.Engine.Model
                     var selectedPosition = DefinitionCache.GetPitcherCardDefinition(pitcher).Position;
 
                     // NoPosition pitchers can be chosen either as starter or as reliever.
-                    if (selectedPosition == Position.NoPosition || 
+                    if (selectedPosition == Position.Pitcher || 
                         (selectedPosition == Position.StartingPitcher && startingPitcher) ||
                         (selectedPosition == Position.ReliefPitcher && !startingPitcher))
                     {

@@ -9,5 +9,6 @@ namespace Handelabra.Bot9.Engine.Model
         FieldingOut,
         HomeRunCaught,
         RunnerOut,
+        Steal,
     }
 }

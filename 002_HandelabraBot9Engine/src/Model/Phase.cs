@@ -14,7 +14,7 @@ namespace Handelabra.Bot9.Engine.Model
 
 		#region Constructors (1)
 
-		public Phase(PhaseType type, IEnumerable<StateType> stateTypes)
+		public Phase(PhaseType type, params StateType[] stateTypes)
 		{
             _states = new List<State>();
 			PhaseType = type;

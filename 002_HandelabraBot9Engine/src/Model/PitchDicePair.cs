@@ -76,7 +76,7 @@ namespace Handelabra.Bot9.Engine.Model
                 typeDescription = "{S}";
             } else if (PitchType == PitchType.Corner) {
                 typeDescription = "{C}";
-            } else if (PitchType == PitchType.Blinding) {
+            } else if (PitchType == PitchType.Ball) {
                 typeDescription = "{B}";
             }
 
