@@ -46,11 +46,11 @@ namespace Handelabra.Bot9.AI
 
             // Any TeamType other than home or away leaves Team null, and Team is used in role
             // checks and ability filters.
-            if (teamType == Handelabra.Bot9.Engine.Model.TeamType.HomeTeam)
+            if (teamType == Handelabra.Bot9.Engine.Model.TeamType.Home)
             {
                 Team = GameController.Game.HomeTeam;
             }
-            else if (teamType == Handelabra.Bot9.Engine.Model.TeamType.AwayTeam)
+            else if (teamType == Handelabra.Bot9.Engine.Model.TeamType.Away)
             {
                 Team = GameController.Game.AwayTeam;
             }
@@ -1281,22 +1281,22 @@ namespace Handelabra.Bot9.AI
         /// <returns>AbilityController.</returns>
         public AbilityController FindSupportAbility(TeamType teamType)
         {
-            if (teamType == TeamType.HomeTeam)
+            if (teamType == TeamType.Home)
             {
                 // Only the first support card that affects the team is checked. It is looked up
                 // with the home or away influence ability that matches the team.
                 SupportCardController influenceControlCard = this.GameController.ActiveSupportCardControllers.Where(s => s.SupportCard.InfluencesHomeTeam).FirstOrDefault();
                 if (influenceControlCard != null)
                 {
-                    return this.FindAbilityController(influenceControlCard, AbilityType.InfluenceControlHomeTeam);
+                    return this.FindAbilityController(influenceControlCard, AbilityType.HomeInfluence);
                 }
             }
-            else if (teamType == TeamType.AwayTeam)
+            else if (teamType == TeamType.Away)
             {
                 SupportCardController influenceControlCard = this.GameController.ActiveSupportCardControllers.Where(s => s.SupportCard.InfluencesAwayTeam).FirstOrDefault();
                 if (influenceControlCard != null)
                 {
-                    return this.FindAbilityController(influenceControlCard, AbilityType.InfluenceControlAwayTeam);
+                    return this.FindAbilityController(influenceControlCard, AbilityType.AwayInfluence);
                 }
             }
             

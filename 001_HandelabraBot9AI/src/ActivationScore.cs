@@ -1,6 +1,5 @@
 using Handelabra.Bot9.Engine.Controller;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Engine.Helpers;
 
 namespace Handelabra.Bot9.AI
 {

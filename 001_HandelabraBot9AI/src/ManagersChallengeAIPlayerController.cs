@@ -47,7 +47,7 @@ namespace Handelabra.Bot9.AI
 
         /// <summary>
         /// Two copies of every Location x Direction pair, so each pair can be drawn twice before
-        /// the pool must be rebuilt; e.g. 3 locations x 2 directions gives 12 entries.
+        /// the pool must be rebuilt; e.g. 2 locations x 2 directions gives 8 entries.
         /// </summary>
         private void ResetPitchTokenPairSet()
         {
@@ -70,17 +70,17 @@ namespace Handelabra.Bot9.AI
             // [AIBEHAVIOR] Always roll Pitch before activating Doubles if first in turn order
             if (HasPitcherRolledPitchDiceThisTurn())
             {
-                // [AIBEHAVIOR] On Pitching Turn, TryToUseAbility unless 5 Curveball OR 6 Curveball OR 1 Changeup OR 6 Changeup
+                // [AIBEHAVIOR] On Pitching Turn, TryToUseAbility unless 5 Strike OR 6 Strike OR 1 Corner OR 6 Corner
                 if (IsPitching())
                 {
                     // Doubles are used unless the pitch dice already show one of these four
                     // type-and-value combinations.
-                    if (!ArePitchDiceSetToValues(PitchType.Curveball, 5, true)
-                        && !ArePitchDiceSetToValues(PitchType.Curveball, 6, true)
-                        && !ArePitchDiceSetToValues(PitchType.Changeup, 1, true)
-                        && !ArePitchDiceSetToValues(PitchType.Changeup, 6, true))
+                    if (!ArePitchDiceSetToValues(PitchType.Strike, 5, true)
+                        && !ArePitchDiceSetToValues(PitchType.Strike, 6, true)
+                        && !ArePitchDiceSetToValues(PitchType.Corner, 1, true)
+                        && !ArePitchDiceSetToValues(PitchType.Corner, 6, true))
                     {
-                        playerDid = TryToUseAbility(a => a.AbilityType == AbilityType.PowerDouble || a.AbilityType == AbilityType.SpeedDouble);
+                        playerDid = TryToUseAbility(a => a.AbilityType == AbilityType.Double);
                     }
                 }
                 // [AIBEHAVIOR] On Batting Turn, TryToUseAbility if ball and swing die value not 1 OR strike and swing die value not 6 OR corner and unequal die values
@@ -92,18 +92,18 @@ namespace Handelabra.Bot9.AI
                         || (IsStrike() && GetSwingDieCurrentValue() != 6) 
                         || (IsCorner() && GetSwingDieCurrentValue() != GetControlDieCurrentValue()))
                     {
-                        playerDid = TryToUseAbility(a => a.AbilityType == AbilityType.PowerDouble || a.AbilityType == AbilityType.SpeedDouble);
+                        playerDid = TryToUseAbility(a => a.AbilityType == AbilityType.Double);
                     }
                 }
             }
             // [AIBEHAVIOR] On first continue of Pitching Turn, reroll Pitch die if ball OR choose tokens
             if (playerDid == false)
             {
-                if (IsInState(StateType.Pitcher_ChoosePitchTokens))
+                if (IsInState(StateType.ChoosePitchTokens))
                 {
                     playerDid |= TryToChoosePitchToken();
                 }
-                else if (IsInState(StateType.Batter_RollingRemainingDice))
+                else if (IsInState(StateType.ModifyPitchRoll))
                 {
                     // [AIBEHAVIOR] If ball, adjust control -1 if value 2 or 3, otherwise reroll
                     if (IsBall())
@@ -197,7 +197,7 @@ namespace Handelabra.Bot9.AI
                     }
                 }
                 // [AIBEHAVIOR] On Run with highest possible One die
-                else if (IsInState(StateType.Batter_RollingDiceAfterPitchReveal))
+                else if (IsInState(StateType.ModifySwingRoll))
                 {
                     playerDid |= TryToGetBestPossibleSwingDieValue();
                 }
@@ -244,9 +244,6 @@ namespace Handelabra.Bot9.AI
         protected bool TryToChoosePitchToken()
         {
             var pitch = FindPitchTokenActivation();
-            // Outside/Fastball entries are stripped from the pool on every call, including after a
-            // rebuild, so this pair is never chosen from the pool.
-            _pitchTokenPairs.RemoveAll(ptp => ptp.Direction == Direction.Outside && ptp.Location == Location.Fastball);
             if (pitch != null)
             {
                 var choices = _pitchTokenPairs.Where(ptp => pitch.PitchTokensPairChoices.Any(tp => ptp.Direction == tp.Direction && ptp.Location == tp.Location));

@@ -39,7 +39,7 @@ namespace Handelabra.Bot9.AI
         protected override void MakeDecision()
 		{
             bool playerDid = false;
-            if (IsInState(StateType.Pitcher_ChoosePitchTokens))
+            if (IsInState(StateType.ChoosePitchTokens))
             {
                 var activation = FindPitchTokenActivation();
                 if (activation != null)
@@ -52,11 +52,11 @@ namespace Handelabra.Bot9.AI
                     playerDid = true;
                 }
             }
-            else if (IsInState(StateType.Batter_RollingRemainingDice))
+            else if (IsInState(StateType.ModifyPitchRoll))
             {
-                // Fastball wants the control die at 1 and Curveball wants it at 6; Changeup
+                // Ball wants the control die at 1 and Strike wants it at 6; Corner
                 // accepts any control value and continues at once.
-                if (IsPitchDieSetToValue(PitchType.Fastball))
+                if (IsPitchDieSetToValue(PitchType.Ball))
                 {
                     if (IsControlDieSetToValue(1))
                     {
@@ -73,7 +73,7 @@ namespace Handelabra.Bot9.AI
                         }
                     }
                 }
-                else if (IsPitchDieSetToValue(PitchType.Curveball))
+                else if (IsPitchDieSetToValue(PitchType.Strike))
                 {
                     if (IsControlDieSetToValue(6))
                     {
@@ -81,7 +81,7 @@ namespace Handelabra.Bot9.AI
                     }
                     else if (GetControlDieCurrentValue() < 6)
                     {
-                        // Mirror of the Fastball case: push toward 6, and reroll only from 1 when
+                        // Mirror of the Ball case: push toward 6, and reroll only from 1 when
                         // no adjustment was made.
                         playerDid |= TryToAdjustDie(ActivePitcherCardController, ControlDie, PositiveNegative.Positive);
                         if (!playerDid && IsControlDieSetToValue(1))
@@ -90,12 +90,12 @@ namespace Handelabra.Bot9.AI
                         }
                     }
                 }
-                else if (IsPitchDieSetToValue(PitchType.Changeup))
+                else if (IsPitchDieSetToValue(PitchType.Corner))
                 {
                     playerDid |= TryToContinue();
                 }
             }
-            else if (IsInState(StateType.Batter_RollingDiceAfterPitchReveal))
+            else if (IsInState(StateType.ModifySwingRoll))
             {
                 playerDid |= TryToGetBestPossibleSwingDieValue();
             }

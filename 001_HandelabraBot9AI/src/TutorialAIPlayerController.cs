@@ -60,7 +60,7 @@ namespace Handelabra.Bot9.AI
 		{
 			var decisionMade = false;
 
-			if (IsInState(StateType.PitchTokenPairChoice))
+			if (IsInState(StateType.ChoosePitchTokens))
 			{
 				var pitchTokenActivation = FindPitchTokenActivation();
 
@@ -81,13 +81,13 @@ namespace Handelabra.Bot9.AI
 					decisionMade = true;
 				}
 			}
-			else if (IsInState(StateType.PitchDicePairChoice))
+			else if (IsInState(StateType.ModifyPitchRoll))
 			{
 				// Dice pairs and swing resolution are never chosen actively; the tutorial just
 				// moves on.
 				decisionMade |= TryToContinue();
 			}
-			else if (IsInState(StateType.PitchingSwingResolution))
+			else if (IsInState(StateType.ModifySwingRoll))
 			{
 				decisionMade |= TryToContinue();
 			}

@@ -13,7 +13,7 @@ namespace Handelabra.Bot9.AI
     /// <summary>
     /// Computer opponent that scores every available action for the current game situation and
     /// plays the highest-scoring one. Scores are signed from the given perspective: good for the
-    /// pitcher is positive from TeamRole.Pitcher and negative from TeamRole.Batter.
+    /// pitcher is positive from TeamRole.Pitching and negative from TeamRole.Batting.
     /// </summary>
     public class UpperDeckAIPlayerController : AIPlayerController
     {
@@ -85,11 +85,11 @@ namespace Handelabra.Bot9.AI
         /// </summary>
         public float ThreeOutsGameOverValue(TeamRole perspective)
         {
-            if (perspective == TeamRole.Pitcher)
+            if (perspective == TeamRole.Pitching)
             {
                 return HighestPossibleValue;
             }
-            else if (perspective == TeamRole.Batter)
+            else if (perspective == TeamRole.Batting)
             {
                 return LowestPossibleValue;
             }
@@ -105,11 +105,11 @@ namespace Handelabra.Bot9.AI
         /// </summary>
         public float OneRunGameOverValue(TeamRole perspective)
         {
-            if (perspective == TeamRole.Pitcher)
+            if (perspective == TeamRole.Pitching)
             {
                 return LowestPossibleValue;
             }
-            else if (perspective == TeamRole.Batter)
+            else if (perspective == TeamRole.Batting)
             {
                 return HighestPossibleValue;
             }
@@ -219,7 +219,7 @@ namespace Handelabra.Bot9.AI
                 reliefValue *= valueMultiplier;
             }
 
-            if (perspective == TeamRole.Pitcher)
+            if (perspective == TeamRole.Pitching)
             {
                 return reliefValue;
             }
@@ -261,11 +261,11 @@ namespace Handelabra.Bot9.AI
                 fatigueValue *= _reliefValueMultiplier;
             }
 
-            if (perspective == TeamRole.Pitcher)
+            if (perspective == TeamRole.Pitching)
             {
                 return fatigueValue;
             }
-            else if (perspective == TeamRole.Batter)
+            else if (perspective == TeamRole.Batting)
             {
                 return -fatigueValue;
             }
@@ -283,7 +283,7 @@ namespace Handelabra.Bot9.AI
         {
             get
             {
-                if (Team.TeamRole == TeamRole.Pitcher)
+                if (Team.TeamRole == TeamRole.Pitching)
                 {
                     return ActivePitcherCardController;
                 }
@@ -297,7 +297,7 @@ namespace Handelabra.Bot9.AI
         #endregion Public Methods : Values
 
         /// <inheritdoc />
-        public override PlayerType PlayerType => PlayerType.AIPlayerB;
+        public override PlayerType PlayerType => PlayerType.UpperDeckAI;
 
         /// <summary>
         /// Expected value of a contact result. Any argument left null is taken from the current
@@ -323,7 +323,7 @@ namespace Handelabra.Bot9.AI
             // then estimates the swing instead of reading it.
             swingValue ??= SwingDie.CurrentValue is null ? null : GetSwingDieCurrentValue();
 
-            AbilityController supportAbility = FindSupportAbility(TeamType.AIPlayerA);
+            AbilityController supportAbility = FindSupportAbility(GameController.Game.BattingTeam.TeamType);
             if (supportAbility != null && swingValue.HasValue)
             {
                 foreach (AbilityOutcome supportOutcome in supportAbility.GetAbilityOutcomePossibilities(pitchType, controlValue, swingValue, 1, PitchResult.Contact) ?? Enumerable.Empty<AbilityOutcome>())
@@ -336,10 +336,10 @@ namespace Handelabra.Bot9.AI
             }
             else if (supportAbility != null && pitchType.HasValue && controlValue.HasValue)
             {
-                // With no swing rolled, an offspeed pitch scans the swing values above the control
+                // With no swing rolled, a strike pitch scans the swing values above the control
                 // value. It applies only the first speed adjustment found, so one support bonus is
                 // counted at most once.
-                if (pitchType.Value == PitchType.Offspeed)
+                if (pitchType.Value == PitchType.Strike)
                 {
                     bool foundOutcome = false;
                     for (int i = controlValue.Value + 1; i <= 6 && !foundOutcome; i++)
@@ -355,9 +355,9 @@ namespace Handelabra.Bot9.AI
                         }
                     }
                 }
-                else if (pitchType.Value == PitchType.Knuckle)
+                else if (pitchType.Value == PitchType.Corner)
                 {
-                    // A knuckle pitch is evaluated with the swing equal to the control value.
+                    // A corner pitch is evaluated with the swing equal to the control value.
                     foreach (AbilityOutcome supportOutcome in supportAbility.GetAbilityOutcomePossibilities(pitchType, controlValue, controlValue, 1, PitchResult.Contact) ?? Enumerable.Empty<AbilityOutcome>())
                     {
                         if (supportOutcome.AdjustSpeed.HasValue)
@@ -373,9 +373,9 @@ namespace Handelabra.Bot9.AI
             // - How good it would be for the supporting player
             // - Check to see if this batter would gain advantages if we simulate those gained specialAbilities
             // - It starts pretty simple - just use the gained AdjustSpeed and figure out if contact or automatic run is better?
-            if (perspective == TeamRole.Pitcher)
+            if (perspective == TeamRole.Pitching)
             {
-                foreach (AbilityController possibility in FindUsableSpecialAbilitiesAndTraits(TeamRole.Batter))
+                foreach (AbilityController possibility in FindUsableSpecialAbilitiesAndTraits(TeamRole.Batting))
                 {
                     foreach (AbilityOutcome outcome in possibility.GetAbilityOutcomePossibilities(pitchType, controlValue, swingValue, 1, PitchResult.Contact) ?? Enumerable.Empty<AbilityOutcome>())
                     {
@@ -401,7 +401,7 @@ namespace Handelabra.Bot9.AI
                 // This recursion always ends after one level, because the batter perspective never
                 // calls ContactValue again. The batter's value is negated to give the pitcher's
                 // view, then multiplied by the number of runs.
-                var batterValue = multiplyByNegativeOne * ContactValue(TeamRole.Batter, batterSpeed, pitcherFielding, numberOfRuns, unopposedRunRolls);
+                var batterValue = multiplyByNegativeOne * ContactValue(TeamRole.Batting, batterSpeed, pitcherFielding, numberOfRuns, unopposedRunRolls);
                 return batterValue * numberOfRuns;
             }
             // Batter is supporting, need to treat the pitcher better than it should
@@ -482,12 +482,12 @@ namespace Handelabra.Bot9.AI
 
             #region Make decision
 
-            if (IsInState(StateType.Pitcher_PitchAim))
+            if (IsInState(StateType.ChoosePitchTokens))
             {
                 madeADecision |= TryToChoosePitchToken();
             }
 
-            if (IsInState(StateType.Pitcher_BeforeDice) || IsInState(StateType.Pitcher_BeforeResult) || IsInState(StateType.Batter_AfterSwingDie) || IsInState(StateType.Batter_BeforeDice) || IsInCustomState())
+            if (IsInState(StateType.PitcherRolls) || IsInState(StateType.ModifyPitchRoll) || IsInState(StateType.ModifySwingRoll) || IsInState(StateType.BatterRolls) || IsInCustomState())
             {
                 madeADecision |= TryToUseActivationWithBestScore();
             }
@@ -581,17 +581,17 @@ namespace Handelabra.Bot9.AI
             }
 
             // Doesn't use GeneratePitchResultProbabilities unless it needs to
-            if (pitchType == PitchType.Knuckle)
+            if (pitchType == PitchType.Corner)
             {
-                // Batter aim per pitch type: knuckle aims to equal the control value, offspeed
-                // aims higher, and fastball aims for equal or lower.
+                // Batter aim per pitch type: corner aims to equal the control value, strike
+                // aims higher, and ball aims for equal or lower.
                 pitchProbs = GeneratePitchResultProbabilities(pitchType, controlValue, naturalValue, batterAimsForEqual: true, batterAimsForHigher: false, batterAimsForLower: false, swingRerolls);
             }
-            else if (pitchType == PitchType.Offspeed)
+            else if (pitchType == PitchType.Strike)
             {
                 pitchProbs = GeneratePitchResultProbabilities(pitchType, controlValue, naturalValue, batterAimsForEqual: false, batterAimsForHigher: true, batterAimsForLower: false, swingRerolls);
             }
-            else if (pitchType == PitchType.Fastball)
+            else if (pitchType == PitchType.Ball)
             {
                 pitchProbs = GeneratePitchResultProbabilities(pitchType, controlValue, naturalValue, batterAimsForEqual: true, batterAimsForHigher: false, batterAimsForLower: true, swingRerolls);
             }
@@ -599,12 +599,12 @@ namespace Handelabra.Bot9.AI
             // Expected value of the throw, from the pitcher's side: each result probability times
             // its score.
             float score =              
-                pitchProbs.StrikeProbability * StrikeValue(TeamRole.Pitcher) +
-                pitchProbs.FoulProbability * FoulValue(TeamRole.Pitcher) +
-                pitchProbs.BallProbability * BallValue(TeamRole.Pitcher) +
-                pitchProbs.ContactProbability * ContactValue(TeamRole.Pitcher, pitchType: pitchType, controlValue: controlValue) +
-                pitchProbs.CrushProbability * CrushValue(TeamRole.Pitcher) +
-                pitchProbs.AdvanceProbability * AdvanceOneBaseValue(TeamRole.Pitcher);
+                pitchProbs.StrikeProbability * StrikeValue(TeamRole.Pitching) +
+                pitchProbs.FoulProbability * FoulValue(TeamRole.Pitching) +
+                pitchProbs.BallProbability * BallValue(TeamRole.Pitching) +
+                pitchProbs.ContactProbability * ContactValue(TeamRole.Pitching, pitchType: pitchType, controlValue: controlValue) +
+                pitchProbs.CrushProbability * CrushValue(TeamRole.Pitching) +
+                pitchProbs.AdvanceProbability * AdvanceOneBaseValue(TeamRole.Pitching);
 
             return new ThrowingScore(pitchType, controlValue, score, pitchProbs);
         }
@@ -661,7 +661,7 @@ namespace Handelabra.Bot9.AI
 
                 #region Generate pitch results score
 
-                float? pitchResultScore = GeneratePitchResultScore(TeamRole.Batter, pitchResult.Value, batterSpeed, pitcherFielding, incomingPitchType, incomingControlValue, swingValue);
+                float? pitchResultScore = GeneratePitchResultScore(TeamRole.Batting, pitchResult.Value, batterSpeed, pitcherFielding, incomingPitchType, incomingControlValue, swingValue);
                 if (pitchResultScore.HasValue)
                 {
                     score = pitchResultScore.Value;
@@ -825,7 +825,7 @@ namespace Handelabra.Bot9.AI
 
             #region Pitcher dice roll
 
-            if (activation.Team.TeamRole == TeamRole.Pitcher)
+            if (activation.Team.TeamRole == TeamRole.Pitching)
             {
                 score = GeneratePitcherRollDiceScore();
             }
@@ -834,7 +834,7 @@ namespace Handelabra.Bot9.AI
 
             #region Batter dice roll
 
-            else if (activation.Team.TeamRole == TeamRole.Batter)
+            else if (activation.Team.TeamRole == TeamRole.Batting)
             {
                 score = GenerateBatterRollDiceScore();
             }
@@ -851,7 +851,7 @@ namespace Handelabra.Bot9.AI
             // batter. This is floored at 0, so continuing is never scored as harmful here.
             if (IsBatting())
             {
-                if (IsInState(StateType.Invalid) && PitchDie.IsSet == false && ControlDie.IsSet == false)
+                if (IsInState(StateType.PitcherRolls) && PitchDie.IsSet == false && ControlDie.IsSet == false)
                 {
                     // Generate the pitcher roll dice score
                     var generatePitcherRollDiceScore = GeneratePitcherRollDiceScore();
@@ -860,7 +860,7 @@ namespace Handelabra.Bot9.AI
                     score = Math.Max(0, -generatePitcherRollDiceScore);
                 }
                 // If the batter has rolled all the dice
-                else if (IsInState(StateType.Batter_AfterSwingDie) && PitchDie.IsSet && ControlDie.IsSet && SwingDie.IsSet)
+                else if (IsInState(StateType.ModifySwingRoll) && PitchDie.IsSet && ControlDie.IsSet && SwingDie.IsSet)
                 {
                     PitchType pitchType = GameController.AskIfPitchTypeIsChanged((PitchDie.CurrentValue).Value);
                     int controlValue = ControlDie.CurrentValue.Value;
@@ -872,7 +872,7 @@ namespace Handelabra.Bot9.AI
                     // score, so no ability is spent for no gain.
                     score = battingScore.Score + TieBreaker;
                 }
-                else if (IsInState(StateType.Batter_Contact) && SwingDie.IsSet)
+                else if (IsInState(StateType.CrushRoll) && SwingDie.IsSet)
                 {
                     // Swing die after contact: 1-2 gives the contact value, 3-4 one base, 5 two
                     // bases, and anything else a home run.
@@ -880,24 +880,24 @@ namespace Handelabra.Bot9.AI
                     {
                         case 1:
                         case 2:
-                            score = ContactValue(TeamRole.Batter);
+                            score = ContactValue(TeamRole.Batting);
                             break;
                         case 3:
                         case 4:
-                            score = AdvanceOneBaseValue(TeamRole.Batter);
+                            score = AdvanceOneBaseValue(TeamRole.Batting);
                             break;
                         case 5:
-                            score = 2 * AdvanceOneBaseValue(TeamRole.Batter);
+                            score = 2 * AdvanceOneBaseValue(TeamRole.Batting);
                             break;
                         default:
-                            score = HomeRunValue(TeamRole.Batter);
+                            score = HomeRunValue(TeamRole.Batting);
                             break;
                     }
                 }
             }
             else if (IsPitching())
             {
-                if (IsInState(StateType.Pitcher_BeforeResult) && PitchDie.IsSet && ControlDie.IsSet)
+                if (IsInState(StateType.ModifyPitchRoll) && PitchDie.IsSet && ControlDie.IsSet)
                 {
                     PitchType pitchType = PitchDie.CurrentValue.Value;
                     int controlValue = ControlDie.CurrentValue.Value;
@@ -1323,12 +1323,12 @@ namespace Handelabra.Bot9.AI
 
                 if (GameController.IsPitcherFatigued(pitchTokensPair.Location))
                 {
-                    location = (location == Location.TopHalf ? Location.BottomHalf : Location.TopHalf);
+                    location = (location == Location.High ? Location.Low : Location.High);
                 }
 
                 if (GameController.IsPitcherFatigued(pitchTokensPair.Direction))
                 {
-                    direction = (direction == Direction.Left ? Direction.Right : Direction.Left);
+                    direction = (direction == Direction.Inside ? Direction.Away : Direction.Inside);
                 }
 
                 activation.GiveInfo(location, direction);
@@ -1559,7 +1559,7 @@ namespace Handelabra.Bot9.AI
                     battingScore.PitchResult = GameController.AskIfPitchResultIsChanged(battingScore.PitchResult.Value, pitchType, controlValue, naturalControlValue, swingValue, swingValue, ac => ac.CardController.IsBatter == false);
 
                     // Check for BetterOfTwoRolls both times and pick the best one
-                    List<AbilityOutcome> swingDieOutcomes = FindUsableSpecialAbilityAndTraitOutcomes(TeamRole.Batter, pitchType, controlValue, swingValue)
+                    List<AbilityOutcome> swingDieOutcomes = FindUsableSpecialAbilityAndTraitOutcomes(TeamRole.Batting, pitchType, controlValue, swingValue)
                         .ToList();
 
                     foreach (AbilityOutcome outcome in swingDieOutcomes)
@@ -1627,7 +1627,7 @@ namespace Handelabra.Bot9.AI
 
                         if (outcome.PitchResult.HasValue)
                         {
-                            float? possibleScore = GeneratePitchResultScore(TeamRole.Batter, outcome.PitchResult.Value);
+                            float? possibleScore = GeneratePitchResultScore(TeamRole.Batting, outcome.PitchResult.Value);
                             if (possibleScore.HasValue)
                             {
                                 if (possibleScore.Value > battingScore.Score || IsMandatoryOutcome(swingDieOutcomes, outcome))
@@ -1691,7 +1691,7 @@ namespace Handelabra.Bot9.AI
                     {
                         probabilities.FoulProbability += 1f / numberOfOutcomes;
                     }
-                    else if (pitchResult.Value == PitchResult.Advance)
+                    else if (pitchResult.Value == PitchResult.HitByPitch)
                     {
                         probabilities.AdvanceProbability += 1f / numberOfOutcomes;
                     }

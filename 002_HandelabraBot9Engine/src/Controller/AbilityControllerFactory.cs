@@ -101,7 +101,8 @@ namespace Handelabra.Bot9.Engine.Controller
                         }
                     }
                     else if (definition.AbilityClassType == AbilityClassType.AdjustControl
-                        || definition.AbilityClassType == AbilityClassType.AdjustSwing)
+                        || definition.AbilityClassType == AbilityClassType.AdjustSwing
+                        || definition.AbilityClassType == AbilityClassType.AdjustDie)
                     {
                         // Adjustment only works on a numerical die. Any other die type falls
                         // through to the warning.

@@ -595,14 +595,14 @@ namespace Handelabra.Bot9.Engine.Model
             Position[] wildPositionsPossible)
         {
             var utilityPlayers = chosenCards.Where(d => d.Position == wildPosition);
-            // When the wild players exactly fill the openings, each one is assigned to every
+            // When the wild players exactly fill the openings, each one is assigned to one
             // still-unclaimed position and the counter is reduced for each. Otherwise the counter
             // only drops by the number of wild players, and it can go below zero.
             if (utilityPlayers.Count() == wildPositionsOpen)
             {
                 foreach (var player in utilityPlayers)
                 {
-                    foreach(var position in wildPositionsPossible.Where(p => !chosenCards.Select(pl => pl.Position).Contains(p)))
+                    foreach(var position in wildPositionsPossible.Where(p => !chosenCards.Select(pl => pl.Position).Contains(p) && !dictionary.ContainsKey(p)).Take(1))
                     {
                         dictionary.Add(position, player.Identifier);
                         wildPositionsOpen--;
