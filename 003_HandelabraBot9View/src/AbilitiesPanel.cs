@@ -34,9 +34,9 @@ namespace Handelabra.Bot9.View
                 Clear();
                 // This order sets the order of boxes in the panel; support cards use only their
                 // held and played types.
-                var abilityTypes = new AbilityType[] { AbilityType.Offensive, AbilityType.Basic, AbilityType.Baserunning, AbilityType.Defensive, AbilityType.Trait };
+                var abilityTypes = new AbilityType[] { AbilityType.Red, AbilityType.White, AbilityType.Double, AbilityType.Special, AbilityType.Trait };
                 if (card.Card.CardType == CardType.Support) {
-                    abilityTypes = new AbilityType[] { AbilityType.SupportHeld, AbilityType.SupportPlayed };
+                    abilityTypes = new AbilityType[] { AbilityType.HomeInfluence, AbilityType.AwayInfluence };
                 }
 
 				foreach (var type in abilityTypes) {

@@ -64,14 +64,14 @@ namespace Handelabra.Bot9.View
             // defaults set above.
             switch (ability.AbilityType)
             {
-                case AbilityType.Both:
+                case AbilityType.Double:
                     // Both shows the {R} and {W} icons side by side, since GetAbilityTypeText has
                     // no case for Both and would give "?".
                     eyeText = "{R} <size=30>+</size> {W}";
                     break;
-                case AbilityType.Restricted:
+                case AbilityType.Red:
                     break;
-                case AbilityType.Response:
+                case AbilityType.Special:
                     if (ability.PlayerCard is PitcherCard)
                     {
                         PitcherCard pitcher = ability.PlayerCard as PitcherCard;
@@ -87,19 +87,19 @@ namespace Handelabra.Bot9.View
                     useTintImage = true;
                     LayoutElement.flexibleHeight = 1;
                     break;
-                case AbilityType.Requirement:
+                case AbilityType.Trait:
                     // The TRAIT prefix goes in front of the body text, before any title line is
                     // added.
                     abilityText = string.Format("<b><i><color=#{0}>TRAIT:</color></i></b> {1}", GameConstants.RedColorHex, abilityText);
                     break;
-                case AbilityType.Restriction:
+                case AbilityType.White:
                     break;
-                case AbilityType.Visitor:
+                case AbilityType.AwayInfluence:
                     increaseHeight = true;
                     useTintImage = true;
                     LayoutElement.flexibleHeight = 1;
                     break;
-                case AbilityType.Home:
+                case AbilityType.HomeInfluence:
                     increaseHeight = true;
                     LayoutElement.flexibleHeight = 1;
                     break;
@@ -117,7 +117,7 @@ namespace Handelabra.Bot9.View
             {
                 // Eye and tint are optional in the prefab, but AbilityLabel and LayoutElement must
                 // always be assigned.
-                EyeLabel.text = eyeText.ReplaceTemplates();
+                EyeLabel.text = TextHelper.ReplaceTemplates(eyeText);
             }
 
             if (TintImage != null)
@@ -127,7 +127,7 @@ namespace Handelabra.Bot9.View
 
             // ReplaceTemplates runs last, on the fully built text, so the icon tokens added above
             // are converted too.
-            AbilityLabel.text = abilityText.ReplaceTemplates();
+            AbilityLabel.text = TextHelper.ReplaceTemplates(abilityText);
 
             // Adjust this box's height.
             var preferredWidth = AbilityLabel.rectTransform.rect.width;
@@ -174,13 +174,13 @@ namespace Handelabra.Bot9.View
 
             switch (ability.Definition.AbilityClassType)
             {
-                case AbilityClassType.ControlVisitor:
+                case AbilityClassType.AdjustControl:
                     templateText = "+1/-1 Control";
                     break;
-                case AbilityClassType.SwingVisitor:
+                case AbilityClassType.AdjustSwing:
                     templateText = "+1/-1 Swing";
                     break;
-                case AbilityClassType.ExtraRunOrNextBatterChoosesPitchBlind:
+                case AbilityClassType.BlindPitchTokensChooseAny:
                     templateText = string.Format("{0}, {1} the Batter must choose their Pitch Tokens blindly in the next Stare Down.", numberText, choicesAndOrText);
                     break;
                 case AbilityClassType.ChooseAny:
@@ -188,38 +188,38 @@ namespace Handelabra.Bot9.View
                     // is not 1.
                     templateText = numberText.Replace("any", "Choose any");
                     break;
-                case AbilityClassType.IncreaseFieldingVisitor:
+                case AbilityClassType.FieldingChooseAny:
                     // The format arguments are out of order on purpose: the adjustment {1} comes
                     // before the joining word {0}.
                     templateText = string.Format("Fielding +{1} {0} {2}", choicesAndOrText, ability.Definition.Adjustment, numberText);
                     break;
-                case AbilityClassType.AnotherPitchIsFoul:
+                case AbilityClassType.FoulContactChooseAny:
                     templateText = string.Format("Contact is a Foul, {0} {1}", choicesAndOrText, numberText);
                     break;
-                case AbilityClassType.ChallengeTrump:
+                case AbilityClassType.GainAbilityVersusHandedness:
                     // AbilityToGain.Value throws if it is null, so ChallengeTrump definitions must
                     // set it.
                     templateText = string.Format("May always use {0} versus {1} handed batters.", GetAbilityTypeText(ability.Definition.AbilityToGain.Value), ability.Definition.IfHandedness);
                     break;
-                case AbilityClassType.ChooseRun:
+                case AbilityClassType.LeadOffChooseAny:
                     templateText = string.Format("Choose any {0}, or {1} if no one is on base ({2})", ability.Definition.Number, ability.Definition.IfNoOneOnBaseNumber, choicesText.ToRecursiveString(" "));
                     break;
-                case AbilityClassType.ControlVisitorOrExtraAbilityResponse:
+                case AbilityClassType.MvpChooseAny:
                     templateText = string.Format("{0} {1} {2}", "{MVP}", choicesAndOrText, numberText);
                     break;
-                case AbilityClassType.NoEjectionOnFlyOrContact:
+                case AbilityClassType.NoEjectionChooseAny:
                     templateText = string.Format("No Ejection, {0} {1}", choicesAndOrText, numberText);
                     break;
-                case AbilityClassType.NoFatigueGain:
+                case AbilityClassType.NoFatigueChooseAny:
                     templateText = string.Format("No fatigue, {0} {1}", choicesAndOrText, numberText);
                     break;
-                case AbilityClassType.RerollAnyOnePitcherDie:
+                case AbilityClassType.RerollPitch:
                     templateText = "Reroll any 1 Pitcher's Die";
                     break;
                 case AbilityClassType.RerollSwing:
                     templateText = "Reroll Swing";
                     break;
-                case AbilityClassType.SwingAdjustmentVisitorOrHomeOnBaseCondition:
+                case AbilityClassType.UncrushableChooseAny:
                     templateText = string.Format("Uncrushable {0} {1}", choicesAndOrText, numberText);
                     break;
                 default:
@@ -239,19 +239,19 @@ namespace Handelabra.Bot9.View
 
             switch (type)
             {
-                case AbilityType.Restricted:
+                case AbilityType.Red:
                     label = "{R}";
                     break;
-                case AbilityType.Restriction:
+                case AbilityType.White:
                     label = "{W}";
                     break;
-                case AbilityType.Response:
+                case AbilityType.Special:
                     label = "{MVP}";
                     break;
-                case AbilityType.Visitor:
+                case AbilityType.AwayInfluence:
                     label = "VISITOR";
                     break;
-                case AbilityType.Home:
+                case AbilityType.HomeInfluence:
                     label = "HOME";
                     break;
             }

@@ -20,7 +20,7 @@ namespace Handelabra.Bot9.View
 
         public void Configure(string text, Action callback)
         {
-            Label.text = text.ReplaceTemplates();
+            Label.text = TextHelper.ReplaceTemplates(text);
             // Listeners add up, so calling Configure twice makes one click run both callbacks.
             Button.onClick.AddListener(callback.Invoke);
         }

@@ -67,7 +67,7 @@ namespace Handelabra.Bot9.View
             panel.ConfigureWithCard(cc.PlayerCard, () =>
             {
                 FullCardPanel.gameObject.SetActive(true);
-                FullCardPanel.ShowCard(cc);
+                FullCardPanel.ShowCard(cc, false);
             });
         }
     }

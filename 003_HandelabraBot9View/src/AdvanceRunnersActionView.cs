@@ -43,34 +43,34 @@ namespace Handelabra.Bot9.View
             // nothing. Unlisted values fall to the default text.
             switch (ara.AdvanceRunnersReason)
             {
-                case AdvanceRunnersReason.IndividualEffect:
+                case AdvanceRunnersReason.Double:
                     reason = "It's a double!";
                     sound = "Contact - Safe Ending";
                     break;
-                case AdvanceRunnersReason.BatterWalked:
+                case AdvanceRunnersReason.FourBalls:
                     reason = "The batter walks.";
                     sound = "Contact - Safe Ending";
                     break;
-                case AdvanceRunnersReason.Other:
+                case AdvanceRunnersReason.UnopposedRunRoll:
                     break;
-                case AdvanceRunnersReason.BatterHit:
+                case AdvanceRunnersReason.HitByPitch:
                     // This reason has text but no sound.
                     reason = "Hit by pitch!";
                     break;
-                case AdvanceRunnersReason.HomeRunScored:
+                case AdvanceRunnersReason.HomeRun:
                     reason = "Home Run!";
                     sound = "Contact - Safe Ending";
                     break;
-                case AdvanceRunnersReason.AllRunnersAdvanced:
-                case AdvanceRunnersReason.Effect:
+                case AdvanceRunnersReason.Single:
+                case AdvanceRunnersReason.AutomaticSingle:
                     reason = "It's a single!";
                     sound = "Contact - Safe Ending";
                     break;
-                case AdvanceRunnersReason.SomeRunnersAdvanced:
+                case AdvanceRunnersReason.RunnersOnly:
                     break;
-                case AdvanceRunnersReason.LessThanASingle:
+                case AdvanceRunnersReason.RunnerOutBatterAdvance:
                     break;
-                case AdvanceRunnersReason.AutomaticBaseAdvance:
+                case AdvanceRunnersReason.HitAndRun:
                     break;
                 default:
                     reason = "Not sure why!";

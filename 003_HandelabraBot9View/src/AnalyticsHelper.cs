@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Analytics;
 using UnityEngine.Analytics.Experimental;
 using UnityEngine.SceneManagement;
-using Utils;
 
 namespace Handelabra.Bot9.View
 {
@@ -119,12 +118,12 @@ namespace Handelabra.Bot9.View
          // Inverted: true means the game is not the basepath variant.
          parameters["UseRealTimeContact"] = !game.IsBasepathVariant;
 
-         // Multiplayer keys are added only while in a room. Rank keys are added only in Battle
+         // Multiplayer keys are added only while in a room. Rank keys are added only in Ranked
          // mode, and OpponentRank only when an opponent is present.
          if (MultiplayerManager.IsInRoom)
          {
             parameters["MultiplayerMode"] = MultiplayerManager.Mode.ToString();
-            if (MultiplayerManager.Mode == MultiplayerMode.Battle)
+            if (MultiplayerManager.Mode == MultiplayerManager.MultiplayerMode.Ranked)
             {
                parameters["LocalRank"] = RankingHelper.CurrentScore;
                var opponentPlayer = MultiplayerManager.OpponentPlayer;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 
-using Handelabra.Bot9.Engine.Board;
 using Handelabra.Bot9.Engine.Model;
 
 namespace Handelabra.Bot9.View
@@ -138,7 +137,7 @@ namespace Handelabra.Bot9.View
 		/// The state name is built from its parts; a location value and start=true give
 		/// "BatterRightSwing" + location + "Start". That state must exist in the controller.
 		/// </summary>
-		public IEnumerator PlaySwingAnimation(Location location, bool start)
+		public IEnumerator PlaySwingAnimation(Location location, bool start = true)
 		{
 			string name = string.Format("BatterRightSwing{0}{1}", location.ToString(),
 				start ? "Start" : "End");

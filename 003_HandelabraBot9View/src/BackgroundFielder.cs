@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.AI;
 
-using Handelabra.Bot9.Engine.Board;
 using Handelabra.Bot9.Engine.Model;
 using DG.Tweening;
 

@@ -48,18 +48,18 @@ namespace Handelabra.Bot9.View
             Debug.Log($"At bat result: {stats.AtBatResult}");
             switch (stats.AtBatResult)
             {
-                case AtBatResult.Out:
-                    if (stats.OutReason == OutReason.Groundout)
+                case AtBatResult.FieldingOut:
+                    if (stats.OutReason == OutReason.FieldingOut)
                     {
                         centerLabel = "G";
                     }
-                    else if (stats.OutReason == OutReason.Flyout)
+                    else if (stats.OutReason == OutReason.HomeRunCaught)
                     {
                         centerLabel = "F";
                     }
                     isOut = true;
                     break;
-                case AtBatResult.Strikeout:
+                case AtBatResult.StrikeOut:
                     centerLabel = "K";
                     isOut = true;
                     break;

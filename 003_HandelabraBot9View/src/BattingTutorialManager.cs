@@ -46,8 +46,8 @@ namespace Handelabra.Bot9.View
                     RollDiceAction rollDiceAction = action as RollDiceAction;
 
                     // Contact?
-                    if (rollDiceAction.RollDiceReason == RollDiceReason.Contact
-                        || rollDiceAction.RollDiceReason == RollDiceReason.GreaseContact)
+                    if (rollDiceAction.RollDiceReason == RollDiceReason.SwingRoll
+                        || rollDiceAction.RollDiceReason == RollDiceReason.RerollSwing)
                     {
                         // Contact!
                         if (IsGoalActive(TutorialDataModel.Goal.MakeContact)
@@ -60,10 +60,10 @@ namespace Handelabra.Bot9.View
                         }
                         // Foul?
                         else if ((IsGoalActive(TutorialDataModel.Goal.GetFoul)
-                            && game.PitchDie.CurrentValue == PitchType.S)
+                            && game.PitchDie.CurrentValue == PitchType.Strike)
                             // Corner contact?
                             || (IsGoalActive(TutorialDataModel.Goal.MakeContactWithCorner)
-                            && game.PitchDie.CurrentValue == PitchType.C))
+                            && game.PitchDie.CurrentValue == PitchType.Corner))
                         {
                             // Random.value > 0.25 holds about 75% of the time, so roughly one roll
                             // in four is left to chance.
@@ -79,7 +79,7 @@ namespace Handelabra.Bot9.View
                         {
                             // Forcing a 6 applies only against an S pitch and only about 75% of
                             // the time.
-                            if (game.PitchDie.CurrentValue == PitchType.S
+                            if (game.PitchDie.CurrentValue == PitchType.Strike
                                 && Random.value > 0.25f)
                             {
                                 game.SwingDie.FixNextDieRollResult(6);
@@ -87,7 +87,7 @@ namespace Handelabra.Bot9.View
                         }
                     }
                     // Swing?
-                    else if (rollDiceAction.RollDiceReason == RollDiceReason.Swing)
+                    else if (rollDiceAction.RollDiceReason == RollDiceReason.CrushRoll)
                     {
                         // Swing rolls are always fixed to 1 to 5, never 6, whatever goal is
                         // active.
@@ -95,7 +95,7 @@ namespace Handelabra.Bot9.View
                         game.SwingDie.FixNextDieRollResult(newValue);
                     }
                     // Pitch?
-                    else if (rollDiceAction.RollDiceReason == RollDiceReason.Pitch)
+                    else if (rollDiceAction.RollDiceReason == RollDiceReason.PitchRoll)
                     {
                         // Contact?
                         if (IsGoalActive(TutorialDataModel.Goal.MakeContactWithCorner))
@@ -104,7 +104,7 @@ namespace Handelabra.Bot9.View
                             // here and the contact roll is steered afterwards.
                             if (Random.value > 0.25f)
                             {
-                                game.PitchDie.FixNextDieRollResult(PitchType.C);
+                                game.PitchDie.FixNextDieRollResult(PitchType.Corner);
                             }
                         }
                         // Foul?
@@ -115,7 +115,7 @@ namespace Handelabra.Bot9.View
                             {
                                 // Both crushing and fouling need an S pitch, which the contact
                                 // branch then checks.
-                                game.PitchDie.FixNextDieRollResult(PitchType.S);
+                                game.PitchDie.FixNextDieRollResult(PitchType.Strike);
                             }
                         }
                         // Ball?
@@ -125,7 +125,7 @@ namespace Handelabra.Bot9.View
                         {
                             if (Random.value > 0.25f)
                             {
-                                game.PitchDie.FixNextDieRollResult(PitchType.B);
+                                game.PitchDie.FixNextDieRollResult(PitchType.Ball);
                                 // The integer range 4 to 7 excludes 7, so the control die is fixed
                                 // to 4, 5 or 6 together with the B pitch.
                                 game.ControlDie.FixNextDieRollResult(Random.Range(4, 7));
@@ -205,13 +205,13 @@ namespace Handelabra.Bot9.View
 
                 // Ball in play
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.CrushPitch)
-                    && throwPitchAction.PitchResult == PitchResult.BIP)
+                    && throwPitchAction.PitchResult == PitchResult.Crush)
                 {
                     AccomplishGoal(TutorialDataModel.Goal.CrushPitch);
                 }
 
                 // Ball abilities
-                var usedAbilities = game.Journal.FindUseAbilityEntriesThisPitch(a => a.Ability.AbilityType != AbilityType.Passive && a.Ability.PlayerCard == game.ActiveBatter);
+                var usedAbilities = game.Journal.FindUseAbilityEntriesThisPitch(a => a.Ability.AbilityType != AbilityType.Trait && a.Ability.PlayerCard == game.ActiveBatter);
 
                 // Contact w/ abilities
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.MakeContactWithAbilities)
@@ -234,7 +234,7 @@ namespace Handelabra.Bot9.View
                 // Corner contact
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.MakeContactWithCorner)
                     && throwPitchAction.PitchResult == PitchResult.Contact
-                    && throwPitchAction.PitchType == PitchType.C)
+                    && throwPitchAction.PitchType == PitchType.Corner)
                 {
                     AccomplishGoal(TutorialDataModel.Goal.MakeContactWithCorner);
                 }
@@ -250,7 +250,7 @@ namespace Handelabra.Bot9.View
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.UseMVPAbility))
                 {
                     // Used an ability on the batter
-                    if (usedAbilities.Any(a => a.Ability.AbilityType == AbilityType.MVP))
+                    if (usedAbilities.Any(a => a.Ability.AbilityType == AbilityType.Special))
                     {
                         AccomplishGoal(TutorialDataModel.Goal.UseMVPAbility);
                     }

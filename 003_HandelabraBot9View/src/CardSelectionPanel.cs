@@ -66,7 +66,7 @@ namespace Handelabra.Bot9.View
             Debug.Log("ShowCards: " + cards.Count() + " allow hiding: " + allowHiding);
             _allowHiding = allowHiding;
             HideButton.gameObject.SetActive(allowHiding);
-            if (cardType == CardType.SupportCharacter)
+            if (cardType == CardType.Support)
             {
                 // Support cards use the stored size with width and height swapped. Other types
                 // restore the stored size, so the swap does not carry over to the next call.

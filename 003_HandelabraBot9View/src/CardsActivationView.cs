@@ -23,11 +23,11 @@ namespace Handelabra.Bot9.View
 				// Card types other than player or pitcher leave allowedCardIds null, so nothing is
 				// shown and the activation does not proceed from here.
 				switch (cardsActivation.CardType) {
-				case CardType.PlayerCard:
+				case CardType.Batter:
 					allowedCardIds = GameConstants.AvailableBatters;
 					title = "Use Pinch Hitter";
 					break;
-				case CardType.PitcherCard:
+				case CardType.Pitcher:
 					allowedCardIds = GameConstants.AvailablePitchers;
 					title = "Select Pitcher";
 					break;
@@ -38,7 +38,7 @@ namespace Handelabra.Bot9.View
 					Debug.Log("Allowed cards: " + allowedCardIds.ToRecursiveString(", "));
 					// Builds a throwaway local game only to get card controllers for the allowed
 					// identifiers; it is never played.
-					Game game = new Game(cardsActivation.CardType == CardType.PitcherCard ? allowedCardIds : null, cardsActivation.CardType == CardType.PlayerCard ? allowedCardIds : null, null, PlayerType.Local, PlayerType.Local, false, null);
+					Game game = new Game(cardsActivation.CardType == CardType.Pitcher ? allowedCardIds : null, cardsActivation.CardType == CardType.Batter ? allowedCardIds : null, null, PlayerType.Local, PlayerType.Local, false, null);
 					GameController gameController = new GameController(game);
 					IEnumerable<CardController> cards = gameController.CardControllers.Where(c => c.Card.CardType == cardsActivation.CardType);
 					CardSelectionPanel.gameObject.SetActive(true);

@@ -5,7 +5,6 @@ using UnityEngine;
 namespace Handelabra.Bot9.View
 {
     using Engine.Model;
-    using UI;
 
     /// <summary>
     /// Shows a new pitcher; an ejection gets a banner first.
@@ -39,7 +38,7 @@ namespace Handelabra.Bot9.View
                 };
 
             // For ejections the panel changes wait until the banner is closed.
-            if (cpa.ChangePitcherReason == ChangePitcherReason.Ejected)
+            if (cpa.ChangePitcherReason == ChangePitcherReason.PitcherEjected)
             {
                 var message = string.Format("{0} was ejected from the game!", cpa.PreviousPitcher.Card.Title);
 

@@ -57,7 +57,7 @@ namespace Handelabra.Bot9.View
                 // take this panel's CardType.
                 if (location == SupportLocation)
                 {
-                    item.Configure(CardType.SupportCharacter);
+                    item.Configure(CardType.Support);
                 }
                 else
                 {
@@ -127,7 +127,7 @@ namespace Handelabra.Bot9.View
             }
             foreach (var item in _items)
             {
-                if (item.CardType == CardType.SupportCharacter)
+                if (item.CardType == CardType.Support)
                 {
                     item.gameObject.SetActive(allowSupport);
                 }
@@ -189,7 +189,7 @@ namespace Handelabra.Bot9.View
         {
             var type = item.CardType;
             IEnumerable<CardController> cardsInLibrary;
-            if (type == CardType.SupportCharacter)
+            if (type == CardType.Support)
             {
                 cardsInLibrary = this.DummySupportCardControllers;
             }
@@ -215,7 +215,7 @@ namespace Handelabra.Bot9.View
                 cardListFromPrefs = data.HomeTeamSetup.BatterIdentifiers;
                 unfilteredCardIdentifiers = Game.GenerateListOfSelectableBatters(possibleIdentifiers, cardListFromPrefs);
             }
-            else if (type == CardType.SupportCharacter)
+            else if (type == CardType.Support)
             {
                 List<string> cardList = new List<string>();
                 string current = data.GetTeamSetup(TeamType).SupportIdentifier;
@@ -259,7 +259,7 @@ namespace Handelabra.Bot9.View
                 else
                 {
                     backToGoMode = true;
-                    chooseButtonText = item.CardType == CardType.SupportCharacter ? "Replace Support" : "Replace Player";
+                    chooseButtonText = item.CardType == CardType.Support ? "Replace Support" : "Replace Player";
                     callback = () =>
                     {
                         CardSelectionPanel.FullCardPanel.gameObject.SetActive(false);
@@ -277,7 +277,7 @@ namespace Handelabra.Bot9.View
             if (backToGoMode)
             {
                 CardController cardController;
-                if (item.CardType == CardType.SupportCharacter)
+                if (item.CardType == CardType.Support)
                 {
                     // If the identifier is not found in the library, nothing opens.
                     cardController = DummySupportCardControllers.Where(c => c.Card.Identifier == item.CardIdentifier).FirstOrDefault();
@@ -353,7 +353,7 @@ namespace Handelabra.Bot9.View
                 case CardType.Pitcher:
                     data.AwayTeamSetup.PitcherIdentifiers = cardPrefs;
                     break;
-                case CardType.SupportCharacter:
+                case CardType.Support:
                     if (TeamType == TeamType.Away)
                     {
                         data.AwayTeamSetup.SupportIdentifier = null;

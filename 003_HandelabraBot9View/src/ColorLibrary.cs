@@ -19,7 +19,7 @@ namespace Handelabra.Bot9.View
     /// </summary>
     [EditableEntry(typeof(EditableOrderedDictionary_string_Color))]
     [Serializable]
-    public sealed class OrderedDictionary_string_Color : OrderedDictionary<string, Color>
+    public sealed class OrderedDictionary_string_Color : Rotorz.Extras.Collections.OrderedDictionary<string, Color>
     { }
 
     public sealed class EditableOrderedDictionary_string_Color : EditableEntry<OrderedDictionary_string_Color>

@@ -36,7 +36,7 @@ namespace Handelabra.Bot9.View
 			string label = null;
 			GameController gameController = activation.GameController;
 			switch (gameController.StateManager.CurrentStateController.StateType) {
-			case StateType.AttemptToHit:
+			case StateType.ModifySwingRoll:
 				PitchResult? pitchResult = gameController.DeterminePitchResult();
 				if (pitchResult != null) {
 					switch (pitchResult.Value) {
@@ -52,7 +52,7 @@ namespace Handelabra.Bot9.View
 							label += " 3";
 						}
 						break;
-					case PitchResult.Connect:
+					case PitchResult.Contact:
 						label = "Contact!";
 						break;
 					case PitchResult.Foul:
@@ -67,10 +67,10 @@ namespace Handelabra.Bot9.View
 					}
 				}
 				break;
-			case StateType.PostHitTest:
+			case StateType.ConsiderRunningAgain:
 				label = "Stay on Base";
 				break;
-			case StateType.Connect:
+			case StateType.UnopposedRunRoll:
 				label = "Stay at First";
 				break;
 			}

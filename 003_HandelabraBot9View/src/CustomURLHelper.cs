@@ -2,7 +2,6 @@ using CSharpVitamins;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Utils;
 
 namespace Handelabra.Bot9.View
 {

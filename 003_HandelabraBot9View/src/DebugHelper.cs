@@ -80,13 +80,13 @@ namespace Handelabra.Bot9.View
         {
             get
             {
-                PlayerType type = PlayerType.Human;
+                PlayerType type = PlayerType.Local;
 				// In a networked room the developer-setup team decides who is human: if that team
 				// is Away, Home is driven by the computer, and the local settings are ignored.
 				TeamType? team = MultiplayerManager.IsInRoom ? MultiplayerManager.Instance.DeveloperSetupTeamType : null;
 				if (team.HasValue && team.Value == TeamType.Away)
 				{
-					type = PlayerType.Computer;
+					type = PlayerType.Remote;
 				}
 				else if (_setting != null)
                 {
@@ -110,13 +110,13 @@ namespace Handelabra.Bot9.View
         {
             get
             {
-                PlayerType type = PlayerType.Human;
+                PlayerType type = PlayerType.Local;
 				// Mirror of HomePlayerType: if the developer-setup team is Home, the Away side
 				// becomes the computer.
 				TeamType? team = MultiplayerManager.IsInRoom ? MultiplayerManager.Instance.DeveloperSetupTeamType : null;
 				if (team.HasValue && team.Value == TeamType.Home)
 				{
-					type = PlayerType.Computer;
+					type = PlayerType.Remote;
 				}
 				else if (_setting != null)
                 {
@@ -277,19 +277,19 @@ namespace Handelabra.Bot9.View
         {
             // Only the die type being rolled is fixed, so only that die's sequence advances. Other
             // die types are left alone.
-            if (die.DieType == DieType.ControlDie)
+            if (die.DieType == DieType.Control)
             {
                 int controlDie = Instance.FixedControlDie;
                 Debug.LogFormat("DEBUG: Fixing control die to {0}", controlDie);
                 game.ControlDie.FixNextDieRollResult(controlDie);
             }
-            else if (die.DieType == DieType.PitchDie)
+            else if (die.DieType == DieType.Pitch)
             {
                 PitchType pitchDie = Instance.FixedPitchDie;
                 Debug.LogFormat("DEBUG: Fixing pitch die to {0}", pitchDie);
                 game.PitchDie.FixNextDieRollResult(pitchDie);
             }
-            else if (die.DieType == DieType.SwingDie)
+            else if (die.DieType == DieType.Swing)
             {
                 int swingDie = Instance.FixedSwingDie;
                 Debug.LogFormat("DEBUG: Fixing swing die to {0}", swingDie);

@@ -742,12 +742,12 @@ namespace Handelabra.Bot9.View
             // the order SimulatePitcher added them.
             if (_results.Length == 1)
             {
-                AddDie(DieType.Batter, false);
+                AddDie(DieType.Swing, false);
             }
             else
             {
-                AddDie(DieType.Pitcher, false);
-                AddDie(DieType.PitchType, false);
+                AddDie(DieType.Control, false);
+                AddDie(DieType.Pitch, false);
             }
 
             // Dice are replayed in ActiveDice order, which must match the order of the record
@@ -812,7 +812,7 @@ namespace Handelabra.Bot9.View
             for (int i = 0; i < NumberOfSimulations; i++)
             {
                 CleanupAllDice();
-                AddDie(DieType.Batter, false);
+                AddDie(DieType.Swing, false);
                 _waitingForResults = 1;
                 RollRandom();
 
@@ -847,8 +847,8 @@ namespace Handelabra.Bot9.View
             for (int i = 0; i < NumberOfSimulations; i++)
             {
                 CleanupAllDice();
-                AddDie(DieType.Pitcher, false);
-                AddDie(DieType.PitchType, false);
+                AddDie(DieType.Control, false);
+                AddDie(DieType.Pitch, false);
                 _waitingForResults = 2;
                 RollRandom();
 
@@ -979,13 +979,13 @@ namespace Handelabra.Bot9.View
                 if (GUI.Button(new Rect(10f, y, 100, 100), "Batter"))
                 {
                     CleanupAllDice();
-                    AddDie(DieType.Batter, false);
+                    AddDie(DieType.Swing, false);
                 }
                 if (GUI.Button(new Rect(120f, y, 100, 100), "Pitcher"))
                 {
                     CleanupAllDice();
-                    AddDie(DieType.Pitcher, false);
-                    AddDie(DieType.PitchType, false);
+                    AddDie(DieType.Control, false);
+                    AddDie(DieType.Pitch, false);
                 }
                 if (GUI.Button(new Rect(230f, y, 100, 100), "Roll"))
                 {

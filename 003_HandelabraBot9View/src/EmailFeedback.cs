@@ -9,7 +9,7 @@ namespace Handelabra.Bot9.View
             string to = "support@gamestudio.example";
             string subject = "Bottom of the 9th Feedback";
             string body = System.Environment.NewLine + System.Environment.NewLine + "-------------------------" + System.Environment.NewLine;
-            body += Bot9.GameConstants.SystemInformationText;
+            body += GameConstants.SystemInformationText;
 
             // Always takes the Android intent path. AndroidJavaClass only works on an Android
             // device, not in the editor or on other platforms.

@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Handelabra.Bot9.Engine.Controller;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Engine.Data;
 using System.Linq;
 
 namespace Handelabra.Bot9.View
@@ -42,13 +41,13 @@ namespace Handelabra.Bot9.View
                 string[] batters = new string[] { "HurricanePatriss", "KidoHiro" };
 
                 Dictionary<TeamType, string> controllingPlayers = new Dictionary<TeamType, string>() {
-                    { TeamType.Visitors, "DiceDixon" },
+                    { TeamType.Away, "DiceDixon" },
                     { TeamType.Home, "DocMullins" },
                 };
 
-                Game game = new Game(batters, teams, controllingPlayers, PlayerType.AIEasy, PlayerType.Human);
+                Game game = new Game(batters, teams, controllingPlayers, PlayerType.SimpleAI, PlayerType.Local);
                 gameController = new GameController(game);
-                result = EndingResult.GameOverTeam1;
+                result = EndingResult.HomeWins;
                 gameController.GameOver(result);
             }
             else
@@ -59,8 +58,8 @@ namespace Handelabra.Bot9.View
             
             ScoreSheetPanel.ConfigureWithGameController(gameController);
             
-            // GameOverTeam2 is shown as the visiting team and any other result as the home team.
-            string endingResultString = (result == EndingResult.GameOverTeam2 ? "Visiting Team" : "Home Team");
+            // AwayWins is shown as the visiting team and any other result as the home team.
+            string endingResultString = (result == EndingResult.AwayWins ? "Visiting Team" : "Home Team");
             EndingResultLabel.text = endingResultString;
             
             MusicHelper.EnsureMusicIsPlaying("EndGame");
@@ -84,7 +83,7 @@ namespace Handelabra.Bot9.View
             {
                 // The result is mapped the other way round here, so the label names the side the
                 // local player was on, not the winner.
-                string oppEndingResultString = (result == EndingResult.GameOverTeam1 ? "Visiting Team" : "Home Team");
+                string oppEndingResultString = (result == EndingResult.HomeWins ? "Visiting Team" : "Home Team");
                 _sharingText = string.Format("I lost as the {0} in the Bottom of the 9th... #bot9game", oppEndingResultString);
             }
             else
@@ -127,7 +126,7 @@ namespace Handelabra.Bot9.View
                 // Each indicator is placed on the side the player belongs to; a null team falls
                 // into the else branch, which treats the opponent as the home side.
                 TeamType? oppTeam = oppPlayer.GetTeamType();
-                if(oppTeam == TeamType.Visitors)
+                if(oppTeam == TeamType.Away)
                 {
                     PlayAgainAwayImage.gameObject.SetActive(opp);
                     PlayAgainHomeImage.gameObject.SetActive(local);

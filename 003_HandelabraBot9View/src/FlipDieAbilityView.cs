@@ -53,7 +53,7 @@ namespace Handelabra.Bot9.View
                         case PitchType.Ball:
                             resultString = "B";
                             break;
-                        case PitchType.Critical:
+                        case PitchType.Corner:
                             resultString = "C";
                             break;
                         case PitchType.Strike:

@@ -53,7 +53,7 @@ namespace Handelabra.Bot9.View
         /// </summary>
         public void ShowCard(CardController card, bool showFront, string chooseButtonText = null, Action selectionCallback = null)
         {
-            var cardViewType = showFront ? CardViewFactory.CardViewType.Front : CardViewFactory.CardViewType.Back;
+            var cardViewType = showFront ? CardViewFactory.CardViewType.FullCardFront : CardViewFactory.CardViewType.FullCardBack;
 
             // Any earlier card view is not removed here, so callers should call RemoveCard first
             // or the old one stays under CardParent.

@@ -391,7 +391,7 @@ namespace Handelabra.Bot9.View
             Game game = stateController.GameController.Game;
             switch (stateController.StateType)
             {
-                case StateType.Start:
+                case StateType.PrepareToBat:
                     StartCoroutine(MovePitcherToStartingPositionAnimated(ActivePitcher, game.ActivePitcher.ActiveHandedness));
                     StartCoroutine(MoveBatterToStartingPositionAnimated(game.ActiveBatter));
                     // Runners are moved instantly so the shown bases match the game state before
@@ -400,31 +400,31 @@ namespace Handelabra.Bot9.View
                     ActiveBatter.ShowBat(true);
                     ActivePitcher.ShowBall(true);
                     break;
-                case StateType.ActivateInDugout:
+                case StateType.ChoosePitchTokens:
                     SwitchToCamera(CameraBehindPitcher);
                     break;
-                case StateType.PitchStart:
+                case StateType.PitcherRolls:
                     StartCoroutine(AnimateToPitcherView(game.ActivePitcher, game.ActiveBatter));
                     yield return new WaitForSeconds(1.0f);
                     yield return StartCoroutine(ActivePitcher.PlayThrowAnimation());
                     break;
-                case StateType.ActivateAfterThePitcher:
+                case StateType.ModifyPitchRoll:
                     SwitchToCamera(CameraPitcherCloseUp);
                     break;
-                case StateType.ActivateAfterThePitch:
+                case StateType.UpdateFatigue:
                     EffectsHelper.PlayEffect("pitch_throw");
                     StartCoroutine(SendBallToPlate(game));
                     yield return StartCoroutine(ActivePitcher.PlayRecoveryAnimation());
                     break;
-                case StateType.ActivateAfterSeeingThePitch:
+                case StateType.BatterRolls:
                     if (ActiveBall == null)
                     {
-                        // in case somehow the batter did something > ActivateAfterThePitch (ex: Stinx using a dice power during UI blocking)
+                        // in case somehow the batter did something > UpdateFatigue (ex: Stinx using a dice power during UI blocking)
                         StartCoroutine(SendBallToPlate(game));
                     }
                     StartCoroutine(AnimateToBatterView(game.ActivePitcher, game.ActiveBatter));
                     break;
-                case StateType.ActivateBeforeSwingX:
+                case StateType.ModifySwingRoll:
                     if (ActiveBall == null)
                     {
                         SwitchToCamera(CameraBehindBatter);
@@ -432,11 +432,11 @@ namespace Handelabra.Bot9.View
                         StartCoroutine(AnimateToBatterView(game.ActivePitcher, game.ActiveBatter));
                     }
                     break;
-                case StateType.ActivateBeforeSwingS:
+                case StateType.ThrowPitch:
                     // no animation
                     break;
-                case StateType.ActivateBeforeSwingL:
-                case StateType.ActivateBeforeSwingM:
+                case StateType.CrushRoll:
+                case StateType.RerollCrushRoll:
                     // inside pitch and outside pitch
                     if (ActiveBall == null)
                     {
@@ -448,7 +448,7 @@ namespace Handelabra.Bot9.View
                         yield return StartCoroutine(ActiveBatter.PlaySwingAnimation(pitcherTokens.Location.Value));
                     }
                     break;
-                case StateType.ActivateBeforeSwingH:
+                case StateType.EvaluateCrushRoll:
                     EffectsHelper.PlayEffect("crowd_crush");
                     if (ActiveBall == null)
                     {
@@ -461,13 +461,13 @@ namespace Handelabra.Bot9.View
                         yield return new WaitForSeconds(0.4f);
                     }
                     // A swing roll of 6 on a crush starts the home-run flight; the catch decision
-                    // arrives later in DefenseDecisionBeforeContact.
+                    // arrives later in HomeRunCheck.
                     if (game.SwingDie.CurrentValue == 6)
                     {
                         StartCoroutine(MakeBallDoHomeRun());
                     }
                     break;
-                case StateType.DefenseDecisionBeforeContact:
+                case StateType.HomeRunCheck:
                     // Only a control roll of 6 lets the fielder catch the home run; clearing
                     // _waitingForHomeRunRoll ends the slowdown loop in MakeBallDoHomeRun.
                     if (game.ControlDie.CurrentValue != null && game.ControlDie.CurrentValue.Value == 6)
@@ -483,7 +483,7 @@ namespace Handelabra.Bot9.View
                     StartCoroutine(FielderOutfieldRight.PlayJumpAnimation());
                     yield return new WaitForSeconds(1.0f);
                     break;
-                case StateType.RunRollsStartRollResult:
+                case StateType.UnopposedRunRoll:
                     {
                         // The flag stops a repeated state from starting the run-rolls view twice;
                         // EvaluateRunRolls, PitcherRelief or the winning-team action clears it.
@@ -496,7 +496,7 @@ namespace Handelabra.Bot9.View
                         }
                     }
                     break;
-                case StateType.RunRollsBattersBaseResult:
+                case StateType.RunRolls:
                     {
                         if (!_waitingForRunRolls)
                         {
@@ -547,7 +547,7 @@ namespace Handelabra.Bot9.View
                     }
                     BatOnGround.SetActive(false);
                     break;
-                case StateType.FindBatterFromLineup:
+                case StateType.BatterSwitch:
                     // Make the new batter
                     if (ActiveBatter == null)
                     {
@@ -615,7 +615,7 @@ namespace Handelabra.Bot9.View
             // hit-by-pitch.
             if( !hitByPitch && game.ActivePitcher.Identifier == "LesleyLou" )
             {
-                if( game.PitchDie.CurrentValue == PitchType.Balk )
+                if( game.PitchDie.CurrentValue == PitchType.Ball )
                 {
                     if( game.ControlDie.NaturalValue == 1 )
                     {
@@ -641,10 +641,10 @@ namespace Handelabra.Bot9.View
                 float percent = game.ControlDie.CurrentValue.Value / 6.0f;
                 switch (game.PitchDie.CurrentValue.Value)
                 {
-                    case PitchType.Balk:
+                    case PitchType.Ball:
                         targetOffset = StrikeZoneSize + (OutsideZoneSize * percent);
                         break;
-                    case PitchType.Pitch:
+                    case PitchType.Corner:
                         targetOffset = StrikeZoneSize;
                         break;
                     case PitchType.Strike:
@@ -653,7 +653,7 @@ namespace Handelabra.Bot9.View
                 }
             }
 
-            Vector3 upDown = game.PitchingTeam.PitchTokens.Location.Value == Location.Top ? Vector3.up : Vector3.down;
+            Vector3 upDown = game.PitchingTeam.PitchTokens.Location.Value == Location.High ? Vector3.up : Vector3.down;
             pitchTarget += upDown * targetOffset.y;
 
             // A missing direction token counts as Inside; a hit-by-pitch is always drawn inside.
@@ -662,7 +662,7 @@ namespace Handelabra.Bot9.View
             {
                 direction = Direction.Inside;
             }
-            Vector3 rightLeft = direction == Direction.Outside ? Vector3.right : Vector3.left;
+            Vector3 rightLeft = direction == Direction.Away ? Vector3.right : Vector3.left;
             pitchTarget += rightLeft * targetOffset.x * handMultiplier;
             return pitchTarget;
         }
@@ -691,12 +691,12 @@ namespace Handelabra.Bot9.View
 
         public override IEnumerator AnimateActivationProceeded(Activation activation)
         {
-            if (activation.GameController.Game.State.StateType == StateType.PendingGoodJump && activation is ContinueActivation)
+            if (activation.GameController.Game.State.StateType == StateType.ConsiderRunningAgain && activation is ContinueActivation)
             {
                 Debug.Log("BG AnimateActivationProceeded: Didn't use Good Jump");
                 _waitingForGoodJumpDecision = false;
             }
-            if (activation.GameController.Game.State.StateType == StateType.PitcherPlayer && activation is AbilityActivation)
+            if (activation.GameController.Game.State.StateType == StateType.WildPitchRun && activation is AbilityActivation)
             {
                 Debug.Log("BG AnimateActivationProceeded: Doing Run Rolls from Wild Pitch");
                 _wildPitchRunRolls = true;
@@ -738,15 +738,15 @@ namespace Handelabra.Bot9.View
         {
             switch (ara.AdvanceRunnersReason)
             {
-                case AdvanceRunnersReason.BaseHit:
+                case AdvanceRunnersReason.Double:
                     {
                         MakeActiveBatterARunner();
                         StartCoroutine(MoveRunnersToNextBase(ara.GameController.Game, BaseRunners, true, 2));
                         StartCoroutine(RunUIBlockingCoroutine(MakeBallDoOutfieldHit(false)));
                     }
                     break;
-                case AdvanceRunnersReason.HomeStealSuccess:
-                case AdvanceRunnersReason.StealSuccess:
+                case AdvanceRunnersReason.UnopposedRunRoll:
+                case AdvanceRunnersReason.HitAndRun:
                     {
                         MakeActiveBatterARunner();
                         SwitchToCamera(CameraInfieldOverhead);
@@ -768,12 +768,12 @@ namespace Handelabra.Bot9.View
                         StartCoroutine(MoveRunnersToNextBase(ara.GameController.Game, runners, false, 1));
                     }
                     break;
-                case AdvanceRunnersReason.PitcherWalk:
+                case AdvanceRunnersReason.FourBalls:
                     {
                         MakeActiveBatterARunner(false);
                     }
                     break;
-                case AdvanceRunnersReason.Bases340Hit:
+                case AdvanceRunnersReason.Single:
                     {
                         MakeActiveBatterARunner();
                         foreach (BackgroundBatter runner in BaseRunners)
@@ -794,17 +794,17 @@ namespace Handelabra.Bot9.View
                         StartCoroutine(RunUIBlockingCoroutine(MakeBallDoOutfieldHit(true)));
                     }
                     break;
-                case AdvanceRunnersReason.Bases310Hit:
+                case AdvanceRunnersReason.AutomaticSingle:
                     {
                         MakeActiveBatterARunner(false);
                     }
                     break;
-                case AdvanceRunnersReason.StealFail:
+                case AdvanceRunnersReason.RunnerOutBatterAdvance:
                     {
                         MakeActiveBatterARunner(false);
                     }
                     break;
-                case AdvanceRunnersReason.HitByPitchExtend:
+                case AdvanceRunnersReason.HitByPitch:
                     break;
                 default:
                     break;
@@ -845,7 +845,7 @@ namespace Handelabra.Bot9.View
 
             switch (ioa.OutReason)
             {
-                case OutReason.FoulBallCaught:
+                case OutReason.FieldingOut:
                     if (ioa.RunnerOut == null)
                     {
                         removeActiveBatter = true;
@@ -855,13 +855,13 @@ namespace Handelabra.Bot9.View
                         runnerToRemove = BaseRunners.Where(r => r.Card == ioa.RunnerOut).FirstOrDefault();
                     }
                     break;
-                case OutReason.BatterOut:
+                case OutReason.ThreeStrikes:
                     removeActiveBatter = true;
                     break;
-                case OutReason.ForceOut:
+                case OutReason.RunnerOut:
                     runnerToRemove = BaseRunners.Where(r => r.Card == ioa.RunnerOut).FirstOrDefault();
                     break;
-                case OutReason.TagOut:
+                case OutReason.HomeRunCaught:
                     removeActiveBatter = true;
                     break;
             }
@@ -1436,7 +1436,7 @@ namespace Handelabra.Bot9.View
         {
             switch (goa.EndingResult)
             {
-                case EndingResult.PitcherWins:
+                case EndingResult.AwayWins:
                     {
                         FielderOutfieldRight.gameObject.SetActive(false);
                         FielderGameOver.SetActive(true);
@@ -1457,7 +1457,7 @@ namespace Handelabra.Bot9.View
                         yield return new WaitForSeconds(2.0f);
                     }
                     break;
-                case EndingResult.BatterWins:
+                case EndingResult.HomeWins:
                     {
                         FielderOutfieldRight.gameObject.SetActive(false);
                         FielderGameOver.SetActive(true);
@@ -1771,8 +1771,8 @@ namespace Handelabra.Bot9.View
             bool addedBlock = false;
             // During run-roll states AnimateToRunRollsView manages UI blocking, so no extra block
             // is added here.
-            if (game.State.StateType != StateType.RunRollsBattersBaseResult
-                         && game.State.StateType != StateType.RunRollsStartRollResult) //add blocking for non run roll stuff
+            if (game.State.StateType != StateType.RunRolls
+                         && game.State.StateType != StateType.UnopposedRunRoll) //add blocking for non run roll stuff
             {
                 AddUIBlock("MoveRunnersToNextBase");
                 addedBlock = true;

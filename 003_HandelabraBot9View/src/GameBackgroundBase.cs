@@ -200,17 +200,17 @@ namespace Handelabra.Bot9.View
                 willSwingOnStrike = didBatterSwing.Value;
             } else if (controlRoll.HasValue && swingRoll.HasValue) {
                 switch (pitchType) {
-                    case PitchType.Normal:
+                    case PitchType.Strike:
                         // Normal swings on every strike (did it hit or not? that's another question)
                         willSwingOnStrike = true;
                         break;
-                    case PitchType.PitchersChoice:
+                    case PitchType.Corner:
                         // Swings when the two dice are within 2, e.g. control 5 and swing 3 gives
                         // a difference of 2, a swing; 6 and 2 gives 4, no swing.
                         var difference = Mathf.Abs(controlRoll.Value - swingRoll.Value);
                         willSwingOnStrike = difference <= 2;
                         break;
-                    case PitchType.BatterPicks:
+                    case PitchType.Ball:
                         // Depends only on the control die: 1, 2, 3 or 6 swing; 4 or 5 do not.
                         willSwingOnStrike = controlRoll <= 3 || controlRoll == 6;
                         break;

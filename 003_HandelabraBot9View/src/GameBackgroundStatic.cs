@@ -30,7 +30,7 @@ namespace Handelabra.Bot9.View
         {
             switch (stateController.StateType)
             {
-                case StateType.Playoffs:
+                case StateType.CrushRoll:
                     EffectsHelper.PlayEffect("crowd_crush", true, 1f, 0.0f, 1.0f);
                     break;
             }
@@ -42,7 +42,7 @@ namespace Handelabra.Bot9.View
             if (gameAction is ThrowPitchAction tpa)
             {
                 Game game = gameAction.GameController.Game;
-                EffectsHelper.PlayEffect("pitch_throw", pitchWithJingle: true);
+                EffectsHelper.PlayEffect("pitch_throw");
 
                 switch (tpa.PitchResult)
                 {
@@ -58,13 +58,13 @@ namespace Handelabra.Bot9.View
                         }
                         EffectsHelper.PlayUmpireEffect(ballSound, delay: PitchUmpireBallStrikeDelay);
                         break;
-                    case PitchResult.HitFair:
+                    case PitchResult.Contact:
                         EffectsHelper.PlayEffect("swing_contact", delay: this.PitchResultDelay);
                         break;
-                    case PitchResult.HitFairCrushed:
+                    case PitchResult.Crush:
                         EffectsHelper.PlayEffect("swing_crush", delay: this.PitchResultDelay);
                         break;
-                    case PitchResult.HitFoul:
+                    case PitchResult.Foul:
                         EffectsHelper.PlayEffect("swing_contact", delay: this.PitchResultDelay);
                         EffectsHelper.PlayUmpireEffect("Foul", delay: this.PitchUmpireFoulDelay);
                         break;

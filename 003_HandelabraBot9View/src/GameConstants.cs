@@ -564,19 +564,19 @@ namespace Handelabra.Bot9.View
         public static Dictionary<Position, string> PositionNames = new Dictionary<Position, string>()
         {
             {Position.Pitcher, "Pitcher"},
-            {Position.SP, "Starting Pitcher"},
-            {Position.RP, "Relief Pitcher"},
+            {Position.StartingPitcher, "Starting Pitcher"},
+            {Position.ReliefPitcher, "Relief Pitcher"},
             {Position.Infield, "Infield"},
             {Position.Catcher, "Catcher"},
             {Position.Outfield, "Outfield"},
-            {Position.OF_Left, "Left Field"},
-            {Position.OF_Center, "Center Field"},
-            {Position.OF_Right, "Right Field"},
-            {Position.IF_First, "First Base"},
-            {Position.IF_Second, "Second Base"},
-            {Position.IF_Third, "Third Base"},
-            {Position.IF_Short, "Shortstop"},
-            {Position.Coach, "Utility"},
+            {Position.LeftField, "Left Field"},
+            {Position.CenterField, "Center Field"},
+            {Position.RightField, "Right Field"},
+            {Position.FirstBase, "First Base"},
+            {Position.SecondBase, "Second Base"},
+            {Position.ThirdBase, "Third Base"},
+            {Position.Shortstop, "Shortstop"},
+            {Position.Utility, "Utility"},
         };
 
         /// <summary>
@@ -585,19 +585,19 @@ namespace Handelabra.Bot9.View
         public static Dictionary<Position, string> PositionAbbreviations = new Dictionary<Position, string>()
         {
             {Position.Pitcher, "P"},
-            {Position.SP, "SP"},
-            {Position.RP, "RP"},
+            {Position.StartingPitcher, "SP"},
+            {Position.ReliefPitcher, "RP"},
             {Position.Infield, "IF"},
             {Position.Catcher, "C"},
             {Position.Outfield, "OF"},
-            {Position.OF_Left, "LF"},
-            {Position.OF_Center, "CF"},
-            {Position.OF_Right, "RF"},
-            {Position.IF_First, "1B"},
-            {Position.IF_Second, "2B"},
-            {Position.IF_Third, "3B"},
-            {Position.IF_Short, "SS"},
-            {Position.Coach, "UT"}
+            {Position.LeftField, "LF"},
+            {Position.CenterField, "CF"},
+            {Position.RightField, "RF"},
+            {Position.FirstBase, "1B"},
+            {Position.SecondBase, "2B"},
+            {Position.ThirdBase, "3B"},
+            {Position.Shortstop, "SS"},
+            {Position.Utility, "UT"}
             
         };
 
@@ -628,10 +628,10 @@ namespace Handelabra.Bot9.View
         {
             { PlayerType.Local, "Local Player" },
             { PlayerType.Remote, "Online Player" },
-            { PlayerType.EasyComputer, "Easy Computer" },
-            { PlayerType.MediumComputer, "Medium Computer" },
-            { PlayerType.HardComputer, "Hard Computer" },
-            { PlayerType.Tutorial, "Tutorial" },
+            { PlayerType.SimpleAI, "Easy Computer" },
+            { PlayerType.ManagersChallengeAI, "Medium Computer" },
+            { PlayerType.UpperDeckAI, "Hard Computer" },
+            { PlayerType.TutorialAI, "Tutorial" },
         };
         #endregion
         #region Platform Information

@@ -52,8 +52,8 @@ namespace Handelabra.Bot9.View
 
             EffectsHelper.PlayEffect("game_over");
 
-            // Any result other than AwayWin is shown as a home win.
-            var description = goa.EndingResult == EndingResult.AwayWin ? "The visiting team is sure to win in extra innings..." : "The home team wins!";
+            // Any result other than AwayWins is shown as a home win.
+            var description = goa.EndingResult == EndingResult.AwayWins ? "The visiting team is sure to win in extra innings..." : "The home team wins!";
 
             // This banner never calls FinishProcessingGameAction; closing it moves to the EndGame
             // screen instead.

@@ -315,7 +315,7 @@ namespace Handelabra.Bot9.View
                 stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                 AppDomain.CurrentDomain.AssemblyResolve += OnAssemblyResolve;
-                game = formatter.UnsafeDeserialize(stream, null) as Game;
+                game = formatter.Deserialize(stream) as Game;
 
                 Debug.Log("Successfully loaded game from " + name + " (" + path + ")");
             }

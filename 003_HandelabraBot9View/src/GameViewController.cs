@@ -295,13 +295,13 @@ namespace Handelabra.Bot9.View
                 FatiguePanel.UpdateFromGame(game, false);
                 HUDPanel.UpdateFromGame(game);
 
-                // Assumes StateType values above Loss mark states where run rolls may be in
+                // Assumes StateType values above ChoosePitchTokens mark states where run rolls may be in
                 // progress, except for the three states listed here. This depends on the enum's
                 // declaration order.
-                bool useRunRolls = game.State != null && game.State.StateType > Handelabra.Bot9.Engine.Model.StateType.Loss
-                    && game.State.StateType != Handelabra.Bot9.Engine.Model.StateType.RunShortstop
-                    && game.State.StateType != Handelabra.Bot9.Engine.Model.StateType.RunDefenseOut
-                    && game.State.StateType != Handelabra.Bot9.Engine.Model.StateType.SetupRunInProgress;
+                bool useRunRolls = game.State != null && game.State.StateType > Handelabra.Bot9.Engine.Model.StateType.ChoosePitchTokens
+                    && game.State.StateType != Handelabra.Bot9.Engine.Model.StateType.PitcherRelief
+                    && game.State.StateType != Handelabra.Bot9.Engine.Model.StateType.BatterSwitch
+                    && game.State.StateType != Handelabra.Bot9.Engine.Model.StateType.ChoosePinchHitter;
                 ActivePlayersPanel.ConfigureFromGameController(GameController, useRunRolls);
 
                 // A non-null State means the game was loaded mid-match, so the dice shown before
@@ -319,23 +319,23 @@ namespace Handelabra.Bot9.View
                     bool addControlDie = true;
                     switch (state)
                     {
-                        case Handelabra.Bot9.Engine.Model.StateType.Win://fall
-                        case Handelabra.Bot9.Engine.Model.StateType.Loss://fall
-                        case Handelabra.Bot9.Engine.Model.StateType.LastWordLoss://fall
-                        case Handelabra.Bot9.Engine.Model.StateType.PitchReset://fall
-                        case Handelabra.Bot9.Engine.Model.StateType.FatigueDraw:
-                        case Handelabra.Bot9.Engine.Model.StateType.RunShortstop:
-                        case Handelabra.Bot9.Engine.Model.StateType.RunDefenseOut:
-                        case Handelabra.Bot9.Engine.Model.StateType.PreWin:
-                        case Handelabra.Bot9.Engine.Model.StateType.SetupRunInProgress:
-                        case Handelabra.Bot9.Engine.Model.StateType.ToBeDraw:
-                        case Handelabra.Bot9.Engine.Model.StateType.SummaryPitchWinner:
-                        case Handelabra.Bot9.Engine.Model.StateType.SummaryRunsTurn:
-                        case Handelabra.Bot9.Engine.Model.StateType.SummaryOutsTurn:
-                        case Handelabra.Bot9.Engine.Model.StateType.Summary:
-                        case Handelabra.Bot9.Engine.Model.StateType.FullCountStruckOut:
+                        case Handelabra.Bot9.Engine.Model.StateType.PrepareToBat://fall
+                        case Handelabra.Bot9.Engine.Model.StateType.ChoosePitchTokens://fall
+                        case Handelabra.Bot9.Engine.Model.StateType.ComparePitchTokens://fall
+                        case Handelabra.Bot9.Engine.Model.StateType.RunRolls://fall
+                        case Handelabra.Bot9.Engine.Model.StateType.EvaluateRunRolls:
+                        case Handelabra.Bot9.Engine.Model.StateType.PitcherRelief:
+                        case Handelabra.Bot9.Engine.Model.StateType.BatterSwitch:
+                        case Handelabra.Bot9.Engine.Model.StateType.ChallengeCall:
+                        case Handelabra.Bot9.Engine.Model.StateType.ChoosePinchHitter:
+                        case Handelabra.Bot9.Engine.Model.StateType.ConsiderRunningAgain:
+                        case Handelabra.Bot9.Engine.Model.StateType.HitByPitch:
+                        case Handelabra.Bot9.Engine.Model.StateType.RollForEjection:
+                        case Handelabra.Bot9.Engine.Model.StateType.UnopposedRunRoll:
+                        case Handelabra.Bot9.Engine.Model.StateType.TakePitch:
+                        case Handelabra.Bot9.Engine.Model.StateType.WildPitchRun:
                             break;//don't add anything
-                        case Handelabra.Bot9.Engine.Model.StateType.PitchDice:
+                        case Handelabra.Bot9.Engine.Model.StateType.PitcherRolls:
                             // Shows the pitch dice only if they were already rolled during this
                             // pitch. Otherwise the player has not rolled yet.
                             if (game.Journal.FindRollDieEntriesThisPitch<PitchType?>(null).Count() > 0)
@@ -343,13 +343,13 @@ namespace Handelabra.Bot9.View
                                 pitcherDieLocation = DiceBox.DiceLocation.Viewing;
                             }
                             break;
-						case Handelabra.Bot9.Engine.Model.StateType.SwingDice:
+						case Handelabra.Bot9.Engine.Model.StateType.ModifyPitchRoll:
                             pitcherDieLocation = DiceBox.DiceLocation.Viewing;
 						break;
-						case Handelabra.Bot9.Engine.Model.StateType.SetupDice:
+						case Handelabra.Bot9.Engine.Model.StateType.UpdateFatigue:
                             pitcherDieLocation = DiceBox.DiceLocation.Reference;
 						break;
-                        case Handelabra.Bot9.Engine.Model.StateType.SetupSwingDice:
+                        case Handelabra.Bot9.Engine.Model.StateType.BatterRolls:
                             pitcherDieLocation = DiceBox.DiceLocation.Reference;
 							// The swing die is shown only if it was rolled in this same state
 							// during this pitch. Rolls of that die in earlier states do not count.
@@ -358,27 +358,27 @@ namespace Handelabra.Bot9.View
 								batterDieLocation = DiceBox.DiceLocation.Viewing;
 							}
                             break;
-                        case Handelabra.Bot9.Engine.Model.StateType.HomeRunDice:
+                        case Handelabra.Bot9.Engine.Model.StateType.ForceRerollSwing:
                             pitcherDieLocation = DiceBox.DiceLocation.Reference;
                             break;
-                        case Handelabra.Bot9.Engine.Model.StateType.SwingDice2:
+                        case Handelabra.Bot9.Engine.Model.StateType.ModifySwingRoll:
                             pitcherDieLocation = DiceBox.DiceLocation.Reference;
                             batterDieLocation = DiceBox.DiceLocation.Viewing;
                             break;
-                        case Handelabra.Bot9.Engine.Model.StateType.SettingRunValues:
+                        case Handelabra.Bot9.Engine.Model.StateType.ThrowPitch:
                             pitcherDieLocation = DiceBox.DiceLocation.Reference;
                             batterDieLocation = DiceBox.DiceLocation.Reference;
                             break;
-                        case Handelabra.Bot9.Engine.Model.StateType.GroundballReset:
+                        case Handelabra.Bot9.Engine.Model.StateType.CrushRoll:
 							if (game.Journal.FindRollDieEntriesThisPitch<int?>((entry) => entry.Die == game.SwingDie && entry.State.StateType == state).Count() > 0)
 							{
 								batterDieLocation = DiceBox.DiceLocation.Viewing;
 							}
                             break;
-                        case Handelabra.Bot9.Engine.Model.StateType.RollChanceDice:
+                        case Handelabra.Bot9.Engine.Model.StateType.RerollCrushRoll:
                             batterDieLocation = DiceBox.DiceLocation.Viewing;
                             break;
-                        case Handelabra.Bot9.Engine.Model.StateType.RollToPitch:
+                        case Handelabra.Bot9.Engine.Model.StateType.EvaluateCrushRoll:
                             batterDieLocation = DiceBox.DiceLocation.Reference;
 							// Once the control die has been rolled in this state, only the control
 							// die is shown, and the pitch die is left out.
@@ -388,7 +388,7 @@ namespace Handelabra.Bot9.View
 								addPitchDie = false;
 							}
                             break;
-                        case Handelabra.Bot9.Engine.Model.StateType.MoundVisitRollToPitch:
+                        case Handelabra.Bot9.Engine.Model.StateType.HomeRunCheck:
                             pitcherDieLocation = DiceBox.DiceLocation.Reference;
                             addPitchDie = false;
                             batterDieLocation = DiceBox.DiceLocation.Reference;
@@ -472,13 +472,13 @@ namespace Handelabra.Bot9.View
 
                 // The home team is checked first, so if both teams were tutorial players the
                 // pitching tutorial would win.
-                if (game.HomeTeam.PlayerType == PlayerType.HumanTutorial)
+                if (game.HomeTeam.PlayerType == PlayerType.TutorialAI)
                 {
                     _tutorialManager = gameObject.AddComponent<PitchingTutorialManager>();
                     _tutorialManager.GameViewController = this;
                     _tutorialManager.LoadData(PitchingTutorialData, TeamRole.Pitching);
                 }
-                else if (game.AwayTeam.PlayerType == PlayerType.HumanTutorial)
+                else if (game.AwayTeam.PlayerType == PlayerType.TutorialAI)
                 {
                     _tutorialManager = gameObject.AddComponent<BattingTutorialManager>();
                     _tutorialManager.GameViewController = this;
@@ -534,9 +534,9 @@ namespace Handelabra.Bot9.View
                 StateType stateType = game.State.StateType;
                 // Saving is skipped in these states, so a resume returns to the last saved state
                 // rather than to one of these.
-                shouldSave = shouldSave && stateType != StateType.PreWin && stateType != StateType.MoundVisitRollToPitch && stateType != StateType.RollToPitch
-                            && stateType != StateType.SetupDice && stateType != StateType.ToBeDraw
-                            && stateType != StateType.RollChanceDice;
+                shouldSave = shouldSave && stateType != StateType.ChallengeCall && stateType != StateType.HomeRunCheck && stateType != StateType.EvaluateCrushRoll
+                            && stateType != StateType.UpdateFatigue && stateType != StateType.ConsiderRunningAgain
+                            && stateType != StateType.RerollCrushRoll;
             }
             if (shouldSave)
             {

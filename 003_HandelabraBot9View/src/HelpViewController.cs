@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Handelabra.Bot9.Engine.Controller;
-using Handelabra.Bot9.Engine.Data;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

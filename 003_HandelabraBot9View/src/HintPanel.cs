@@ -48,7 +48,7 @@ namespace Handelabra.Bot9.View
 
                 switch (stateController.StateType)
                 {
-                    case StateType.Challenge:
+                    case StateType.ChallengeCall:
                         // Challenge and pitch modifiers are decided by the away team, which
                         // pitches here; pinch hit, swing modifiers and rerolls are decided by the
                         // home team.
@@ -61,7 +61,7 @@ namespace Handelabra.Bot9.View
                             hint = "The pitching team is deciding whether to challenge the call...";
                         }
                         break;
-                    case StateType.PinchHit:
+                    case StateType.ChoosePinchHitter:
                         if (homeTeam.IsLocalPlayer)
                         {
                             var nextBatter = stateController.GameController.GetNextBatter();
@@ -72,18 +72,18 @@ namespace Handelabra.Bot9.View
                             hint = "The batting team is deciding whether to substitite a pinch hitter...";
                         }
                         break;
-                    case StateType.PitchModifiers:
+                    case StateType.ModifyPitchRoll:
                         if (awayTeam.IsLocalPlayer)
                         {
                             hint = "Modify the pitch roll using your abilities.";
                             // {B} and {S} are templates that TextHelper.ReplaceTemplates
                             // substitutes before display.
                             var pitchType = awayTeam.Game.PitchDie.CurrentValue;
-                            if (pitchType == PitchType.Breaking)
+                            if (pitchType == PitchType.Ball)
                             {
                                 hint += " For {B}, a lower number is better.";
                             }
-                            else if (pitchType == PitchType.Slider)
+                            else if (pitchType == PitchType.Strike)
                             {
                                 hint += " For {S}, a higher number is better.";
                             }
@@ -93,7 +93,7 @@ namespace Handelabra.Bot9.View
                             hint = "The pitcher can use their abilities...";
                         }
                         break;
-                    case StateType.SwingModifiers:
+                    case StateType.ModifySwingRoll:
                         if (homeTeam.IsLocalPlayer)
                         {
                             hint = "Modify the swing roll using your abilities.";
@@ -103,7 +103,7 @@ namespace Handelabra.Bot9.View
                             // asks for exactly the control value.
                             var pitchType = awayTeam.Game.PitchDie.CurrentValue;
                             var controlDieValue = awayTeam.Game.ControlDie.CurrentValue;
-                            if (pitchType == PitchType.Breaking)
+                            if (pitchType == PitchType.Ball)
                             {
                                 // Six is the highest value, so with control 6 any roll gets a
                                 // ball, and with control 1 only a 1 does.
@@ -120,7 +120,7 @@ namespace Handelabra.Bot9.View
                                     hint += " You need 1 to get a ball.";
                                 }
                             }
-                            else if (pitchType == PitchType.Slider)
+                            else if (pitchType == PitchType.Strike)
                             {
                                 // With control 6, no roll beats it on a slider, so the hint points
                                 // to a 6 for a foul instead.
@@ -133,7 +133,7 @@ namespace Handelabra.Bot9.View
                                     hint += " The best you can do here is a 6 to get a foul.";
                                 }
                             }
-                            else if (pitchType == PitchType.Heater)
+                            else if (pitchType == PitchType.Corner)
                             {
                                 hint += " You need exactly " + controlDieValue + " to make contact.";
                             }
@@ -143,7 +143,7 @@ namespace Handelabra.Bot9.View
                             hint = "The batter can use their abilities...";
                         }
                         break;
-                    case StateType.Reroll:
+                    case StateType.TakePitch:
                         if (homeTeam.IsLocalPlayer)
                         {
                             hint = "You may announce that you are taking the pitch and not swing...";
@@ -155,11 +155,11 @@ namespace Handelabra.Bot9.View
                         break;
                     // Run states leave the panel as it is, keeping whatever hint was already
                     // shown.
-                    case StateType.RunModifiers:
-                    case StateType.UnopposedRun:
+                    case StateType.RunRolls:
+                    case StateType.UnopposedRunRoll:
                         shouldHidePanel = false;
                         break;
-                    case StateType.ReRollForCrush:
+                    case StateType.RerollCrushRoll:
                         if (homeTeam.IsLocalPlayer)
                         {
                             hint = "You may re-roll for crush if you wish.";
@@ -286,7 +286,7 @@ namespace Handelabra.Bot9.View
 
                 switch (rda.RollDiceReason)
                 {
-                    case RollDiceReason.Pitch:
+                    case RollDiceReason.PitchRoll:
                         if (!isForLocalPlayer)
                         {
                             hint = "The pitcher will roll the pitch...";
@@ -300,7 +300,7 @@ namespace Handelabra.Bot9.View
                             hint = "Rolling the pitch...";
                         }
                         break;
-                    case RollDiceReason.Swing:
+                    case RollDiceReason.SwingRoll:
                         if (!isForLocalPlayer)
                         {
                             hint = "The batter will roll the swing...";
@@ -328,7 +328,7 @@ namespace Handelabra.Bot9.View
                             hint = "Rolling to see how hard you crushed the ball...";
                         }
                         break;
-                    case RollDiceReason.PreventHr:
+                    case RollDiceReason.FieldingCheck:
                         if (!isForLocalPlayer)
                         {
                             hint = "The pitching team will try to prevent a home run...";
@@ -342,7 +342,7 @@ namespace Handelabra.Bot9.View
                             hint = "Rolling to try to prevent a home run...";
                         }
                         break;
-                    case RollDiceReason.ReRollForCrush:
+                    case RollDiceReason.RerollCrush:
                         if (!isForLocalPlayer)
                         {
                             hint = "The batter will re-roll for crush...";
@@ -356,7 +356,7 @@ namespace Handelabra.Bot9.View
                             hint = "Re-rolling for crush...";
                         }
                         break;
-                    case RollDiceReason.UnopposedRun:
+                    case RollDiceReason.UnopposedRunRoll:
                         if (!isForLocalPlayer)
                         {
                             hint = "The batter will make an unopposed run roll...";
@@ -370,7 +370,7 @@ namespace Handelabra.Bot9.View
                             hint = "Rolling your unopposed run roll...";
                         }
                         break;
-                    case RollDiceReason.Ejection:
+                    case RollDiceReason.EjectionRoll:
                         if (!isForLocalPlayer)
                         {
                             hint = "The pitcher will roll to see if they are ejected...";
@@ -384,12 +384,12 @@ namespace Handelabra.Bot9.View
                             hint = "Rolling to see if the pitcher is ejected...";
                         }
                         break;
-                    case RollDiceReason.Run:
+                    case RollDiceReason.RunRoll:
                         if (!isForLocalPlayer)
                         {
                             // A run roll can belong to either side, so the text follows the
                             // rolling team's role.
-                            if (rda.Team.TeamRole == TeamRole.Batter)
+                            if (rda.Team.TeamRole == TeamRole.Batting)
                             {
                                 hint = "The batter will roll to try to make it safe...";
                             }
@@ -400,7 +400,7 @@ namespace Handelabra.Bot9.View
                         }
                         else if (!autoroll)
                         {
-                            if (rda.Team.TeamRole == TeamRole.Batter)
+                            if (rda.Team.TeamRole == TeamRole.Batting)
                             {
                                 hint = "Tap the die for your run roll to try to make it safe.";
                             }
@@ -411,7 +411,7 @@ namespace Handelabra.Bot9.View
                         }
                         else
                         {
-                            if (rda.Team.TeamRole == TeamRole.Batter)
+                            if (rda.Team.TeamRole == TeamRole.Batting)
                             {
                                 hint = "Rolling to try to make it safe...";
                             }
@@ -421,7 +421,7 @@ namespace Handelabra.Bot9.View
                             }
                         }
                         break;
-                    case RollDiceReason.Challenge:
+                    case RollDiceReason.ChallengeCall:
                         if (!isForLocalPlayer)
                         {
                             hint = "The pitcher will roll to challenge the call...";
@@ -435,7 +435,7 @@ namespace Handelabra.Bot9.View
                             hint = "Rolling to challenge the call...";
                         }
                         break;
-                    case RollDiceReason.MustRerollSwing:
+                    case RollDiceReason.RerollSwing:
                         if (!isForLocalPlayer)
                         {
                             hint = "The batter must reroll their swing...";

@@ -4,7 +4,6 @@ using Handelabra.Bot9.Engine.Controller;
 namespace Handelabra.Bot9.View
 {
     using Engine.Model;
-    using UI;
     using UnityEngine;
 
     /// <summary>
@@ -51,17 +50,17 @@ namespace Handelabra.Bot9.View
             // generic text without sound.
             switch (ira.OutReason)
             {
-                case OutReason.Strikeout:
+                case OutReason.ThreeStrikes:
                     reason = string.Format("{0} struck out!", playerName);
                     sound = "Contact - Out Ending";
                     break;
-                case OutReason.RunningOut:
+                case OutReason.RunnerOut:
                     break;
-                case OutReason.FlyOut:
+                case OutReason.HomeRunCaught:
                     reason = string.Format("{0}'s fly ball was caught on the wall!", playerName);
                     sound = "Contact - Out Ending";
                     break;
-                case OutReason.Other:
+                case OutReason.FieldingOut:
                     break;
                 default:
                     reason = string.Format("{0} is out for an unknown reason!", playerName);

@@ -1,6 +1,5 @@
 using Handelabra.Bot9.Engine.Controller;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Engine.Data;
 using UnityEngine;
 using UnityEngine.UI;
 

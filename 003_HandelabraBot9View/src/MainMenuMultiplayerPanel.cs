@@ -539,7 +539,7 @@ namespace Handelabra.Bot9.View
                     {
                         // The first player picks a random side, and the second takes the other
                         // one.
-                        teamType = UnityEngine.Random.value > 0.5f ? TeamType.One : TeamType.Zero;
+                        teamType = UnityEngine.Random.value > 0.5f ? TeamType.Away : TeamType.Home;
                         Log("I'm the first player - randomly chose " + teamType);
                     }
                     else
@@ -547,8 +547,8 @@ namespace Handelabra.Bot9.View
                         TeamType? opponentTeamType = opponent.GetTeamType();
                         if (opponentTeamType != null)
                         {
-                            // Opponent One gives Zero, and anything else gives One.
-                            teamType = opponentTeamType == TeamType.One && opponentTeamType != null ? TeamType.Zero : TeamType.One;
+                            // Opponent Away gives Home, and anything else gives Away.
+                            teamType = opponentTeamType == TeamType.Away && opponentTeamType != null ? TeamType.Home : TeamType.Away;
                             Log("I'm the second player. Opponent is " + opponentTeamType + " so I'm " + teamType);
                         }
                         else
@@ -626,22 +626,22 @@ namespace Handelabra.Bot9.View
 
         public void DeveloperTestRankedGameHomeClicked()
         {
-            DeveloperTestGame(MultiplayerManager.MultiplayerMode.Ranked, TeamType.Zero);
+            DeveloperTestGame(MultiplayerManager.MultiplayerMode.Ranked, TeamType.Home);
         }
 
         public void DeveloperTestRankedGameAwayClicked()
         {
-            DeveloperTestGame(MultiplayerManager.MultiplayerMode.Ranked, TeamType.One);
+            DeveloperTestGame(MultiplayerManager.MultiplayerMode.Ranked, TeamType.Away);
         }
 
         public void DeveloperTestCasualGameHomeClicked()
         {
-            DeveloperTestGame(MultiplayerManager.MultiplayerMode.Casual, TeamType.Zero);
+            DeveloperTestGame(MultiplayerManager.MultiplayerMode.Casual, TeamType.Home);
         }
 
         public void DeveloperTestCasualGameAwayClicked()
         {
-            DeveloperTestGame(MultiplayerManager.MultiplayerMode.Casual, TeamType.One);
+            DeveloperTestGame(MultiplayerManager.MultiplayerMode.Casual, TeamType.Away);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using DG.Tweening;
-using Handelabra.Bot9.Engine.Common;
 using Handelabra.Bot9.Engine.Model;
 
 namespace Handelabra.Bot9.View
@@ -151,12 +150,12 @@ namespace Handelabra.Bot9.View
 
         public void BattingTutorialClicked()
         {
-            StartTutorial(TeamRole.Batter);
+            StartTutorial(TeamRole.Batting);
         }
 
         public void PitchingTutorialClicked()
         {
-            StartTutorial(TeamRole.Pitcher);
+            StartTutorial(TeamRole.Pitching);
         }
 
         void StartTutorial(TeamRole tutorialMode)

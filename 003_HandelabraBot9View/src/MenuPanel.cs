@@ -55,50 +55,50 @@ namespace Handelabra.Bot9.View
 
             switch (GameViewController.GameController.Game.State.StateType)
             {
-                case Engine.Model.StateType.Checks:
-                case Engine.Model.StateType.Intro:
-                case Engine.Model.StateType.PitchTokens:
-                case Engine.Model.StateType.HandednessChoice:
+                case Engine.Model.StateType.ComparePitchTokens:
+                case Engine.Model.StateType.PrepareToBat:
+                case Engine.Model.StateType.ChoosePitchTokens:
+                case Engine.Model.StateType.BatterSwitch:
                     context = "gameplay";
                     topic = "staredown";
                     break;
-                case Engine.Model.StateType.Ejection:
+                case Engine.Model.StateType.UpdateFatigue:
                     context = "gameplay";
                     topic = "staredown-fatigue";
                     break;
-                case Engine.Model.StateType.Pitch:
+                case Engine.Model.StateType.PitcherRolls:
                     context = "gameplay";
                     topic = "pitch";
                     break;
-                case Engine.Model.StateType.PitchModifiers:
-                case Engine.Model.StateType.SwingModifiers:
+                case Engine.Model.StateType.ModifyPitchRoll:
+                case Engine.Model.StateType.ModifySwingRoll:
                     context = "gameplay";
                     topic = "modifiers";
                     break;
-                case Engine.Model.StateType.Swing:
+                case Engine.Model.StateType.BatterRolls:
                     context = "gameplay";
                     topic = "swing";
                     break;
-                case Engine.Model.StateType.SwingOutcome:
+                case Engine.Model.StateType.ThrowPitch:
                     context = "gameplay";
                     topic = "swing-outcomes";
                     break;
-                case Engine.Model.StateType.RealTime:
-                case Engine.Model.StateType.Steal:
+                case Engine.Model.StateType.RunRolls:
+                case Engine.Model.StateType.EvaluateRunRolls:
                     context = "gameplay";
                     topic = "run-realtime";
                     break;
-                case Engine.Model.StateType.ReRollForCrush:
-                case Engine.Model.StateType.Crush:
-                case Engine.Model.StateType.UnopposedCrush:
+                case Engine.Model.StateType.RerollCrushRoll:
+                case Engine.Model.StateType.CrushRoll:
+                case Engine.Model.StateType.EvaluateCrushRoll:
                     context = "gameplay";
                     topic = "run-crush";
                     break;
-                case Engine.Model.StateType.UnopposedRun:
+                case Engine.Model.StateType.UnopposedRunRoll:
                     context = "gameplay";
                     topic = "run-unopposed";
                     break;
-                case Engine.Model.StateType.Cleanup:
+                case Engine.Model.StateType.PitcherRelief:
                     context = "gameplay";
                     topic = "cleanup";
                     break;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using Handelabra.Bot9.Engine.Common;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Bot9.Engine.Model.Logging;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.LoadBalancing;
 using UnityEngine;
@@ -804,7 +802,7 @@ namespace Handelabra.Bot9.View
             string s = string.Empty;
             if (values.Count() > 0)
             {
-                s = GenericListExtensions.ToRecursiveString(values, ",");
+                s = GenericEnumerationExtensions.ToRecursiveString(values, ",");
             }
             SetRoomProperty(key, s);
         }

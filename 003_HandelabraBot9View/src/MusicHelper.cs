@@ -1,6 +1,5 @@
 using UnityEngine;
 using Handelabra;
-using AudioID = AudioIDs;
 
 namespace Handelabra.Bot9.View
 {

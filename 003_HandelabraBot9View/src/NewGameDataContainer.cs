@@ -116,10 +116,10 @@ namespace Handelabra.Bot9.View
         /// from these new setups.
         /// </summary>
         [System.NonSerialized]
-        public TeamSetup HomeTeamSetup = new TeamSetup(TeamType.Home, TeamRole.Batter);
+        public TeamSetup HomeTeamSetup = new TeamSetup(TeamType.Home, TeamRole.Batting);
 
         [System.NonSerialized]
-        public TeamSetup AwayTeamSetup = new TeamSetup(TeamType.Away, TeamRole.Pitcher);
+        public TeamSetup AwayTeamSetup = new TeamSetup(TeamType.Away, TeamRole.Pitching);
 
         [System.NonSerialized]
         public TeamRole? TutorialMode;
@@ -202,13 +202,13 @@ namespace Handelabra.Bot9.View
 
             this.TutorialMode = tutorialMode;
             // make one player (the one opposite of the player, don't want the AI to play during tutorials) a tutorial player
-            if (tutorialMode == TeamRole.Pitcher)
+            if (tutorialMode == TeamRole.Pitching)
             {
-                HomeTeamSetup.PlayerType = PlayerType.Tutorial;
+                HomeTeamSetup.PlayerType = PlayerType.TutorialAI;
             }
             else
             {
-                AwayTeamSetup.PlayerType = PlayerType.Tutorial;
+                AwayTeamSetup.PlayerType = PlayerType.TutorialAI;
             }
         }
 
@@ -218,13 +218,13 @@ namespace Handelabra.Bot9.View
 
             // The demo side is the one opposite demoMode. A Batter demo makes the away (pitching)
             // side Demo.
-            if (demoMode == TeamRole.Batter)
+            if (demoMode == TeamRole.Batting)
             {
-                AwayTeamSetup.PlayerType = PlayerType.Demo;
+                AwayTeamSetup.PlayerType = PlayerType.SimpleAI;
             }
             else
             {
-                HomeTeamSetup.PlayerType = PlayerType.Demo;
+                HomeTeamSetup.PlayerType = PlayerType.SimpleAI;
             }
 
             AwayTeamSetup.PitcherIdentifiers.AddRange(new[] { "HurricanePatriss", "KidoHiro" });

@@ -1,8 +1,6 @@
 using System;
 using Handelabra.Bot9.Engine.Model;
 using Handelabra.Bot9.Engine.Controller;
-using Handelabra.Bot9.Engine.Gameplay;
-using AI=Handelabra.Bot9.Engine.AI; // for full qualification
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -69,7 +67,7 @@ namespace Handelabra.Bot9.View
         /// Batter or SupportCharacter, because any other type leaves definition null and the title
         /// line then throws.
         /// </summary>
-        public void Configure(CardType type, string identifier)
+        public void Configure(CardType type, string identifier = null)
         {
             this.CardIdentifier = identifier;
             this.CardType = type;
@@ -95,7 +93,7 @@ namespace Handelabra.Bot9.View
                     string castedPositionName = GameConstants.GetPositionName(batterDefinition.Position, false);
                     this.PositionLabel.text = string.Format("{0} - {1}", castedPositionName, batterDefinition.Handedness);
                 }
-                else if (type == CardType.SupportCharacter)
+                else if (type == CardType.Support)
                 {
                     SupportCardDefinition supportDefinition = DefinitionCache.GetSupportCardDefinition(identifier);
                     definition = supportDefinition;
@@ -128,7 +126,7 @@ namespace Handelabra.Bot9.View
                 // For pitchers and batters the hint word is the enum name in lower case, for
                 // example "Tap here to choose a pitcher.".
                 string hintText = type.ToString().ToLowerInvariant();
-                if (type == CardType.SupportCharacter)
+                if (type == CardType.Support)
                 {
                     hintText = "support character (optional)";
                 }

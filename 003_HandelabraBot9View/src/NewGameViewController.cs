@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Handelabra.Bot9.Engine.Model;
 using Handelabra.Bot9.Engine.Controller;
-using Handelabra.Bot9.Engine.Gameplay;
-using AI=Handelabra.Bot9.Engine.AI; // for full qualification
 using UnityEngine;
 using UnityEngine.UI;
 using ExitGames.Client.Photon.LoadBalancing;
@@ -82,8 +80,8 @@ namespace Handelabra.Bot9.View
                 GameConstants.AvailablePitchers,
                 GameConstants.AvailableBatters,
                 null,
-                PlayerType.Human, // arbitrary player types
-                PlayerType.Human,
+                PlayerType.Local, // arbitrary player types
+                PlayerType.Local,
                 false);
             // The choose-players panels need a game controller and support card controllers to
             // show cards. These belong to a throwaway game built from every available card and are
@@ -109,7 +107,7 @@ namespace Handelabra.Bot9.View
             {
                 // Ranked matches skip basic setup. Each player goes straight to the panel for
                 // their team, and the opposite side is forced to remote.
-                if (MultiplayerManager.Mode == MultiplayerMode.Ranked)
+                if (MultiplayerManager.Mode == MultiplayerManager.MultiplayerMode.Ranked)
                 {
                     // If it's a ranked game, we need to take the player
                     // directly to their player selection
@@ -181,7 +179,7 @@ namespace Handelabra.Bot9.View
                 // it moves from basic setup to its own lineup panel.
                 if (this.BasicSetupPanel.gameObject.activeSelf &&
                     !MultiplayerManager.IsRoomMaster &&
-                    MultiplayerManager.GetRoomProperty<bool>(RoomPropertyKeys.OptionsSet))
+                    MultiplayerManager.GetRoomProperty<bool>(Bot9Client.RoomAreOptionsSet))
                 {
                     var myTeam = MultiplayerManager.LocalPlayer.GetTeamType();
                     Debug.Log("My team type: " + myTeam);
@@ -194,13 +192,13 @@ namespace Handelabra.Bot9.View
 
                 // After submitting, the button stays hidden and the label reports whether the
                 // opponent has also submitted.
-                if (MultiplayerManager.GetPlayerProperty<bool>(PlayerPropertyKeys.ReadyToProceed))
+                if (MultiplayerManager.GetPlayerProperty<bool>(Bot9Client.PlayerReadyToPlayKey))
                 {
                     shouldPoll = true;
 
                     this.MultiplayerWaitingLabel.gameObject.SetActive(true);
                     var opponentPlayer = MultiplayerManager.OpponentPlayer;
-                    if (opponentPlayer != null && opponentPlayer.GetCustomProperty<bool>(PlayerPropertyKeys.ReadyToProceed))
+                    if (opponentPlayer != null && opponentPlayer.GetCustomProperty<bool>(Bot9Client.PlayerReadyToPlayKey))
                     {
                         this.MultiplayerWaitingLabel.text = WaitingForStart;
                     }
@@ -265,7 +263,7 @@ namespace Handelabra.Bot9.View
                 if (MultiplayerManager.IsInRoom && MultiplayerManager.IsRoomMaster)
                 {
                     // That's it, let the other player know they can start.
-                    MultiplayerManager.SetRoomProperty(RoomPropertyKeys.OptionsSet, true);
+                    MultiplayerManager.SetRoomProperty(Bot9Client.RoomAreOptionsSet, true);
 
                     var myTeam = MultiplayerManager.LocalPlayer.GetTeamType();
                     Debug.Log("My team type: " + myTeam);
@@ -414,8 +412,8 @@ namespace Handelabra.Bot9.View
             {
                 // Option toggles mirror the room properties so the non-master sees the host's
                 // choices.
-                this.UseRealTimeContactToggle.isOn = MultiplayerManager.GetRoomProperty<bool>(RoomPropertyKeys.UseRealTimeContact);
-                this.AllowSupportCharactersToggle.isOn = MultiplayerManager.GetRoomProperty<bool>(RoomPropertyKeys.AllowSupportCharacters);
+                this.UseRealTimeContactToggle.isOn = MultiplayerManager.GetRoomProperty<bool>(Bot9Client.RoomUseRealTimeContactKey);
+                this.AllowSupportCharactersToggle.isOn = MultiplayerManager.GetRoomProperty<bool>(Bot9Client.RoomAllowSupportCharactersKey);
 
                 // Ensure opposing player types
                 var opposingPlayer = MultiplayerManager.OpponentPlayer;
@@ -432,7 +430,7 @@ namespace Handelabra.Bot9.View
                         var dataContainer = NewGameDataContainer.Instance;
                         // Local team is always human and opponent's team remote, whatever was set
                         // earlier.
-                        dataContainer.GetTeamSetup(myTeam.Value).PlayerType = PlayerType.Human;
+                        dataContainer.GetTeamSetup(myTeam.Value).PlayerType = PlayerType.Local;
                         dataContainer.GetTeamSetup(theirTeam.Value).PlayerType = PlayerType.Remote;
 
                         Debug.LogFormat("Now Away team is {0} and Home team is {1}",
@@ -442,7 +440,7 @@ namespace Handelabra.Bot9.View
                 }
 
                 if (this.BasicSetupPanel.gameObject.activeSelf &&
-                    MultiplayerManager.GetRoomProperty<bool>(RoomPropertyKeys.OptionsSet))
+                    MultiplayerManager.GetRoomProperty<bool>(Bot9Client.RoomAreOptionsSet))
                 {
                     Debug.Log("Ready to choose lineups!");
                 }
@@ -504,19 +502,19 @@ namespace Handelabra.Bot9.View
             {
                 // Send pitcher lineup to the server
                 playerProperties = new Hashtable();
-                playerProperties[PlayerPropertyKeys.PitcherLineup] = dataContainer.AwayTeamSetup.PitcherIdentifiers.ToArray();
-                playerProperties[PlayerPropertyKeys.SupportIdentifier] = dataContainer.AwayTeamSetup.SupportIdentifier;
+                playerProperties[Bot9Client.PlayerPitchingLineupKey] = dataContainer.AwayTeamSetup.PitcherIdentifiers.ToArray();
+                playerProperties[Bot9Client.PlayerSupportIdentifierKey] = dataContainer.AwayTeamSetup.SupportIdentifier;
             }
             else if (dataContainer.HomeTeamSetup.IsLocal)
             {
                 playerProperties = new Hashtable();
-                playerProperties[PlayerPropertyKeys.BatterLineup] = dataContainer.HomeTeamSetup.BatterIdentifiers.ToArray();
-                playerProperties[PlayerPropertyKeys.SupportIdentifier] = dataContainer.HomeTeamSetup.SupportIdentifier;
+                playerProperties[Bot9Client.PlayerBattingLineupKey] = dataContainer.HomeTeamSetup.BatterIdentifiers.ToArray();
+                playerProperties[Bot9Client.PlayerSupportIdentifierKey] = dataContainer.HomeTeamSetup.SupportIdentifier;
             }
 
             if (playerProperties != null)
             {
-                playerProperties[PlayerPropertyKeys.ReadyToProceed] = true;
+                playerProperties[Bot9Client.PlayerReadyToPlayKey] = true;
             }
 
             Debug.Log("Setting our player properties: " + (playerProperties));
@@ -535,7 +533,7 @@ namespace Handelabra.Bot9.View
             ChooseBattersPanel.UpdateTitleLabel();
             ChoosePitchersPanel.UpdateTitleLabel();
 
-            bool myReadyProperty = MultiplayerManager.GetPlayerProperty<bool>(PlayerPropertyKeys.ReadyToProceed);
+            bool myReadyProperty = MultiplayerManager.GetPlayerProperty<bool>(Bot9Client.PlayerReadyToPlayKey);
             if (myReadyProperty)
             {
                 var dataContainer = NewGameDataContainer.Instance;
@@ -545,18 +543,18 @@ namespace Handelabra.Bot9.View
                 bool shouldProceed = false;
                 if (opposingPlayer != null)
                 {
-                    bool opposingReadyProperty = opposingPlayer.GetCustomProperty<bool>(PlayerPropertyKeys.ReadyToProceed);
+                    bool opposingReadyProperty = opposingPlayer.GetCustomProperty<bool>(Bot9Client.PlayerReadyToPlayKey);
 
                     if (opposingReadyProperty)
                     {
                         if (dataContainer.AwayTeamSetup.IsRemote)
                         {
-                            var pitcherArray = opposingPlayer.GetCustomProperty<string[]>(PlayerPropertyKeys.PitcherLineup);
+                            var pitcherArray = opposingPlayer.GetCustomProperty<string[]>(Bot9Client.PlayerPitchingLineupKey);
                             if (pitcherArray != null && pitcherArray.Length > 0)
                             {
                                 dataContainer.AwayTeamSetup.PitcherIdentifiers.Clear();
                                 dataContainer.AwayTeamSetup.PitcherIdentifiers.AddRange(pitcherArray);
-                                dataContainer.AwayTeamSetup.SupportIdentifier = opposingPlayer.GetCustomProperty<string>(PlayerPropertyKeys.SupportIdentifier);
+                                dataContainer.AwayTeamSetup.SupportIdentifier = opposingPlayer.GetCustomProperty<string>(Bot9Client.PlayerSupportIdentifierKey);
 
                                 shouldProceed = true;
                             }
@@ -567,12 +565,12 @@ namespace Handelabra.Bot9.View
                         }
                         else if (dataContainer.HomeTeamSetup.IsRemote)
                         {
-                            var batterArray = opposingPlayer.GetCustomProperty<string[]>(PlayerPropertyKeys.BatterLineup);
+                            var batterArray = opposingPlayer.GetCustomProperty<string[]>(Bot9Client.PlayerBattingLineupKey);
                             if (batterArray != null && batterArray.Length > 0)
                             {
                                 dataContainer.HomeTeamSetup.BatterIdentifiers.Clear();
                                 dataContainer.HomeTeamSetup.BatterIdentifiers.AddRange(batterArray);
-                                dataContainer.HomeTeamSetup.SupportIdentifier = opposingPlayer.GetCustomProperty<string>(PlayerPropertyKeys.SupportIdentifier);
+                                dataContainer.HomeTeamSetup.SupportIdentifier = opposingPlayer.GetCustomProperty<string>(Bot9Client.PlayerSupportIdentifierKey);
 
                                 shouldProceed = true;
                             }
@@ -603,7 +601,7 @@ namespace Handelabra.Bot9.View
         {
             // Starting a new game removes any saved game that could be continued.
             GameSerializer.RemoveContinue(false, false);
-            MenuController.PushViewController(ViewControllerPreset.Loading);
+            MenuController.PushViewController("Loading");
         }
     }
 }

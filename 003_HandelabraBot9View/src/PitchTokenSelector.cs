@@ -74,7 +74,7 @@ namespace Handelabra.Bot9.View
             _role = pta.PitchTokens.Team.TeamRole;
             // Right is inside only for Home with a right-handed batter or Away with a left-handed
             // one. For example, Away with a right-handed batter puts inside on the left.
-            _rightIsInside = (_role == TeamRole.Home && (_handedness == Handedness.Right)) || (_role == TeamRole.Away && (_handedness == Handedness.Left));
+            _rightIsInside = (_role == TeamRole.Pitching && (_handedness == Handedness.Right)) || (_role == TeamRole.Batting && (_handedness == Handedness.Left));
             RightImage.sprite = _rightIsInside ? InsideSprite : AwaySprite;
             LeftImage.sprite = _rightIsInside ? AwaySprite : InsideSprite;
 

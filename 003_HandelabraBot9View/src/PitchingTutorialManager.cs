@@ -77,11 +77,11 @@ namespace Handelabra.Bot9.View
                     RollDiceAction rollDiceAction = action as RollDiceAction;
 
                     // Contact?
-                    if (rollDiceAction.RollDiceReason == RollDiceReason.Contact
-                        || rollDiceAction.RollDiceReason == RollDiceReason.GreaseContact)
+                    if (rollDiceAction.RollDiceReason == RollDiceReason.SwingRoll
+                        || rollDiceAction.RollDiceReason == RollDiceReason.RerollSwing)
                     {
                         // Strike contact?
-                        if (game.PitchDie.CurrentValue == PitchType.S)
+                        if (game.PitchDie.CurrentValue == PitchType.Strike)
                         {
                             // Against an S pitch the swing is fixed to 1 to 5, because the integer
                             // Random.Range excludes the upper bound.
@@ -91,7 +91,7 @@ namespace Handelabra.Bot9.View
 
                         // Foul?
                         if (IsGoalActive(TutorialDataModel.Goal.GetFoul)
-                            && game.PitchDie.CurrentValue == PitchType.S)
+                            && game.PitchDie.CurrentValue == PitchType.Strike)
                         {
                             if (Random.value > 0.25f)
                             {
@@ -102,7 +102,7 @@ namespace Handelabra.Bot9.View
                         }
                     }
                     // Pitch?
-                    else if (rollDiceAction.RollDiceReason == RollDiceReason.Pitch)
+                    else if (rollDiceAction.RollDiceReason == RollDiceReason.PitchRoll)
                     {
                         // Strike or foul?
                         if (IsGoalActive(TutorialDataModel.Goal.ThrowStrikeS)
@@ -112,21 +112,21 @@ namespace Handelabra.Bot9.View
                             // die rolls freely.
                             if (Random.value > 0.25f)
                             {
-                                game.PitchDie.FixNextDieRollResult(PitchType.S);
+                                game.PitchDie.FixNextDieRollResult(PitchType.Strike);
                             }
                         }
                         else if (IsGoalActive(TutorialDataModel.Goal.ThrowStrikeB))
                         {
                             if (Random.value > 0.25f)
                             {
-                                game.PitchDie.FixNextDieRollResult(PitchType.B);
+                                game.PitchDie.FixNextDieRollResult(PitchType.Ball);
                             }
                         }
                         else if (IsGoalActive(TutorialDataModel.Goal.ThrowStrikeC))
                         {
                             if (Random.value > 0.25f)
                             {
-                                game.PitchDie.FixNextDieRollResult(PitchType.C);
+                                game.PitchDie.FixNextDieRollResult(PitchType.Corner);
                             }
                         }
                     }
@@ -180,19 +180,19 @@ namespace Handelabra.Bot9.View
                 // Strikes
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.ThrowStrikeS)
                     && throwPitchAction.PitchResult == PitchResult.Strike
-                    && throwPitchAction.PitchType == PitchType.S)
+                    && throwPitchAction.PitchType == PitchType.Strike)
                 {
                     AccomplishGoal(TutorialDataModel.Goal.ThrowStrikeS);
                 }
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.ThrowStrikeB)
                     && throwPitchAction.PitchResult == PitchResult.Strike
-                    && throwPitchAction.PitchType == PitchType.B)
+                    && throwPitchAction.PitchType == PitchType.Ball)
                 {
                     AccomplishGoal(TutorialDataModel.Goal.ThrowStrikeB);
                 }
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.ThrowStrikeC)
                     && throwPitchAction.PitchResult == PitchResult.Strike
-                    && throwPitchAction.PitchType == PitchType.C)
+                    && throwPitchAction.PitchType == PitchType.Corner)
                 {
                     AccomplishGoal(TutorialDataModel.Goal.ThrowStrikeC);
                 }
@@ -206,7 +206,7 @@ namespace Handelabra.Bot9.View
                 }
 
                 // Strike abilities
-                var usedAbilities = game.Journal.FindUseAbilityEntriesThisPitch(a => a.Ability.AbilityType != AbilityType.Passive && a.Ability.PlayerCard == game.ActivePitcher);
+                var usedAbilities = game.Journal.FindUseAbilityEntriesThisPitch(a => a.Ability.AbilityType != AbilityType.Trait && a.Ability.PlayerCard == game.ActivePitcher);
 
                 // Strike w/ abilities
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.ThrowStrikeWithAbilities)
@@ -228,7 +228,7 @@ namespace Handelabra.Bot9.View
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.UseAcePitchAbility))
                 {
                     // Used an ability on the pitcher
-                    if (usedAbilities.Any(a => a.Ability.AbilityType == AbilityType.MVP))
+                    if (usedAbilities.Any(a => a.Ability.AbilityType == AbilityType.Special))
                     {
                         AccomplishGoal(TutorialDataModel.Goal.UseAcePitchAbility);
                     }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ExitGames.Client.Photon.LoadBalancing;
-using Handelabra.Bot9.Engine.Common;
 using Handelabra.Bot9.Engine.Model;
 
 namespace Handelabra.Bot9.View

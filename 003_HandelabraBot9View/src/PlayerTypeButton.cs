@@ -53,7 +53,7 @@ namespace Handelabra.Bot9.View
                 if (homeTeamNickname == awayTeamNickname)
                 {
                     var type = PlayerType;
-                    label += type == PlayerType.Human ? " (me)" : " (them)";
+                    label += type == PlayerType.Local ? " (me)" : " (them)";
                 }
             }
             else
@@ -77,30 +77,30 @@ namespace Handelabra.Bot9.View
             var oldPlayerType = PlayerType;
             Debug.LogFormat("{0} player type button clicked, old player type was {1}", TeamType, oldPlayerType);
 
-            PlayerType? newPlayerType = PlayerType.Human;
+            PlayerType? newPlayerType = PlayerType.Local;
             if (MultiplayerManager.IsInRoom)
             {
                 // Multiplayer are forced to be human/remote
-                newPlayerType = oldPlayerType == PlayerType.Human ? PlayerType.Remote : PlayerType.Human;
+                newPlayerType = oldPlayerType == PlayerType.Local ? PlayerType.Remote : PlayerType.Local;
             }
             else
             {
                 switch (oldPlayerType)
                 {
-                    case PlayerType.Human:
-                        newPlayerType = PlayerType.VeryEasyAI;
+                    case PlayerType.Local:
+                        newPlayerType = PlayerType.SimpleAI;
                         break;
-                    case PlayerType.VeryEasyAI:
-                        newPlayerType = PlayerType.EasyAI;
+                    case PlayerType.SimpleAI:
+                        newPlayerType = PlayerType.ManagersChallengeAI;
                         break;
-                    case PlayerType.EasyAI:
-                        newPlayerType = PlayerType.NormalAI;
+                    case PlayerType.ManagersChallengeAI:
+                        newPlayerType = PlayerType.UpperDeckAI;
                         break;
-                    case PlayerType.NormalAI:
-                        newPlayerType = PlayerType.Human;
+                    case PlayerType.UpperDeckAI:
+                        newPlayerType = PlayerType.Local;
                         break;
                     default:
-                        newPlayerType = PlayerType.Human;
+                        newPlayerType = PlayerType.Local;
                         break;
                 }
             }
@@ -120,7 +120,7 @@ namespace Handelabra.Bot9.View
                 TeamType opposingTeamType;
 
                 // Set the my/opposing team type for players so we know
-                if (newPlayerType == PlayerType.Human)
+                if (newPlayerType == PlayerType.Local)
                 {
                     myTeamType = TeamType;
                     opposingTeamType = TeamType == TeamType.Home ? TeamType.Away : TeamType.Home;

@@ -4,7 +4,6 @@ namespace Handelabra.Bot9.View
 {
     using System.Collections;
     using Engine.Model;
-    using UI;
     using UnityEngine;
 
     /// <summary>

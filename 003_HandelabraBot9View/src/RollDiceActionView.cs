@@ -65,18 +65,18 @@ namespace Handelabra.Bot9.View
 
 			// Pitch and batter rolls stay visible for two seconds and speed rolls for one before
 			// all dice are cleared.
-			if (rda.RollDiceReason == RollDiceReason.PitchRoll || rda.RollDiceReason == RollDiceReason.BatterSkills)
+			if (rda.RollDiceReason == RollDiceReason.PitchRoll || rda.RollDiceReason == RollDiceReason.SwingRoll)
 			{
 				// wait a couple of seconds for them to see all the dice
 				yield return new WaitForSeconds(2f);
 				DiceBox.CleanupAllDice();
 			}
-			else if (rda.RollDiceReason == RollDiceReason.ConditionAttemptToGetSpeed)
+			else if (rda.RollDiceReason == RollDiceReason.RunRoll)
 			{
 				yield return new WaitForSeconds(1.0f);
 				DiceBox.CleanupAllDice();
 			}
-			else if (rda.RollDiceReason == RollDiceReason.FieldingSkills)
+			else if (rda.RollDiceReason == RollDiceReason.FieldingCheck)
 			{
 				yield return new WaitForSeconds(0.5f);
 

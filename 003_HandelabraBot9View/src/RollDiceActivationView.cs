@@ -23,8 +23,8 @@ namespace Handelabra.Bot9.View
 			RollDiceActivation rollDiceActivation = activation as RollDiceActivation;
 
 			switch (rollDiceActivation.RollDiceReason) {
-			case RollDiceReason.Contact:
-			case RollDiceReason.Crush:
+			case RollDiceReason.SwingRoll:
+			case RollDiceReason.CrushRoll:
 				// Contact and crush rolls start from an empty dice box.
 				DiceBox.CleanupAllDice();
 				break;
@@ -71,7 +71,7 @@ namespace Handelabra.Bot9.View
 			// Set before configuring so other roll activations hold back until this one finishes.
 			DiceBox.RollDiceActivationInProgress = true;
 
-			if (rda.RollDiceReason == RollDiceReason.Contact) {
+			if (rda.RollDiceReason == RollDiceReason.SwingRoll) {
 				EffectsHelper.PlayEffect("Contact - Loop");
 			}
 

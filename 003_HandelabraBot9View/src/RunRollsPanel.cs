@@ -97,7 +97,7 @@ namespace Handelabra.Bot9.View
                     {
                         // Equal times go to the batter, so both clients reach the same winner from
                         // the same two numbers.
-                        winner = TeamRole.Batter;
+                        winner = TeamRole.Batting;
                     }
                     ActuallyFinish(winner);
                 }
@@ -137,8 +137,8 @@ namespace Handelabra.Bot9.View
                 _timing = true;
                 _localElapsedTime = 0f;
                 _remoteElapsedTime = null;
-                _localRole = pitchingTeam.IsLocalPlayer ? TeamRole.Pitcher : TeamRole.Batter;
-                _remoteRole = pitchingTeam.IsRemotePlayer ? TeamRole.Pitcher : TeamRole.Batter;
+                _localRole = pitchingTeam.IsLocalPlayer ? TeamRole.Pitching : TeamRole.Batting;
+                _remoteRole = pitchingTeam.IsRemotePlayer ? TeamRole.Pitching : TeamRole.Batting;
             }
 
             // With an AI team, each roll of its die reports back, and a winning number lets the AI
@@ -152,18 +152,18 @@ namespace Handelabra.Bot9.View
                     DieType type = (DieType)Enum.Parse(typeof(DieType), die.name);
                     AIPlayerController aiPlayer = null;
                     bool isReactionSuccess = false;
-                    TeamRole role = TeamRole.Batter;
-                    if (type == DieType.Pitcher && pitchingTeam.IsAIPlayer)
+                    TeamRole role = TeamRole.Batting;
+                    if (type == DieType.Control && pitchingTeam.IsAIPlayer)
                     {
                         aiPlayer = aiPlayers[pitchingTeam.TeamType];
                         isReactionSuccess = number >= rra.PitcherMinWinningRoll;
-                        role = TeamRole.Pitcher;
+                        role = TeamRole.Pitching;
                     }
-                    else if (type == DieType.Batter && battingTeam.IsAIPlayer)
+                    else if (type == DieType.Swing && battingTeam.IsAIPlayer)
                     {
                         aiPlayer = aiPlayers[battingTeam.TeamType];
                         isReactionSuccess = number >= rra.BatterMinWinningRoll;
-                        role = TeamRole.Batter;
+                        role = TeamRole.Batting;
                     }
                     if (aiPlayer != null)
                     {
@@ -177,8 +177,8 @@ namespace Handelabra.Bot9.View
             // dice to this list.
             PassAndPlayDiceBox.FreeRollingDice.Clear();
             
-            SetupDie(pitchingTeam, DieType.Pitcher, aiPlayers);
-            SetupDie(battingTeam, DieType.Batter, aiPlayers);
+            SetupDie(pitchingTeam, DieType.Control, aiPlayers);
+            SetupDie(battingTeam, DieType.Swing, aiPlayers);
 
             BatterPanel.ConfigureForRunRolls(rra);
             PitcherPanel.ConfigureForRunRolls(rra);
@@ -241,7 +241,7 @@ namespace Handelabra.Bot9.View
             Debug.Log("My die rolled: " + value);
 
             string tutorialNoticeText = null;
-            if (die.name == DieType.Batter.ToString())
+            if (die.name == DieType.Swing.ToString())
             {
                 bool didReenableCollider = true;
                 if (value >= _runRollsActivation.BatterMinWinningRoll)
@@ -263,9 +263,9 @@ namespace Handelabra.Bot9.View
                     _timeOfSafeClick = null;
                 }
                 // The highlight stays off once a buffered press has finished the race.
-                DiceUIPanel.HighlightDie(PassAndPlayDiceBox, DieType.Batter, didReenableCollider);
+                DiceUIPanel.HighlightDie(PassAndPlayDiceBox, DieType.Swing, didReenableCollider);
             }
-            else if (die.name == DieType.Pitcher.ToString())
+            else if (die.name == DieType.Control.ToString())
             {
                 bool didReenableCollider = true;
                 if (value >= _runRollsActivation.PitcherMinWinningRoll)
@@ -282,7 +282,7 @@ namespace Handelabra.Bot9.View
                     }
                     _timeOfOutClick = null;
                 }
-                DiceUIPanel.HighlightDie(PassAndPlayDiceBox, DieType.Pitcher, didReenableCollider);
+                DiceUIPanel.HighlightDie(PassAndPlayDiceBox, DieType.Control, didReenableCollider);
             }
 
             if (tutorialNoticeText != null)
@@ -327,8 +327,8 @@ namespace Handelabra.Bot9.View
         {
             _completionHandler = null;
             _runRollsActivation = null;
-            DiceUIPanel.HighlightDie(PassAndPlayDiceBox, DieType.Batter, false);
-            DiceUIPanel.HighlightDie(PassAndPlayDiceBox, DieType.Pitcher, false);
+            DiceUIPanel.HighlightDie(PassAndPlayDiceBox, DieType.Swing, false);
+            DiceUIPanel.HighlightDie(PassAndPlayDiceBox, DieType.Control, false);
             PassAndPlayDiceBox.CleanupAllDice();
             PassAndPlayDiceBox.gameObject.SetActive(false);
             PassAndPlayDiceBox.DieRolledHandler = null;
@@ -345,7 +345,7 @@ namespace Handelabra.Bot9.View
 
         private RunRollsPlayerPanel GetPanel(TeamRole role)
         {
-            return (role == TeamRole.Batter ? BatterPanel : PitcherPanel);
+            return (role == TeamRole.Batting ? BatterPanel : PitcherPanel);
         }
 
         private void Finish(TeamRole winner)
@@ -358,9 +358,9 @@ namespace Handelabra.Bot9.View
                 if (MultiplayerManager.IsInRoom)
                 {
                     _timing = false;
-                    // EventCode.RunRollSuccess is raised with the local elapsed time as its
+                    // Bot9Client.RunRollSuccessEventCode is raised with the local elapsed time as its
                     // content. The opponent compares this time against its own.
-                    MultiplayerManager.Instance.Client.OpRaiseEvent((byte)EventCode.RunRollSuccess, _localElapsedTime, true, null);
+                    MultiplayerManager.Instance.Client.OpRaiseEvent(Bot9Client.RunRollSuccessEventCode, _localElapsedTime, true, null);
                     PassAndPlayDiceBox.FreeRollingDice.Clear();
                     GetPanel(winner).DisplayMultiplayerResolution("Sending...");
                 }
@@ -393,7 +393,7 @@ namespace Handelabra.Bot9.View
             // once the die shows a winning number.
             if (isAIContest || (batterDie.CanCheckNumber() && batterDie.GetShownNumber() >= _runRollsActivation.BatterMinWinningRoll))
             {
-                Finish(TeamRole.Batter);
+                Finish(TeamRole.Batting);
             }
             else
             {
@@ -409,7 +409,7 @@ namespace Handelabra.Bot9.View
             Dice pitcherDie = PassAndPlayDiceBox.ActiveDice.First();
             if (isAIContest || (pitcherDie.CanCheckNumber() && pitcherDie.GetShownNumber() >= _runRollsActivation.PitcherMinWinningRoll))
             {
-                Finish(TeamRole.Pitcher);
+                Finish(TeamRole.Pitching);
             }
             else
             {

@@ -80,7 +80,7 @@ namespace Handelabra.Bot9.View
 
         private void UpdateRequiredRollsLabel(GameController gc)
         {
-            if (Role == TeamRole.Batter)
+            if (Role == TeamRole.Batting)
             { 
                 RequiredRollsLabel.text = string.Format("Runner is safe on a roll of {0}...", GetWinningRollsText(gc.GetContactMinimumSafeRoll()));
             }

@@ -30,7 +30,7 @@ namespace Handelabra.Bot9.View
 
 			// NOTE: I know this can be done in the DidPerform method but I wrapped it a coroutine such that
 			// future visual effects can be added more easily if needed
-			DiceMaster.Dice die = DiceBox.GetDie(action.DieToSet.DieType, checkActiveDice: true, checkDecisionDice: true, checkReferenceDice: true);
+			DiceMaster.Dice die = DiceBox.GetDie(action.DieToSet.DieType, allowActive: true, allowViewing: true, allowReference: true);
 
 			// SideIndex is zero based while the face shown is one based, so side 0 shows face 1
 			// and a side index of -1 gives face 0.

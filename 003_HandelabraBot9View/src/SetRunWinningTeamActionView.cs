@@ -33,7 +33,7 @@ namespace Handelabra.Bot9.View
 			else
 			{
 				// have to do this here since the game controller finishes the roll 4 results before this action
-				var journalEntries = action.GameController.Game.Journal.FindUseAbilityEntriesThisPitch((e) => e.Ability.Definition.AbilityClassType == AbilityClassType.PhysicalRun);
+				var journalEntries = action.GameController.Game.Journal.FindUseAbilityEntriesThisPitch((e) => e.Ability.Definition.AbilityClassType == AbilityClassType.GoodJump);
 				bool usedGoodJumpWorkaround = false;
 				// Exactly one physical run ability this pitch, with the batting side winning and
 				// no Good Jump run to second, triggers the workaround path.

@@ -187,7 +187,7 @@ namespace Handelabra.Bot9.View
 			{
 				Team winningTeam = game.WinningTeam;
 				bool localWon = winningTeam.IsLocalPlayer;
-				bool wonAtBat = (winningTeam.TeamType == TeamType.Batting);
+				bool wonAtBat = (winningTeam.TeamType == TeamType.Home);
 				if (localWon)
 				{
 					Team losingTeam = game.LosingTeam;
@@ -200,7 +200,7 @@ namespace Handelabra.Bot9.View
 
 					if (isSinglePlayer == false)
 					{
-						if (winningTeam.TeamType == TeamType.Batting)
+						if (winningTeam.TeamType == TeamType.Home)
 						{
 							achievementIDs.Add(Achievement_WinBatting);
 						}
@@ -225,13 +225,13 @@ namespace Handelabra.Bot9.View
 						string leaderboardID = null;
 						switch (losingTeam.PlayerType)
 						{
-							case PlayerType.Easy:
+							case PlayerType.SimpleAI:
 								leaderboardID = (wonAtBat) ? Leaderboard_EasyHomeWins : Leaderboard_EasyAwayWins;
 								break;
-							case PlayerType.Medium:
+							case PlayerType.ManagersChallengeAI:
 								leaderboardID = (wonAtBat) ? Leaderboard_MediumHomeWins : Leaderboard_MediumAwayWins;
 								break;
-							case PlayerType.Hard:
+							case PlayerType.UpperDeckAI:
 								leaderboardID = (wonAtBat) ? Leaderboard_HardHomeWins : Leaderboard_HardAwayWins;
 								break;
 						}

@@ -29,7 +29,7 @@ namespace Handelabra.Bot9.View
 
 			if (sca.ToStateController != null)
 			{
-				if (sca.ToStateController.StateType == StateType.StartPitchState)
+				if (sca.ToStateController.StateType == StateType.ChoosePitchTokens)
 				{
 					Debug.LogFormat("------------------- BEGIN PITCH {0} -------------------", sca.GameController.Game.PitchNumber);
 				}
@@ -57,14 +57,14 @@ namespace Handelabra.Bot9.View
 				StateType toState = sca.ToStateController.StateType;
 
 				//dice should go back to reference from viewing.
-				if (fromState == StateType.PitchResultState || fromState == StateType.FieldingOutcomeState ||
-				    fromState == StateType.CalledShotResultState || fromState == StateType.BonusRollAfterFieldingState)
+				if (fromState == StateType.ModifyPitchRoll || fromState == StateType.EvaluateCrushRoll ||
+				    fromState == StateType.RerollCrushRoll || fromState == StateType.ForceRerollSwing)
 				{
 					DiceBox.gameObject.SetActive(true);
 					yield return StartCoroutine(DiceBox.PositionDiceForReference(null));
 					// Going to run out calculation puts the dice away a second after they reach
 					// the reference spot.
-					if (toState == StateType.RunOutCalculationState)
+					if (toState == StateType.PitcherRelief)
 					{
 						//wait a second and put the dice away
 						yield return new WaitForSeconds(1.0f);
@@ -72,45 +72,45 @@ namespace Handelabra.Bot9.View
 					}
 				}
 				//some fielding actions require us to move the dice to reference for them
-				else if (fromState == StateType.FieldingState && toState != StateType.CalledShotResultState)
+				else if (fromState == StateType.ModifySwingRoll && toState != StateType.RerollCrushRoll)
 				{
 					DiceBox.gameObject.SetActive(true);
 					yield return StartCoroutine(DiceBox.PositionDiceForReference(null));
 				}
-				else if (fromState == StateType.BattingState || toState == StateType.RunOutCalculationState)
+				else if (fromState == StateType.ThrowPitch || toState == StateType.PitcherRelief)
 				{
 					// Leaving batting clears the dice except when going to handedness or
 					// batting-or-fielding choice, where they are kept.
-					if (toState != StateType.SetHandednessState && toState != StateType.ChooseBattingOrFieldingState)
+					if (toState != StateType.HitByPitch && toState != StateType.WildPitchRun)
 					{
 						DiceBox.CleanupAllDice();
 					}
 				}
 
 
-				if (toState == StateType.StartRunsState || toState == StateType.AttemptRunsState)
+				if (toState == StateType.RunRolls || toState == StateType.UnopposedRunRoll)
 				{
 					RunRollsPanel.gameObject.SetActive(false);
 					GameViewController.ToggleUIForRunRolls(true);
 				}
 
-				if (toState == StateType.RunOutCalculationState || toState == StateType.BatterChoiceState || toState == StateType.WinProcessState)
+				if (toState == StateType.PitcherRelief || toState == StateType.ChoosePinchHitter || toState == StateType.BatterSwitch)
 				{
 					ActivePlayersPanel.ConfigureFromGameController(sca.GameController, false);
 				}
 
-				if (toState == StateType.StartPitchState)
+				if (toState == StateType.ChoosePitchTokens)
 				{
-					EffectsHelper.PlayEffect("organ_bits", false, fadeOut: 0.3f);
+					EffectsHelper.PlayEffect("organ_bits", false);
 				}
-				else if (toState >= StateType.PitchSelectionState)
+				else if (toState >= StateType.ComparePitchTokens)
 				{
 					EffectsHelper.StopEffect("organ_bits");
 				}
 			}
 
 			// The action finishes only after the background transition completes.
-			yield return StartCoroutine(GameBackgroundBase.Instance.AnimateStateChange(sca.ToStateController));
+			yield return StartCoroutine(GameBackgroundBase.Instance.AnimateStateChange(sca.ToStateController, false));
 
 			FinishProcessingGameAction(sca);
 		}

@@ -15,7 +15,7 @@ namespace Handelabra.Bot9.View
         {
             TextMeshProUGUI label = GetComponent<TextMeshProUGUI>();
             // This runs once in Awake, so text set later keeps its literal {X} tokens.
-            label.text = TextHelper.ReplaceTemplates(label.text, SymbolColor.RGBToHex());
+            label.text = TextHelper.ReplaceTemplates(label.text, HexColor.RGBToHex(SymbolColor));
         }
     }
 }

@@ -21,7 +21,7 @@ namespace Handelabra.Bot9.View
         {
             // The music only switches on the main menu. Anywhere else the setting takes effect the
             // next time menu music starts.
-            if (MenuController.TopViewController == ViewControllerPreset.MainMenu)
+            if (MenuController.TopViewController == "MainMenu")
             {
                 // if checked, instrumental music is played
                 bool useVocals = !value;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Boomlagoon.JSON;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Communications;
 using UnityEngine;
 
 namespace Handelabra.Bot9.View

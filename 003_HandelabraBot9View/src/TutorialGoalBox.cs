@@ -1,6 +1,5 @@
 using System;
 using Handelabra.Bot9.View;
-using Handelabra.Communications;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Handelabra.Bot9.Engine.Controller;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Communications;
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
@@ -113,7 +112,7 @@ namespace Handelabra.Bot9.View
                 state = stateChange.ToStateController.StateType;
 
                 // Once all goals are done the end popup replaces any other hint at batter reset.
-                if (IsTutorialFinished && state == StateType.BatterReset)
+                if (IsTutorialFinished && state == StateType.BatterSwitch)
                 {
                     popup = _dataModel.EndPopup;
                 }
@@ -122,20 +121,20 @@ namespace Handelabra.Bot9.View
                     variant = null;
 
                     // Only these states have a pitch die value that popups filter on.
-                    if (state == StateType.RevealPitchToken || state == StateType.Contact || state == StateType.BatterWalk)
+                    if (state == StateType.ComparePitchTokens || state == StateType.ModifyPitchRoll || state == StateType.ModifySwingRoll)
                     {
                         pitchType = game.PitchDie.CurrentValue;
                     }
 
-                    if (state == StateType.Contact)
+                    if (state == StateType.ModifyPitchRoll)
                     {
                         // Checked against the active pitcher card controller at Contact and
                         // against the batter card controller at a walk.
-                        hasAbilities = (controller.IsAbilityPossibleToUseThisPitch(controller.ActivePitcherCardController, AbilityType.SMART) || controller.IsAbilityPossibleToUseThisPitch(controller.ActivePitcherCardController, AbilityType.SNEAKY) || controller.IsAbilityPossibleToUseThisPitch(controller.ActivePitcherCardController, AbilityType.STEP) || controller.IsAbilityPossibleToUseThisPitch(controller.ActivePitcherCardController, AbilityType.SWING));
+                        hasAbilities = (controller.IsAbilityPossibleToUseThisPitch(controller.ActivePitcherCardController, AbilityType.White) || controller.IsAbilityPossibleToUseThisPitch(controller.ActivePitcherCardController, AbilityType.Red) || controller.IsAbilityPossibleToUseThisPitch(controller.ActivePitcherCardController, AbilityType.Double) || controller.IsAbilityPossibleToUseThisPitch(controller.ActivePitcherCardController, AbilityType.Special));
                     }
-                    else if (state == StateType.BatterWalk)
+                    else if (state == StateType.ModifySwingRoll)
                     {
-                        hasAbilities = (controller.IsAbilityPossibleToUseThisPitch(controller.ActiveBatterCardController, AbilityType.SMART) || controller.IsAbilityPossibleToUseThisPitch(controller.ActiveBatterCardController, AbilityType.SNEAKY) || controller.IsAbilityPossibleToUseThisPitch(controller.ActiveBatterCardController, AbilityType.STEP) || controller.IsAbilityPossibleToUseThisPitch(controller.ActiveBatterCardController, AbilityType.SWING));
+                        hasAbilities = (controller.IsAbilityPossibleToUseThisPitch(controller.ActiveBatterCardController, AbilityType.White) || controller.IsAbilityPossibleToUseThisPitch(controller.ActiveBatterCardController, AbilityType.Red) || controller.IsAbilityPossibleToUseThisPitch(controller.ActiveBatterCardController, AbilityType.Double) || controller.IsAbilityPossibleToUseThisPitch(controller.ActiveBatterCardController, AbilityType.Special));
                     }
                 }
             }
@@ -145,7 +144,7 @@ namespace Handelabra.Bot9.View
                 // Counts how many of direction and location the opponent of the tutorial side won,
                 // e.g. both won gives variant "2".
                 int revealCount = 0;
-                if (TutorialMode == TeamRole.Pitcher)
+                if (TutorialMode == TeamRole.Pitching)
                 {
                     if (revealPitchTokens.DirectionWinner.IsBatter)
                     {

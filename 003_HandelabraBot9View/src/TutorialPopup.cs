@@ -1,7 +1,6 @@
 using System;
 using Boomlagoon.JSON;
 using Handelabra.Bot9.Engine.Model;
-using Handelabra.Communications;
 using UnityEngine;
 
 namespace Handelabra.Bot9.View
