@@ -200,6 +200,7 @@ namespace Handelabra.Bot9.View
             {
                 BinaryFormatter binaryFormatter = new BinaryFormatter();
                 binaryFormatter.AssemblyFormat = FormatterAssemblyStyle.Simple;
+                binaryFormatter.SurrogateSelector = new RandomSurrogateSelector();
 
                 stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None);
 
@@ -309,6 +310,7 @@ namespace Handelabra.Bot9.View
             {
                 BinaryFormatter formatter = new BinaryFormatter();
                 formatter.AssemblyFormat = FormatterAssemblyStyle.Simple;
+                formatter.SurrogateSelector = new RandomSurrogateSelector();
                 string path = null;
                 
                 path = GetSaveFilePath(name);
@@ -573,6 +575,34 @@ namespace Handelabra.Bot9.View
                     return ass;
             }
             return null;
+        }
+
+        /// <summary>
+        /// System.Random (the game's and dice's RNG) was serializable on Mono but is not on .NET, so its
+        /// fields, and those of the types nested in it, are saved and restored as they are.
+        /// </summary>
+        class RandomSurrogateSelector : SurrogateSelector, ISerializationSurrogate
+        {
+            const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+            public override ISerializationSurrogate GetSurrogate(Type type, StreamingContext context, out ISurrogateSelector selector)
+            {
+                selector = this;
+                return type == typeof(System.Random) || type.DeclaringType == typeof(System.Random) ? this : base.GetSurrogate(type, context, out selector);
+            }
+
+            public void GetObjectData(object obj, SerializationInfo info, StreamingContext context)
+            {
+                foreach (FieldInfo field in obj.GetType().GetFields(Fields))
+                    info.AddValue(field.Name, field.GetValue(obj), field.FieldType);
+            }
+
+            public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector)
+            {
+                foreach (FieldInfo field in obj.GetType().GetFields(Fields))
+                    field.SetValue(obj, info.GetValue(field.Name, field.FieldType));
+                return obj;
+            }
         }
         #endregion
     }

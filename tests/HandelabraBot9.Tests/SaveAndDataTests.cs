@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Handelabra.Bot9.AI;
+using Handelabra.Bot9.Engine.Controller;
+using Handelabra.Bot9.Engine.Model;
+using Handelabra.Bot9.View;
+using UnityEngine;
+using Xunit;
+
+namespace HandelabraBot9.Tests
+{
+    /// <summary>
+    /// The View's scene-free jobs: save and continue (GameSerializer), the new-game setup (NewGameDataContainer),
+    /// and the tutorial and help data files in 003_HandelabraBot9View/Data.
+    /// </summary>
+    public class SaveAndDataTests
+    {
+        /// <summary>
+        /// Sets up a GameController with AI players the way GameViewController.SetupGame does (a side with no AI
+        /// is played by SimpleAI in the human's place) and runs the example's loop until stop says so or the game ends.
+        /// </summary>
+        private static GameController Play(Game game, bool fromSave, Func<GameController, bool> stop)
+        {
+            var gameController = new GameController(game);
+            var pending = new Queue<Activation>();
+            gameController.OnActivationInvoker += activation => pending.Enqueue(activation);
+            var aiPlayers = new[] { game.AwayTeam, game.HomeTeam }.ToDictionary(t => t.TeamType,
+                t => AIPlayerControllerFactory.CreateInstance(t.IsAIPlayer ? t.PlayerType : PlayerType.SimpleAI, gameController, t.TeamType, 5));
+            gameController.OnDeactivationInvoker += activation => aiPlayers[activation.Team.TeamType].HandleDeactivation(activation);
+            foreach (var ai in aiPlayers.Values)
+            {
+                ai.OnUseActivation += (player, activation) => activation.Proceed();
+            }
+
+            gameController.StartGame(fromSave);
+            while (!gameController.IsGameOver && !stop(gameController))
+            {
+                if (pending.Count > 0)
+                {
+                    var activation = pending.Dequeue();
+                    if (activation.Team != null && gameController.CurrentActivations.Contains(activation))
+                    {
+                        aiPlayers[activation.Team.TeamType].HandleActivation(activation);
+                    }
+                }
+                else if (!gameController.CurrentActivations.Any())
+                {
+                    gameController.EnterNextState();
+                }
+                else
+                {
+                    foreach (var ai in aiPlayers.Values)
+                    {
+                        ai.MakeNextDecision();
+                    }
+                }
+            }
+            return gameController;
+        }
+
+        [Fact]
+        public void GameSavedInProgressContinuesToItsEnd()
+        {
+            var container = NewGameDataContainer.CreateInstance();
+            container.ConfigureForDemo(TeamRole.Batting);
+            var game = new Game(container.HomeTeamSetup.CreateOrGetTeam(), container.AwayTeamSetup.CreateOrGetTeam(), true, 3);
+            Play(game, false, c => c.Game.Journal.Entries.Count() > 60 && c.CurrentStateController.StateType == StateType.ChoosePitchTokens);
+
+            GameSerializer.RemoveContinue();
+            Assert.True(GameSerializer.SaveForContinue(game));
+            Assert.True(GameSerializer.HasContinue());
+            var loaded = GameSerializer.LoadContinue();
+            GameSerializer.RemoveContinue();
+
+            Assert.Null(GameSerializer.LastLoadGameException);
+            Assert.False(GameSerializer.HasContinue());
+            Assert.Equal(StateType.ChoosePitchTokens, loaded.State.StateType);
+            Assert.Equal(game.Journal.Entries.Count(), loaded.Journal.Entries.Count());
+            // The dice's random generator goes on from where it was saved.
+            Assert.Equal(game.RNG.Next(), loaded.RNG.Next());
+            Assert.True(Play(loaded, true, c => false).IsGameOver);
+        }
+
+        [Fact]
+        public void BattingTutorialSetupPlaysAgainstTheTutorialAI()
+        {
+            var container = NewGameDataContainer.CreateInstance();
+            container.ConfigureForTutorial(TeamRole.Batting);
+            // SetupGame plays tutorials with real-time contact, whose run rolls need the game screen; the
+            // example's base-path variant is used here.
+            var game = new Game(container.HomeTeamSetup.CreateOrGetTeam(), container.AwayTeamSetup.CreateOrGetTeam(), true, 11);
+
+            Assert.Equal(PlayerType.TutorialAI, game.AwayTeam.PlayerType);
+            Assert.True(Play(game, false, c => false).IsGameOver);
+            Assert.Equal("TutorialPitcher", game.ActivePitcher.Identifier);
+        }
+
+        [Theory]
+        [InlineData("BattingTutorial.json", "TakeBall EarnWalk MakeContact CrushPitch MakeContactWithAbilities TakeBallWithAbilities MakeContactWithCorner GetFoul UseMVPAbility")]
+        [InlineData("PitchingTutorial.json", "ThrowStrikeS ThrowStrikeB ThrowStrikeC StrikeOut ThrowStrikeWithAbilities GetFoul UseAcePitchAbility GainRelief")]
+        public void TutorialDataLeadsThroughEveryGoalItsManagerChecks(string file, string managerGoals)
+        {
+            var data = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", file)));
+            var model = new TutorialDataModel(data.text);
+            Assert.NotNull(model.EndPopup);
+            Assert.NotNull(model.GetPopup(StateType.ChoosePitchTokens, "StateChangeAction"));
+
+            // Accomplish the active goals one by one as TutorialManager.AccomplishGoal does, until none is left.
+            var reached = new List<TutorialDataModel.Goal>();
+            while (model.ActiveGoals.Any())
+            {
+                TutorialGoal goal = model.ActiveGoals.First();
+                goal.Accomplished = true;
+                reached.Add(goal.Identifier);
+                TutorialGoal childGoal = model.FindNextGoal(goal);
+                if (childGoal == null)
+                {
+                    model.RemoveActiveGoal(goal);
+                }
+                else
+                {
+                    model.ReplaceActiveGoal(goal, childGoal);
+                }
+            }
+            Assert.Equal(managerGoals.Split(' ').OrderBy(g => g), reached.Select(g => g.ToString()).OrderBy(g => g));
+        }
+
+        [Fact]
+        public void HelpDataHasEveryPageTheGameMenuAsksFor()
+        {
+            var errors = new List<string>();
+            Application.LogCallback onLog = (text, stackTrace, type) =>
+            {
+                if (text.StartsWith("Could not find"))
+                {
+                    errors.Add(text);
+                }
+            };
+            var go = new GameObject("HelpViewController");
+            go.SetActive(false);
+            var help = go.AddComponent<HelpViewController>();
+            help.HelpDataFile = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "Help.json")));
+            go.SetActive(true);
+
+            Application.logMessageReceived += onLog;
+            // MenuPanel.HelpClicked's section and pages.
+            foreach (string page in new[] { "staredown", "staredown-fatigue", "pitch", "modifiers", "swing", "swing-outcomes", "run-realtime", "run-crush", "run-unopposed", "cleanup" })
+            {
+                help.ConfigureWithParameters("gameplay", page);
+            }
+            Application.logMessageReceived -= onLog;
+            Assert.Empty(errors);
+        }
+    }
+}
