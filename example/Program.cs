@@ -21,6 +21,15 @@ namespace Handelabra.Bot9.Example
                 new[] { "EthanRoberto", "WhitneyWorldwise", "DanMartini", "MullyNomah", "AnvilMcIver", "KerryRumble" },
                 new Dictionary<TeamType, string> { { TeamType.Home, "DiceDixon" }, { TeamType.Away, "DocMullins" } },
                 homeType, awayType, true, seed);
+            return Play(game, false, print);
+        }
+
+        /// <summary>
+        /// Plays a new or continued game to its end, each team by an AI player of its player type.
+        /// </summary>
+        public static GameController Play(Game game, bool continuingGame, Action<string> print)
+        {
+            int seed = game.RandomSeed ?? 0;
             var gameController = new GameController(game);
             var pending = new Queue<Activation>();
             gameController.OnDidPerformActionInvoker += action =>
@@ -29,8 +38,8 @@ namespace Handelabra.Bot9.Example
 
             var aiPlayers = new Dictionary<TeamType, AIPlayerController>
             {
-                { TeamType.Away, AIPlayerControllerFactory.CreateInstance(awayType, gameController, TeamType.Away, seed) },
-                { TeamType.Home, AIPlayerControllerFactory.CreateInstance(homeType, gameController, TeamType.Home, seed + 1) },
+                { TeamType.Away, AIPlayerControllerFactory.CreateInstance(game.AwayTeam.PlayerType, gameController, TeamType.Away, seed) },
+                { TeamType.Home, AIPlayerControllerFactory.CreateInstance(game.HomeTeam.PlayerType, gameController, TeamType.Home, seed + 1) },
             };
             gameController.OnDeactivationInvoker += activation =>
             {
@@ -44,7 +53,7 @@ namespace Handelabra.Bot9.Example
                 ai.OnUseActivation += (player, activation) => activation.Proceed();
             }
 
-            gameController.StartGame(false);
+            gameController.StartGame(continuingGame);
             while (!gameController.IsGameOver)
             {
                 if (pending.Count > 0)

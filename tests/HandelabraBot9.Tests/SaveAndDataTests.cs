@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Handelabra.Bot9.AI;
-using Handelabra.Bot9.Engine.Controller;
 using Handelabra.Bot9.Engine.Model;
+using Handelabra.Bot9.Example;
 using Handelabra.Bot9.View;
 using UnityEngine;
 using Xunit;
@@ -17,70 +16,36 @@ namespace HandelabraBot9.Tests
     /// </summary>
     public class SaveAndDataTests
     {
-        /// <summary>
-        /// Sets up a GameController with AI players the way GameViewController.SetupGame does (a side with no AI
-        /// is played by SimpleAI in the human's place) and runs the example's loop until stop says so or the game ends.
-        /// </summary>
-        private static GameController Play(Game game, bool fromSave, Func<GameController, bool> stop)
-        {
-            var gameController = new GameController(game);
-            var pending = new Queue<Activation>();
-            gameController.OnActivationInvoker += activation => pending.Enqueue(activation);
-            var aiPlayers = new[] { game.AwayTeam, game.HomeTeam }.ToDictionary(t => t.TeamType,
-                t => AIPlayerControllerFactory.CreateInstance(t.IsAIPlayer ? t.PlayerType : PlayerType.SimpleAI, gameController, t.TeamType, 5));
-            gameController.OnDeactivationInvoker += activation => aiPlayers[activation.Team.TeamType].HandleDeactivation(activation);
-            foreach (var ai in aiPlayers.Values)
-            {
-                ai.OnUseActivation += (player, activation) => activation.Proceed();
-            }
-
-            gameController.StartGame(fromSave);
-            while (!gameController.IsGameOver && !stop(gameController))
-            {
-                if (pending.Count > 0)
-                {
-                    var activation = pending.Dequeue();
-                    if (activation.Team != null && gameController.CurrentActivations.Contains(activation))
-                    {
-                        aiPlayers[activation.Team.TeamType].HandleActivation(activation);
-                    }
-                }
-                else if (!gameController.CurrentActivations.Any())
-                {
-                    gameController.EnterNextState();
-                }
-                else
-                {
-                    foreach (var ai in aiPlayers.Values)
-                    {
-                        ai.MakeNextDecision();
-                    }
-                }
-            }
-            return gameController;
-        }
-
         [Fact]
         public void GameSavedInProgressContinuesToItsEnd()
         {
             var container = NewGameDataContainer.CreateInstance();
             container.ConfigureForDemo(TeamRole.Batting);
+            // The player's side is played by an AI here.
+            container.HomeTeamSetup.PlayerType = PlayerType.UpperDeckAI;
             var game = new Game(container.HomeTeamSetup.CreateOrGetTeam(), container.AwayTeamSetup.CreateOrGetTeam(), true, 3);
-            Play(game, false, c => c.Game.Journal.Entries.Count() > 60 && c.CurrentStateController.StateType == StateType.ChoosePitchTokens);
-
-            GameSerializer.RemoveContinue();
-            Assert.True(GameSerializer.SaveForContinue(game));
-            Assert.True(GameSerializer.HasContinue());
-            var loaded = GameSerializer.LoadContinue();
-            GameSerializer.RemoveContinue();
+            Game loaded = null;
+            int actions = 0;
+            Match.Play(game, false, line =>
+            {
+                // Saved while the tokens of a later pitch are chosen, as the game screen saves after a state change.
+                if (game.State.StateType == StateType.ChoosePitchTokens && ++actions == 10)
+                {
+                    GameSerializer.RemoveContinue();
+                    Assert.True(GameSerializer.SaveForContinue(game));
+                    Assert.True(GameSerializer.HasContinue());
+                    loaded = GameSerializer.LoadContinue();
+                    GameSerializer.RemoveContinue();
+                    Assert.False(GameSerializer.HasContinue());
+                    Assert.Equal(game.Journal.Entries.Count(), loaded.Journal.Entries.Count());
+                    // The dice's random generator goes on from where it was saved.
+                    Assert.Equal(game.RNG.Next(), loaded.RNG.Next());
+                }
+            });
 
             Assert.Null(GameSerializer.LastLoadGameException);
-            Assert.False(GameSerializer.HasContinue());
             Assert.Equal(StateType.ChoosePitchTokens, loaded.State.StateType);
-            Assert.Equal(game.Journal.Entries.Count(), loaded.Journal.Entries.Count());
-            // The dice's random generator goes on from where it was saved.
-            Assert.Equal(game.RNG.Next(), loaded.RNG.Next());
-            Assert.True(Play(loaded, true, c => false).IsGameOver);
+            Assert.True(Match.Play(loaded, true, line => { }).IsGameOver);
         }
 
         [Fact]
@@ -88,12 +53,13 @@ namespace HandelabraBot9.Tests
         {
             var container = NewGameDataContainer.CreateInstance();
             container.ConfigureForTutorial(TeamRole.Batting);
+            container.HomeTeamSetup.PlayerType = PlayerType.SimpleAI;
             // SetupGame plays tutorials with real-time contact, whose run rolls need the game screen; the
             // example's base-path variant is used here.
             var game = new Game(container.HomeTeamSetup.CreateOrGetTeam(), container.AwayTeamSetup.CreateOrGetTeam(), true, 11);
 
             Assert.Equal(PlayerType.TutorialAI, game.AwayTeam.PlayerType);
-            Assert.True(Play(game, false, c => false).IsGameOver);
+            Assert.True(Match.Play(game, false, line => { }).IsGameOver);
             Assert.Equal("TutorialPitcher", game.ActivePitcher.Identifier);
         }
 
