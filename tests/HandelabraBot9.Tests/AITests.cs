@@ -69,5 +69,14 @@ namespace HandelabraBot9.Tests
             Assert.NotEqual(Position.ReliefPitcher, pitchers[0]);
             Assert.NotEqual(Position.StartingPitcher, pitchers[1]);
         }
+
+        [Fact]
+        public void WildcardBattersThatFillTheOpenPositionsLeaveNoneToChoose()
+        {
+            // Five infielders and one outfielder leave two places, which the two utility batters take.
+            var chosen = new[] { "DanMartini", "HannahCait", "AnvilMcIver", "WhitneyWorldwise", "MullyNomah", "EthanRoberto", "TutorialBatter", "TutorialBatter" };
+
+            Assert.Empty(Game.GenerateListOfSelectableBatters(Constants.CanonicalBatterIdentifiers, chosen));
+        }
     }
 }

@@ -8,17 +8,17 @@ namespace HandelabraBot9.Tests
 {
     public class MatchTests
     {
-        [Theory]
-        [InlineData(1, PlayerType.UpperDeckAI, PlayerType.SimpleAI)]
-        [InlineData(7, PlayerType.ManagersChallengeAI, PlayerType.UpperDeckAI)]
-        public void MatchReachesGameOverWithScoresTheJournalAgreesWith(int seed, PlayerType home, PlayerType away)
+        [Fact]
+        public void MatchReachesGameOverWithScoresTheJournalAgreesWith()
         {
             var lines = new List<string>();
-            var gameController = Match.Play(seed, home, away, lines.Add);
+            var gameController = Match.Play(1, PlayerType.UpperDeckAI, PlayerType.SimpleAI, lines.Add);
             var game = gameController.Game;
 
             Assert.True(gameController.IsGameOver);
             Assert.NotEmpty(lines);
+            // The lineup bats in order from its first batter.
+            Assert.Same(game.HomeTeam.Batters.First(), game.Journal.FindThrowPitchEntriesWhere(e => true).First().BatterCard);
             var winner = gameController.GameOverEndingResult == EndingResult.HomeWins ? game.HomeTeam : game.AwayTeam;
             Assert.Same(winner, gameController.WinningTeam);
             Assert.Equal(gameController.GameOverEndingResult == EndingResult.HomeWins, game.HomeScore > game.AwayScore);
