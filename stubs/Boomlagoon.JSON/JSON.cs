@@ -8,26 +8,25 @@ using System.Text.Json.Nodes;
 
 namespace Boomlagoon.JSON
 {
-    public enum JSONValueType { String, Number, Object, Array, Boolean, Null }
+    internal enum JSONValueType { String, Number, Object, Array, Boolean, Null }
 
     public class JSONValue
     {
-        public JSONValueType Type { get; private set; }
+        internal JSONValueType Type { get; private set; }
         public string Str { get; private set; }
         public double Number { get; private set; }
         public JSONObject Obj { get; private set; }
-        public JSONArray Array { get; private set; }
-        public bool Boolean { get; private set; }
+        internal JSONArray Array { get; private set; }
+        internal bool Boolean { get; private set; }
 
         public JSONValue(string value) { Type = value == null ? JSONValueType.Null : JSONValueType.String; Str = value; }
         public JSONValue(double value) { Type = JSONValueType.Number; Number = value; }
-        public JSONValue(bool value) { Type = JSONValueType.Boolean; Boolean = value; }
-        public JSONValue(JSONObject value) { Type = JSONValueType.Object; Obj = value; }
-        public JSONValue(JSONArray value) { Type = JSONValueType.Array; Array = value; }
+        internal JSONValue(bool value) { Type = JSONValueType.Boolean; Boolean = value; }
+        internal JSONValue(JSONObject value) { Type = JSONValueType.Object; Obj = value; }
+        internal JSONValue(JSONArray value) { Type = JSONValueType.Array; Array = value; }
 
         public static implicit operator JSONValue(string value) { return new JSONValue(value); }
         public static implicit operator JSONValue(double value) { return new JSONValue(value); }
-        public static implicit operator JSONValue(bool value) { return new JSONValue(value); }
 
         internal static JSONValue FromNode(JsonNode node)
         {
@@ -68,12 +67,7 @@ namespace Boomlagoon.JSON
     {
         private readonly List<JSONValue> values;
 
-        public JSONArray() { values = new List<JSONValue>(); }
         internal JSONArray(IEnumerable<JSONValue> items) { values = items.ToList(); }
-
-        public int Length { get { return values.Count; } }
-        public JSONValue this[int index] { get { return values[index]; } }
-        public void Add(JSONValue value) { values.Add(value); }
 
         public IEnumerator<JSONValue> GetEnumerator() { return values.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
@@ -118,7 +112,7 @@ namespace Boomlagoon.JSON
 
         public void Add(string key, JSONValue value) { values[key] = value; }
         public bool ContainsKey(string key) { return values.ContainsKey(key); }
-        public JSONValue GetValue(string key) { JSONValue v; return values.TryGetValue(key, out v) ? v : null; }
+        private JSONValue GetValue(string key) { JSONValue v; return values.TryGetValue(key, out v) ? v : null; }
         public string GetString(string key) { return GetValue(key)?.Str; }
         public double GetNumber(string key) { var v = GetValue(key); return v == null ? double.NaN : v.Number; }
         public bool GetBoolean(string key) { var v = GetValue(key); return v != null && v.Boolean; }

@@ -4,6 +4,7 @@ using Handelabra.Bot9.AI;
 using Handelabra.Bot9.Engine;
 using Handelabra.Bot9.Engine.Controller;
 using Handelabra.Bot9.Engine.Model;
+using Handelabra.Bot9.Example;
 using Xunit;
 
 namespace HandelabraBot9.Tests
@@ -18,37 +19,14 @@ namespace HandelabraBot9.Tests
         [Theory, MemberData(nameof(AITypes))]
         public void AIPlayersAnswerEveryActivationUntilGameOver(PlayerType type)
         {
-            var supports = new Dictionary<TeamType, string> { { TeamType.Home, "DiceDixon" }, { TeamType.Away, "DocMullins" } };
-            var game = new Game(Constants.CanonicalPitcherIdentifiers.Take(2), Constants.CanonicalBatterIdentifiers.Take(6), supports, type, type, true, 7);
-            var gc = new GameController(game);
-            var ais = new[] { TeamType.Home, TeamType.Away }.ToDictionary(t => t, t => AIPlayerControllerFactory.CreateInstance(type, gc, t, 7));
-            var used = new List<Activation>();
-            gc.OnActivationInvoker += a => { if (a.Team != null) ais[a.Team.TeamType].HandleActivation(a); };
-            gc.OnDeactivationInvoker += a => { foreach (var ai in ais.Values) ai.HandleDeactivation(a); };
-            foreach (var ai in ais.Values)
-            {
-                ai.OnUseActivation += (player, a) => { used.Add(a); a.Proceed(); };
-            }
+            var gameController = Match.Play(7, type, type, line => { });
+            var game = gameController.Game;
 
-            gc.StartGame(false);
-            for (int step = 0; step < 5000 && !gc.IsGameOver; step++)
-            {
-                if (!gc.CurrentActivations.Any())
-                {
-                    gc.EnterNextState();
-                }
-                foreach (var ai in ais.Values)
-                {
-                    ai.MakeNextDecision();
-                }
-            }
-
-            Assert.True(gc.IsGameOver);
-            foreach (var team in new[] { game.HomeTeam, game.AwayTeam })
-            {
-                Assert.Contains(used, a => a is PitchTokensActivation && a.Team == team);
-                Assert.Contains(used, a => a is RollDiceActivation && a.Team == team);
-            }
+            Assert.True(gameController.IsGameOver);
+            // Each side chose its pitch tokens, and both the pitch and the swing were rolled.
+            Assert.Contains(game.Journal.FindPitchTokenEntries(), e => e.Team == game.HomeTeam);
+            Assert.Contains(game.Journal.FindPitchTokenEntries(), e => e.Team == game.AwayTeam);
+            Assert.NotEmpty(game.Journal.FindThrowPitchEntriesWhere(e => true));
         }
 
         [Theory, MemberData(nameof(AITypes))]

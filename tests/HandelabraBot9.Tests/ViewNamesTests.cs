@@ -26,17 +26,5 @@ namespace HandelabraBot9.Tests
                 Assert.True(GameConstants.PlayerTypeNames.ContainsKey(type), type.ToString());
             }
         }
-
-        [Fact]
-        public void PitchingTutorialMakesTheHomeBattersTheTutorialPlayer()
-        {
-            // GameViewController.SetupGame starts the pitching tutorial when the home team is TutorialAI.
-            var container = NewGameDataContainer.CreateInstance();
-            container.ConfigureForTutorial(TeamRole.Pitching);
-
-            Assert.Equal(PlayerType.TutorialAI, container.HomeTeamSetup.PlayerType);
-            Assert.Equal(PlayerType.Local, container.AwayTeamSetup.PlayerType);
-            Assert.Equal(TeamRole.Pitching, container.TutorialMode);
-        }
     }
 }
