@@ -49,6 +49,7 @@ namespace Handelabra.Bot9.View
             switch (stats.AtBatResult)
             {
                 case AtBatResult.FieldingOut:
+                case AtBatResult.FlyBallOut:
                     if (stats.OutReason == OutReason.FieldingOut)
                     {
                         centerLabel = "G";

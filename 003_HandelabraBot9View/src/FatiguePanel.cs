@@ -11,7 +11,7 @@ namespace Handelabra.Bot9.View
     /// <summary>
     /// Shows the active pitcher's location and direction fatigue, and offers the choices of a
     /// fatigue or relief activation as buttons: one per way of splitting the amount between the
-    /// two tracks, plus one per relief pitcher.
+    /// two tracks, plus one per relief pitcher. Only the local player's activation can be clicked.
     /// </summary>
     public class FatiguePanel : MonoBehaviour
     {
@@ -49,28 +49,24 @@ namespace Handelabra.Bot9.View
                 if (pitcher.LocationFatigue + location <= Constants.MaximumPitcherFatigue && pitcher.DirectionFatigue + direction <= Constants.MaximumPitcherFatigue)
                 {
                     int loc = location;
-                    AddButton(string.Format("Fatigue: Location +{0}, Direction +{1}", loc, direction), () => callback(loc, direction));
+                    AddButton(string.Format("Fatigue: Location +{0}, Direction +{1}", loc, direction), activation.Team.IsLocalPlayer, () => callback(loc, direction));
                 }
             }
         }
 
         /// <summary>
-        /// The relief pitcher is null for the fatigue relief buttons.
+        /// One button per split of up to the whole amount, none included (it keeps the current
+        /// pitcher). The relief pitcher is null for the fatigue relief buttons.
         /// </summary>
         public void ConfigureWithReliefActivation(PitcherReliefActivation activation, bool showReliefPitchers, Action<int, int, PitcherCardController> callback)
         {
             ClearReliefControls();
-            int amount = Math.Min(activation.AmountOfReliefToUse, activation.MaximumLocationRelief + activation.MaximumDirectionRelief);
-            if (amount > 0)
+            for (int location = 0; location <= activation.MaximumLocationRelief; location++)
             {
-                for (int location = 0; location <= amount; location++)
+                for (int direction = 0; direction <= activation.MaximumDirectionRelief && location + direction <= activation.AmountOfReliefToUse; direction++)
                 {
-                    int direction = amount - location;
-                    if (location <= activation.MaximumLocationRelief && direction <= activation.MaximumDirectionRelief)
-                    {
-                        int loc = location;
-                        AddButton(string.Format("Relief: Location -{0}, Direction -{1}", loc, direction), () => callback(loc, direction, null));
-                    }
+                    int loc = location, dir = direction;
+                    AddButton(string.Format("Relief: Location -{0}, Direction -{1}", loc, dir), activation.Team.IsLocalPlayer, () => callback(loc, dir, null));
                 }
             }
             if (showReliefPitchers)
@@ -78,7 +74,7 @@ namespace Handelabra.Bot9.View
                 foreach (PitcherCardController reliefPitcher in activation.ReliefPitchers)
                 {
                     PitcherCardController pitcher = reliefPitcher;
-                    AddButton(string.Format("Bring in {0}", pitcher.Title), () => callback(0, 0, pitcher));
+                    AddButton(string.Format("Bring in {0}", pitcher.Title), activation.Team.IsLocalPlayer, () => callback(0, 0, pitcher));
                 }
             }
         }
@@ -92,10 +88,11 @@ namespace Handelabra.Bot9.View
             _buttons.Clear();
         }
 
-        private void AddButton(string text, Action callback)
+        private void AddButton(string text, bool interactable, Action callback)
         {
             AbilityButton button = Instantiate(ButtonPrefab, ButtonParent);
             button.Configure(text, callback);
+            button.Button.interactable = interactable;
             button.gameObject.SetActive(true);
             _buttons.Add(button);
         }

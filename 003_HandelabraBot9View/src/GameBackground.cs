@@ -773,7 +773,7 @@ namespace Handelabra.Bot9.View
                         MakeActiveBatterARunner(false);
                     }
                     break;
-                case AdvanceRunnersReason.Single:
+                case AdvanceRunnersReason.HomeRun:
                     {
                         MakeActiveBatterARunner();
                         foreach (BackgroundBatter runner in BaseRunners)
@@ -787,7 +787,7 @@ namespace Handelabra.Bot9.View
                         }
                     }
                     break;
-                case AdvanceRunnersReason.HomeRun:
+                case AdvanceRunnersReason.Single:
                     {
                         MakeActiveBatterARunner();
                         StartCoroutine(MoveRunnersToNextBase(ara.GameController.Game, BaseRunners, true, 1));

@@ -160,7 +160,7 @@ namespace Handelabra.Bot9.View
 
         void StartTutorial(TeamRole tutorialMode)
         {
-            NewGameDataContainer ngdc = NewGameDataContainer.CreateInstance();
+            NewGameDataContainer ngdc = NewGameDataContainer.CreateInstance(true);
             ngdc.ConfigureForTutorial(tutorialMode);
 
             AnalyticsHelper.LogTutorialStart(tutorialMode);
@@ -192,6 +192,8 @@ namespace Handelabra.Bot9.View
 
         public void DebugContinueFromURLPressed()
         {
+            string url = DebugURLInputField.text;
+            StartCoroutine(DebugDownloadFile(url, System.IO.Path.GetFileName(url)));
         }
 
         IEnumerator DebugDownloadFile(string url, string name)

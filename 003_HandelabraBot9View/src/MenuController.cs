@@ -219,6 +219,7 @@ namespace Handelabra.Bot9.View
 
         private void _SetRootViewController(string levelName)
         {
+            RootViewControllerName = levelName;
             PushedViewControllerStack.Clear();
             PushedViewControllerStack.Push(levelName);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Handelabra.Bot9;
 
@@ -41,9 +42,8 @@ namespace Handelabra.Bot9.View
             DontDestroyOnLoad(this.gameObject);
 
             // Check for command line launch.
-            string url = null;
+            string url = Environment.GetCommandLineArgs().Skip(1).FirstOrDefault(arg => Uri.IsWellFormedUriString(arg, UriKind.Absolute));
 
-            // url is always null here, so LaunchURL is never set in Awake.
             if (url != null && Uri.IsWellFormedUriString(url, UriKind.Absolute))
             {
                 Debug.Log("Found command line URL: " + url);

@@ -141,7 +141,7 @@ namespace Handelabra.Bot9.View
 		public void OtherTutorialClicked()
 		{
 			TeamRole tutorialMode = TutorialManager.TutorialMode == TeamRole.Batting ? TeamRole.Pitching : TeamRole.Batting;
-			var data = NewGameDataContainer.CreateInstance();
+			var data = NewGameDataContainer.CreateInstance(true);
 			data.ConfigureForTutorial(tutorialMode);
 			AnalyticsHelper.LogTutorialStart(tutorialMode);
             MenuController.PushViewController("Loading");
@@ -149,7 +149,7 @@ namespace Handelabra.Bot9.View
 
 		public void PlayGameClicked()
 		{
-			var data = NewGameDataContainer.CreateInstance();
+			var data = NewGameDataContainer.CreateInstance(true);
 			data.ConfigureForDemo(TutorialManager.TutorialMode);
 			AnalyticsHelper.LogOtherTutorialEvent("Tutorial End Play Game", TutorialManager.TutorialMode, null, null, TutorialManager.GameViewController.GameController.Game);
 			MenuController.PushViewController("Loading");

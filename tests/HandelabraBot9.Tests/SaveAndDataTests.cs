@@ -93,6 +93,18 @@ namespace HandelabraBot9.Tests
             Assert.Equal(managerGoals.Split(' ').OrderBy(g => g), reached.Select(g => g.ToString()).OrderBy(g => g));
         }
 
+        [Theory]
+        [InlineData("BattingTutorial.json", PitchType.Corner, PitchResult.Contact)]
+        [InlineData("PitchingTutorial.json", PitchType.Ball, PitchResult.Strike)]
+        public void TutorialShowsAPopupForAPitchItReaches(string file, PitchType pitchType, PitchResult pitchResult)
+        {
+            var model = new TutorialDataModel(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", file)));
+            // The filters TutorialManager.HandleDidPerformGameAction passes for a ThrowPitchAction.
+            TutorialPopup popup = model.GetPopup(null, "ThrowPitchAction", null, pitchType, pitchResult, null, null, null, null);
+            Assert.NotNull(popup);
+            Assert.Equal(pitchResult, popup.PitchResult);
+        }
+
         [Fact]
         public void HelpDataHasEveryPageTheGameMenuAsksFor()
         {
