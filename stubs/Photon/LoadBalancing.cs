@@ -539,20 +539,31 @@ namespace ExitGames.Client.Photon.LoadBalancing
             SendToOthers(properties, (room, sent) => InProcessServer.Merge(room.CustomProperties, sent));
         }
 
+        /// <summary>
+        /// The flags reach the server (a random join skips a closed or hidden room) and the other players.
+        /// </summary>
         internal void SendRoomFlags(bool isOpen, bool isVisible)
         {
-            if (ServerRoom != null)
+            if (ServerRoom == null)
             {
-                ServerRoom.IsOpen = isOpen;
-                ServerRoom.IsVisible = isVisible;
+                return;
             }
+            ServerRoom.IsOpen = isOpen;
+            ServerRoom.IsVisible = isVisible;
+            SendToOthers(new Hashtable(), (room, sent) => room.SetFlags(isOpen, isVisible));
         }
 
+        /// <summary>
+        /// The changes go out as given, null values too, so each other player removes those keys.
+        /// </summary>
         private void SendToOthers(Hashtable properties, Action<Room, Hashtable> apply)
         {
             int sender = ActorNr;
             Hashtable sent = new Hashtable();
-            InProcessServer.Merge(sent, properties);
+            foreach (KeyValuePair<object, object> property in properties)
+            {
+                sent[property.Key] = property.Value;
+            }
             foreach (LoadBalancingClient other in ServerRoom.OtherClients(this))
             {
                 other.Post(() =>

@@ -1,4 +1,4 @@
-// Stands in for the Google Play Games plug-in: activation gives a platform where nobody is signed in; the rest are bare declarations its Android bindings need.
+// Stands in for the Google Play Games plug-in: activation makes Social use a platform with the local stand-in user of UnityEngine.SocialPlatforms; the rest are bare declarations its Android bindings need.
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -6,7 +6,7 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform : ISocialPlatform
     {
-        public ILocalUser localUser { get; } = new LocalUser();
+        public ILocalUser localUser { get { return LocalUser.Instance; } }
 
         public static PlayGamesPlatform Activate()
         {

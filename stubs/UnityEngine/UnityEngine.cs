@@ -299,7 +299,10 @@ namespace UnityEngine
     }
 
     public sealed class Light : Behaviour { }
-    public sealed class CanvasGroup : Behaviour { }
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+    }
 
     public struct Ray { }
 
@@ -401,14 +404,32 @@ namespace UnityEngine
         public void Reset() { }
     }
 
+    /// <summary>
+    /// Downloads its URL in the constructor: http and https with HttpClient, file URLs from the disk.
+    /// A failure or a non-success status leaves no bytes and puts its message in error.
+    /// </summary>
     public class WWW : CustomYieldInstruction
     {
-        public WWW(string url) { }
+        private static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient();
+
+        public WWW(string url)
+        {
+            try
+            {
+                Uri uri = new Uri(url);
+                bytes = uri.IsFile ? File.ReadAllBytes(uri.LocalPath) : http.GetByteArrayAsync(uri).GetAwaiter().GetResult();
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+        }
+
         public override bool keepWaiting { get { return false; } }
         public bool isDone { get { return true; } }
-        public byte[] bytes { get { return new byte[0]; } }
-        public int bytesDownloaded { get { return 0; } }
-        public string error { get { return null; } }
+        public byte[] bytes { get; private set; } = new byte[0];
+        public int bytesDownloaded { get { return bytes.Length; } }
+        public string error { get; private set; }
     }
 
     public static class Resources
@@ -476,7 +497,8 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get { return 0f; } }
+        private static readonly DateTime started = System.Diagnostics.Process.GetCurrentProcess().StartTime;
+        public static float time { get { return (float)(DateTime.Now - started).TotalSeconds; } }
         public static float deltaTime { get { return 0f; } }
     }
 
@@ -668,6 +690,53 @@ namespace UnityEngine
         public static int sleepTimeout { get; set; }
     }
 
+    /// <summary>
+    /// Nothing is drawn, so a capture is a blank (black) PNG of the screen's size, at least 1x1. As on a mobile
+    /// device, a file name that is not a full path is taken under persistentDataPath.
+    /// </summary>
+    public static class ScreenCapture
+    {
+        public static void CaptureScreenshot(string filename)
+        {
+            int width = Math.Max(1, Screen.width), height = Math.Max(1, Screen.height);
+            var pixels = new MemoryStream();
+            using (var zlib = new System.IO.Compression.ZLibStream(pixels, System.IO.Compression.CompressionLevel.Optimal, true))
+            {
+                zlib.Write(new byte[(1 + 3 * width) * height]);
+            }
+            // IHDR: width, height, 8 bits per sample, colour type 2 (RGB), default compression, filter and interlace.
+            var header = new byte[13];
+            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header, width);
+            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(header.AsSpan(4), height);
+            header[8] = 8;
+            header[9] = 2;
+            using (FileStream file = File.Create(Path.Combine(Application.persistentDataPath, filename)))
+            {
+                file.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+                WritePngChunk(file, "IHDR", header);
+                WritePngChunk(file, "IDAT", pixels.ToArray());
+                WritePngChunk(file, "IEND", new byte[0]);
+            }
+        }
+
+        private static void WritePngChunk(Stream file, string type, byte[] data)
+        {
+            byte[] chunk = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in chunk)
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ (crc >> 1) : crc >> 1;
+            }
+            var number = new byte[4];
+            System.Buffers.Binary.BinaryPrimitives.WriteInt32BigEndian(number, data.Length);
+            file.Write(number);
+            file.Write(chunk);
+            System.Buffers.Binary.BinaryPrimitives.WriteUInt32BigEndian(number, ~crc);
+            file.Write(number);
+        }
+    }
+
     public sealed class SleepTimeout
     {
         public const int NeverSleep = -1;
@@ -698,14 +767,23 @@ namespace UnityEngine
         public static int maxTextureSize { get { return 0; } }
     }
 
+    /// <summary>
+    /// A call or static field of an AndroidJavaObject type gives a new stand-in object; any other type gives its default.
+    /// </summary>
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { }
-        public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
-        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+        public FieldType GetStatic<FieldType>(string fieldName) { return Answer<FieldType>(fieldName); }
+        public ReturnType Call<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName); }
         public void Call(string methodName, params object[] args) { }
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
+        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return Answer<ReturnType>(methodName); }
         public void Dispose() { }
+
+        private static T Answer<T>(string name)
+        {
+            return typeof(T) == typeof(AndroidJavaClass) ? (T)(object)new AndroidJavaClass(name)
+                : typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T);
+        }
     }
 
     public class AndroidJavaClass : AndroidJavaObject

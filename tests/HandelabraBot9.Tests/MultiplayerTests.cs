@@ -30,7 +30,7 @@ namespace HandelabraBot9.Tests
 
         public void Dispose()
         {
-            _opponent.Disconnect();
+            _opponent?.Disconnect();
             MultiplayerManager.Instance.Client.Disconnect();
             MultiplayerManager.Instance.Client.Service();
         }
@@ -79,6 +79,20 @@ namespace HandelabraBot9.Tests
                 gameController.EnterNextState();
             }
             return gameController.CurrentActivations.OfType<PitchTokensActivation>().First();
+        }
+
+        /// <summary>
+        /// Signed in the way MainMenuMultiplayerPanel has it, the manager connects as the signed-in user.
+        /// </summary>
+        [Fact]
+        public void ConnectAfterSignInUsesSignedInUsersID()
+        {
+            SocialHelper.InitializeStuff();
+            bool signedIn = false;
+            SocialHelper.Authenticate((success, error) => signedIn = success && MultiplayerManager.HasSocialUserID);
+            MultiplayerManager.Instance.Connect(MultiplayerManager.MultiplayerMode.Casual);
+            Assert.True(signedIn);
+            Assert.Equal(UnityEngine.Social.localUser.id, MultiplayerManager.GetPlayerServiceID(MultiplayerManager.Instance.Client.UserId));
         }
 
         [Fact]
