@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Text;
 using Boomlagoon.JSON;
 using UnityEngine;
@@ -124,9 +125,46 @@ namespace Handelabra.Bot9.View
         
         private IEnumerator ActuallySend()
         {
-            // Waits for the end of the frame so the current frame finishes rendering before the
-            // coroutine ends.
-            yield return new WaitForEndOfFrame();
+            _screenshotPath = null;
+            if(ShouldCaptureScreenshot)
+            {
+                // The groups are made transparent rather than deactivated, since this panel may be on one
+                // of them and a deactivated object stops its coroutines.
+                foreach(CanvasGroup group in CanvasGroupsToHideForScreenshot)
+                {
+                    group.alpha = 0f;
+                }
+                // Waits for the end of the frame so the frame without the hidden groups has finished
+                // rendering before it is captured.
+                yield return new WaitForEndOfFrame();
+                // On a device the capture goes under Application.persistentDataPath by its file name.
+                string fileName = GameConstants.FeedbackFilenamePrefix + "Screenshot.png";
+                ScreenCapture.CaptureScreenshot(fileName);
+                _screenshotPath = Path.Combine(Application.persistentDataPath, fileName);
+                yield return new WaitForEndOfFrame();
+                foreach(CanvasGroup group in CanvasGroupsToHideForScreenshot)
+                {
+                    group.alpha = 1f;
+                }
+            }
+
+            FeedbackSender sender = new FeedbackSender();
+            string trelloName = (TrelloNameInputField.gameObject.activeSelf ? TrelloNameInputField.text : null);
+            yield return StartCoroutine(sender.Send(trelloName, SubjectInputField.text, BodyInputField.text, BugCheckbox.isOn, _screenshotPath));
+
+            if(sender.Error == null)
+            {
+                _cardURL = sender.Card.url;
+                SetStatus("Sent! Thank you for your feedback.");
+                ViewCardButton.interactable = true;
+                CloseButton.interactable = true;
+            }
+            else
+            {
+                SetStatus(sender.Error, true);
+                SendButton.interactable = true;
+                SendButtonLabel.text = "Send";
+            }
         }
 
         public void ViewCard()

@@ -261,6 +261,24 @@ namespace Handelabra.Bot9.View
 
         public const string TrelloUserNameKey = "TrelloUserName";
 
+        #region Trello
+        /// <summary>
+        /// The address of the Trello web API that feedback is sent to. It is a setting: by default it is the
+        /// Trello stand-in on this machine (stubs/Trello), and tests point it at the one they start.
+        /// </summary>
+        public static string TrelloApiURL = "http://127.0.0.1:8421/1/";
+        /// <summary>
+        /// The key and token of the Trello account that files the feedback cards.
+        /// </summary>
+        public const string TrelloKey = "YOUR_TRELLO_KEY";
+        public const string TrelloToken = "YOUR_TRELLO_TOKEN";
+        /// <summary>
+        /// The feedback board, whose labels mark the cards, and the list on it that the cards go to.
+        /// </summary>
+        public const string TrelloBoardID = "YOUR_TRELLO_BOARD_ID";
+        public const string TrelloListID = "YOUR_TRELLO_LIST_ID";
+        #endregion
+
         #region SOUND KEYS / VALUES
         /// <summary>
         /// The name of the key used to store how loud the music is.

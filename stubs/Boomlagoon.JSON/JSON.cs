@@ -69,6 +69,19 @@ namespace Boomlagoon.JSON
 
         internal JSONArray(IEnumerable<JSONValue> items) { values = items.ToList(); }
 
+        /// <summary>Parses JSON text; returns null when the text is not a JSON array, as the library does.</summary>
+        public static JSONArray Parse(string jsonString)
+        {
+            try
+            {
+                return JsonNode.Parse(jsonString) is JsonArray a ? new JSONArray(a.Select(JSONValue.FromNode)) : null;
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
+        }
+
         public IEnumerator<JSONValue> GetEnumerator() { return values.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return GetEnumerator(); }
     }
