@@ -57,7 +57,7 @@ namespace Handelabra.Bot9.View
             using(UnityWebRequest request = UnityWebRequest.Get(GetURL("boards/" + GameConstants.TrelloBoardID + "/labels")))
             {
                 yield return request.SendWebRequest();
-                string reply = ReadReply(request, "The feedback board was not found.");
+                string reply = ReadReply(request, null);
                 if(reply == null)
                 {
                     yield break;
@@ -89,7 +89,7 @@ namespace Handelabra.Bot9.View
             using(UnityWebRequest request = UnityWebRequest.Post(GetURL("cards"), cardForm))
             {
                 yield return request.SendWebRequest();
-                string reply = ReadReply(request, "The feedback list was not found.");
+                string reply = ReadReply(request, null);
                 if(reply == null)
                 {
                     yield break;
