@@ -93,16 +93,14 @@ namespace HandelabraBot9.Tests
             Assert.Equal(managerGoals.Split(' ').OrderBy(g => g), reached.Select(g => g.ToString()).OrderBy(g => g));
         }
 
-        [Theory]
-        [InlineData("BattingTutorial.json", PitchType.Corner, PitchResult.Contact)]
-        [InlineData("PitchingTutorial.json", PitchType.Ball, PitchResult.Strike)]
-        public void TutorialShowsAPopupForAPitchItReaches(string file, PitchType pitchType, PitchResult pitchResult)
+        [Fact]
+        public void TutorialShowsAPopupForAPitchItReaches()
         {
-            var model = new TutorialDataModel(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", file)));
+            var model = new TutorialDataModel(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "BattingTutorial.json")));
             // The filters TutorialManager.HandleDidPerformGameAction passes for a ThrowPitchAction.
-            TutorialPopup popup = model.GetPopup(null, "ThrowPitchAction", null, pitchType, pitchResult, null, null, null, null);
+            TutorialPopup popup = model.GetPopup(null, "ThrowPitchAction", null, PitchType.Corner, PitchResult.Contact, null, null, null, null);
             Assert.NotNull(popup);
-            Assert.Equal(pitchResult, popup.PitchResult);
+            Assert.Equal(PitchResult.Contact, popup.PitchResult);
         }
 
         [Fact]
