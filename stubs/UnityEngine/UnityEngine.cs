@@ -66,6 +66,7 @@ namespace UnityEngine
             }
             else if (obj is Component c && c.gameObject != null)
             {
+                if (c is MonoBehaviour behaviour) behaviour.StopAllCoroutines();
                 if (c.awakened)
                 {
                     if (c.gameObject.activeInHierarchy && (!(c is Behaviour b) || b.enabled)) c.SendMessage("OnDisable");
@@ -193,13 +194,34 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
+        private static readonly List<Coroutine> kept = new List<Coroutine>();
+        private static DateTime? lastStep;
+
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            routine.MoveNext();
-            return new Coroutine();
+            Coroutine coroutine = new Coroutine(this, routine);
+            coroutine.MoveOn();
+            if (!coroutine.done) kept.Add(coroutine);
+            return coroutine;
         }
 
-        public void StopAllCoroutines() { }
+        public void StopAllCoroutines() { kept.RemoveAll(c => c.owner == this); }
+
+        /// <summary>
+        /// The stand-in's own frame, not a Unity member: whatever does the host's part calls it once per
+        /// frame. Sets Time.deltaTime, then moves each kept coroutine whose wait is over on to its next yield.
+        /// </summary>
+        public static void StepCoroutines()
+        {
+            DateTime now = DateTime.Now;
+            Time.deltaTime = lastStep.HasValue ? (float)(now - lastStep.Value).TotalSeconds : 0f;
+            lastStep = now;
+            foreach (Coroutine coroutine in kept.ToArray())
+            {
+                if (kept.Contains(coroutine) && coroutine.WaitIsOver()) coroutine.MoveOn();
+            }
+            kept.RemoveAll(c => c.done);
+        }
     }
 
     public class ScriptableObject : Object { }
@@ -381,12 +403,62 @@ namespace UnityEngine
     }
 
     public class YieldInstruction { }
-    public sealed class Coroutine : YieldInstruction { }
+    /// <summary>A started routine, kept by MonoBehaviour until it ends, with what it waits for.</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour owner;
+        private readonly Stack<IEnumerator> routines = new Stack<IEnumerator>();
+        private object wait;
+        private float waitUntil;
+        internal bool done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            this.owner = owner;
+            routines.Push(routine);
+        }
+
+        /// <summary>Runs to the next yield; an IEnumerator yielded directly runs as a nested routine.</summary>
+        internal void MoveOn()
+        {
+            while (routines.Count > 0)
+            {
+                IEnumerator routine = routines.Peek();
+                if (!routine.MoveNext())
+                {
+                    routines.Pop();
+                    continue;
+                }
+                wait = routine.Current;
+                if (wait is IEnumerator nested && !(wait is CustomYieldInstruction))
+                {
+                    routines.Push(nested);
+                    continue;
+                }
+                if (wait is WaitForSeconds seconds) waitUntil = Time.time + seconds.seconds;
+                return;
+            }
+            done = true;
+        }
+
+        internal bool WaitIsOver()
+        {
+            switch (wait)
+            {
+                case WaitForSeconds _: return Time.time >= waitUntil;
+                case Coroutine coroutine: return coroutine.done;
+                case CustomYieldInstruction instruction: return !instruction.keepWaiting;
+                default: return true;
+            }
+        }
+    }
+
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
-        public WaitForSeconds(float seconds) { }
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     public class AsyncOperation : YieldInstruction { }
@@ -499,7 +571,7 @@ namespace UnityEngine
     {
         private static readonly DateTime started = System.Diagnostics.Process.GetCurrentProcess().StartTime;
         public static float time { get { return (float)(DateTime.Now - started).TotalSeconds; } }
-        public static float deltaTime { get { return 0f; } }
+        public static float deltaTime { get; internal set; }
     }
 
     public static class Random
