@@ -794,24 +794,24 @@ namespace Handelabra.Bot9.AI
                 int dirFatigue = this.GetPitcherDirectionFatigue();
                 int locAmt = 0;
                 int dirAmt = 0;
-                // The body always ends in a return on its first pass, so at most one point is ever
-                // assigned. With amt = 2, location 1 and direction 2, the result is locAmt 1 and
-                // dirAmt 0, and the second point is never placed.
+                // Each point goes to whichever track currently has less fatigue, counting the
+                // points already assigned. With amt = 2, location 1 and direction 2, the first
+                // point goes to location and the second is decided by a coin flip.
                 while (amt > 0)
                 {
                     // Fatigue is treated as full at 3 on each track. The loop stops only when both
                     // tracks are at 3, and it does not check whether one track alone is already
                     // full.
-                    if (locFatigue == 3 && dirFatigue == 3)
+                    if (locFatigue + locAmt == 3 && dirFatigue + dirAmt == 3)
                     {
                         amt = 0;
                     }
-                    else if (locFatigue < dirFatigue)
+                    else if (locFatigue + locAmt < dirFatigue + dirAmt)
                     {
                         locAmt++;
                         amt--;
                     }
-                    else if (locFatigue > dirFatigue)
+                    else if (locFatigue + locAmt > dirFatigue + dirAmt)
                     {
                         dirAmt++;
                         amt--;
@@ -829,11 +829,11 @@ namespace Handelabra.Bot9.AI
                             amt--;
                         }
                     }
-
-                    fatigueActivation.GiveInfo(locAmt, dirAmt);
-                    this.UseActivation(fatigueActivation);
-                    return true;
                 }
+
+                fatigueActivation.GiveInfo(locAmt, dirAmt);
+                this.UseActivation(fatigueActivation);
+                return true;
             }
 
             return false;
