@@ -1035,9 +1035,9 @@ namespace Handelabra.Bot9.Engine.Controller
 
         protected PitchResult? AskIfPitchResultIsChanged(EvaluatePitchResultAction eval)
         {
-            // The swing value is passed for both the swing and the natural swing arguments, so
-            // overrides see the same value in both.
-            return AskIfPitchResultIsChanged(eval.PitchType, eval.Control, eval.NaturalControl, eval.Swing, eval.Swing);
+            // The natural swing argument is taken from the swing die's natural value, so
+            // overrides see the roll before any adjustments.
+            return AskIfPitchResultIsChanged(eval.PitchType, eval.Control, eval.NaturalControl, eval.Swing, eval.SwingDie.NaturalValue);
         }
 
         public bool IsBall(PitchType? pitchType)
