@@ -2468,7 +2468,7 @@ namespace Handelabra.Bot9.Engine.Controller
                     var possibilities = ability.GetAbilityOutcomePossibilities(null, value, null, 1, null);
                     // Only a trait with exactly one possible outcome counts as mandatory. Its
                     // shift, outcome minus value, is added up.
-                    if ( possibilities.Count() == 1 )
+                    if ( possibilities != null && possibilities.Count() == 1 )
                     {
                         if ( possibilities.First().PitchDicePair != null )
                         {
