@@ -20,8 +20,8 @@ namespace Handelabra.Bot9.Engine.Model
         private ModelPropertyManager _propertyManager;
 
         /// <summary>
-        /// The chained constructor already sets Card and the definition list; this body rebuilds
-        /// the list with the single definition and also sets AbilityType and the property store.
+        /// The chained constructor already sets Card, the definition list, AbilityType and the
+        /// property store; this body sets them again from the single definition.
         /// </summary>
         public Ability(ICard card, AbilityDefinition definition) : this(card, new AbilityDefinition[]{definition})
         {
@@ -42,14 +42,19 @@ namespace Handelabra.Bot9.Engine.Model
         }
 
         /// <summary>
-        /// This overload leaves AbilityType at its default and creates no property manager, so
-        /// SetProperty and GetProperty calls fail on instances built only through it.
+        /// This overload takes AbilityType from the first definition and creates the property
+        /// manager.
         /// </summary>
         public Ability(ICard card, IEnumerable<AbilityDefinition> definitions)
         {
             this.Card = card;
             _abilityDefinitions = definitions.ToList();
             UsableCount = null;
+            if (_abilityDefinitions.Count > 0)
+            {
+                AbilityType = _abilityDefinitions[0].AbilityType;
+            }
+            _propertyManager = new ModelPropertyManager();
         }
         #region IDeserializationCallback Members
 
