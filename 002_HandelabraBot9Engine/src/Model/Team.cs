@@ -126,14 +126,15 @@ namespace Handelabra.Bot9.Engine.Model
         public BatterCard GetNextBatter()
         {
             // Starts at NextBatterIndex and skips benched or ejected batters, wrapping to the
-            // start of the lineup. If every batter is benched or ejected, this loop never ends.
+            // start of the lineup. If every batter is benched or ejected, null is returned.
             if (Batters.Count() > 0)
             {
                 BatterCard batter = null;
 
                 int index = NextBatterIndex;
+                int checkedCount = 0;
 
-                while (batter == null)
+                while (batter == null && checkedCount++ < Batters.Count())
                 {
                     if (index >= Batters.Count())
                     {
