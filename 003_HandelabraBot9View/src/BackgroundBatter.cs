@@ -53,7 +53,7 @@ namespace Handelabra.Bot9.View
 		public void SetLayer(int layer)
 		{
 			gameObject.layer = layer;
-			Transform[] children = GetComponentsInChildren<Transform>();
+			Transform[] children = GetComponentsInChildren<Transform>(true);
 			foreach(Transform child in children)
 			{
 				child.gameObject.layer = layer;
