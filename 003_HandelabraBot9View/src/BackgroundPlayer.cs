@@ -215,14 +215,14 @@ namespace Handelabra.Bot9.View
                 // sometimes clamp height
                 float startTime = Time.time;
                 float curTime = -1.0f;
-                // Keys 0, 1 and 2 must exist. Key 0 gets the target height, key 2 the start
+                // Keys 0, 1 and 2 must exist. Key 0 gets the start height, key 2 the target
                 // height, and key 1 the peak given by jumping. The curve is then sampled by
                 // seconds since start.
                 if (jumping.HasValue && jumpHeightCurve != null)
                 {
                     Keyframe[] keys = jumpHeightCurve.keys;
-                    keys[0].value = targetPosition.y;
-                    keys[2].value = transform.position.y;
+                    keys[0].value = transform.position.y;
+                    keys[2].value = targetPosition.y;
                     keys[1].value = jumping.Value;
                     jumpHeightCurve.keys = keys;
                     jumpHeightCurve.SmoothTangents(2, 0);
