@@ -85,6 +85,7 @@ namespace Handelabra.Bot9.View
 
 		public override bool Deactivate(Activation activation)
 		{
+			SkipButton.Button.onClick.RemoveAllListeners();
 			SkipButton.gameObject.SetActive(false);
 			return true;
 		}
