@@ -717,7 +717,7 @@ namespace Handelabra.Bot9.View
 
             // While a simulation is recording, each throw's parameters are stored with the face
             // shown before the throw. NumberRolled later writes the result over that face.
-            if (_results != null)
+            if (_results != null && _recordingResults)
             {
                 var result = die.GetShownNumber();
                 var index = ActiveDice.IndexOf(die);
@@ -917,7 +917,7 @@ namespace Handelabra.Bot9.View
         {
             Debug.LogFormat("Rolled {0} on {1}", number, dice.name);
 
-            if (_results != null)
+            if (_results != null && (_recordingResults || _checkingResults))
             {
                 // Records are matched to dice by their position in ActiveDice, so the dice must
                 // stay in the order they were added in.
