@@ -379,7 +379,7 @@ namespace Handelabra.Bot9.View
                     {
                         Debug.Log("BG: Removing " + runner.name);
                         BaseRunners.Remove(runner);
-                        Destroy(runner);
+                        Destroy(runner.gameObject);
                     }
                 }
             }
