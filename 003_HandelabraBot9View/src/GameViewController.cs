@@ -855,14 +855,17 @@ namespace Handelabra.Bot9.View
 
                 if (view != null)
                 {
-                    // The view decides whether it is done. If it returns false, or there is no
-                    // view, the activation stays in processing and blocks anything that cannot run
-                    // alongside it.
+                    // The view decides whether it is done. If it returns false, the activation
+                    // stays in processing and blocks anything that cannot run alongside it.
                     var shouldRemoveFromProcessing = view.Deactivate(activation);
                     if (shouldRemoveFromProcessing)
                     {
                         _processingActivations.Remove(activation);
                     }
+                }
+                else
+                {
+                    _processingActivations.Remove(activation);
                 }
 
                 // The AI hears about the deactivation only for activations that were actually
