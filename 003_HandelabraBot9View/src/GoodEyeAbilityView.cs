@@ -19,6 +19,8 @@ namespace Handelabra.Bot9.View
 		public DiceUIPanel DiceUIPanel;
 		//EXTERN
 
+		private List<Coroutine> _pendingButtons = new List<Coroutine>();
+
 		public override void Show( AbilityActivation activation, Action proceedCallback )
 		{
 			GoodEyeAbilityController geac = activation.AbilityController as GoodEyeAbilityController;
@@ -29,7 +31,7 @@ namespace Handelabra.Bot9.View
 			foreach (int choice in geac.NumberChoices)
 			{
 				// Each button waits in its own coroutine until the die is shown in the dice box.
-				StartCoroutine( AddButton(geac, choice, xOffset, activation.Team.IsLocalPlayer, proceedCallback) );
+				_pendingButtons.Add( StartCoroutine( AddButton(geac, choice, xOffset, activation.Team.IsLocalPlayer, proceedCallback) ) );
 				xOffset = -xOffset;
 			}
 		}
@@ -53,11 +55,18 @@ namespace Handelabra.Bot9.View
 		}
 		
 		/// <summary>
-		/// Removal can run before a waiting coroutine adds its button, which would then be added
-		/// afterwards.
+		/// Stops any coroutine still waiting to add its button, then removes the buttons.
 		/// </summary>
 		public override void Hide( AbilityActivation activation )
 		{
+			foreach (Coroutine pending in _pendingButtons)
+			{
+				if (pending != null)
+				{
+					StopCoroutine( pending );
+				}
+			}
+			_pendingButtons.Clear();
 			GoodEyeAbilityController geac = activation.AbilityController as GoodEyeAbilityController;
 			foreach (int choice in geac.NumberChoices)
 			{

@@ -206,6 +206,7 @@ namespace UnityEngine
         }
 
         public void StopAllCoroutines() { kept.RemoveAll(c => c.owner == this); }
+        public void StopCoroutine(Coroutine routine) { kept.Remove(routine); }
 
         /// <summary>
         /// The stand-in's own frame, not a Unity member: whatever does the host's part calls it once per
