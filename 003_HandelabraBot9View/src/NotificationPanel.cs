@@ -28,8 +28,9 @@ namespace Handelabra.Bot9.View
             gameObject.SetActive(true);
             // This flag keeps a tap-to-continue notification open until ContinueClicked clears it.
             _shouldBeVisible = true;
-            // Each call starts its own coroutine, and earlier ones are not stopped, so an older
-            // one can still hide the panel or run its handler.
+            // Each call replaces any earlier notification, so an older coroutine cannot hide the
+            // panel or run its handler.
+            StopAllCoroutines();
             StartCoroutine(AnimateNotification(title, description, duration, tapToContinue, completionHandler));
         }
 
@@ -58,15 +59,15 @@ namespace Handelabra.Bot9.View
                 yield return new WaitForSeconds(actualDuration);
             }
 
-            if (completionHandler != null)
-            {
-                // The handler runs before the panel is deactivated, so it can show a new
-                // notification. That new notification is then deactivated by the line after.
-                completionHandler();
-            }
-
             gameObject.SetActive(false);
             _shouldBeVisible = false;
+
+            if (completionHandler != null)
+            {
+                // The handler runs after the panel is deactivated, so it can show a new
+                // notification that stays on screen.
+                completionHandler();
+            }
         }
 
         public void ContinueClicked()
