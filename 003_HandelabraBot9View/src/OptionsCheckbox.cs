@@ -20,10 +20,14 @@ namespace Handelabra.Bot9.View
         void OnEnable()
         {
             // Set the saved value before adding the listener so that loading it does not count as
-            // a change. Each enable adds the listener again and nothing removes it, so listeners
-            // pile up.
+            // a change. Each enable adds the listener and each disable removes it.
             this.Toggle.isOn = PlayerPrefsX.GetBool(this.PlayerPrefsKey, this.DefaultValue);
             this.Toggle.onValueChanged.AddListener(OnCheckboxChange);
+        }
+
+        void OnDisable()
+        {
+            this.Toggle.onValueChanged.RemoveListener(OnCheckboxChange);
         }
 
         public void OnCheckboxChange(bool value)
