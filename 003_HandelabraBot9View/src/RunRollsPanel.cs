@@ -69,10 +69,12 @@ namespace Handelabra.Bot9.View
                 if (_timing)
                 {
                     // The remote side finished in less time than has already passed locally, so
-                    // the local side has lost and timing stops.
+                    // the local side has lost and timing stops. The local time is still sent, so
+                    // the remote side can settle the race too.
                     if (_remoteElapsedTime.Value < _localElapsedTime)
                     {
                         _timing = false;
+                        MultiplayerManager.Instance.Client.OpRaiseEvent(Bot9Client.RunRollSuccessEventCode, _localElapsedTime, true, null);
                         canFinishNow = true;
                     }
                 }
