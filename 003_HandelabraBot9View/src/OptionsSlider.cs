@@ -18,9 +18,15 @@ namespace Handelabra.Bot9.View
 
         void OnEnable()
         {
-            // Set the saved value before adding the listener. Each enable adds another listener.
+            // Set the saved value before adding the listener. Each enable adds the listener and
+            // each disable removes it.
             this.Slider.value = PlayerPrefsX.GetFloat(this.PlayerPrefsKey, this.DefaultValue);
             this.Slider.onValueChanged.AddListener(OnSliderChange);
+        }
+
+        void OnDisable()
+        {
+            this.Slider.onValueChanged.RemoveListener(OnSliderChange);
         }
 
         public void OnSliderChange(float value)

@@ -17,6 +17,11 @@ namespace Handelabra.Bot9.View
             toggle.onValueChanged.AddListener(Toggled);
         }
 
+        void OnDisable()
+        {
+            GetComponent<Toggle>().onValueChanged.RemoveListener(Toggled);
+        }
+
         public void Toggled(bool value)
         {
             // The music only switches on the main menu. Anywhere else the setting takes effect the
