@@ -61,8 +61,8 @@ namespace Handelabra.Bot9.View
             int pageIndex = page.Section.Pages.IndexOf(page).Value;
             if(pageIndex == 0)
             {
-                HelpSection nextSection = FindPreviousSection(page.Section);
-                return nextSection.Pages.Last();
+                HelpSection previousSection = FindPreviousSection(page.Section);
+                return previousSection.Pages.Last();
             }
             return page.Section.Pages.ElementAt(pageIndex - 1);
         }

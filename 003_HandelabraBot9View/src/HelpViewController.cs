@@ -141,8 +141,8 @@ namespace Handelabra.Bot9.View
 
         public void ShowPreviousPage()
         {
-            HelpPage nextPage = _dataModel.FindPreviousPage(_currentPage);
-            ShowPage(nextPage);
+            HelpPage previousPage = _dataModel.FindPreviousPage(_currentPage);
+            ShowPage(previousPage);
         }
     }
 }

@@ -17,12 +17,12 @@ namespace Handelabra.Bot9.View
 			float fadeInTime = 1f;
 			float fadeOutTime = 0f;
 
-			bool shouldStop = true;
+			bool shouldPlay = true;
 			if (playing != null)
 			{
 				if (playing.audioID == musicID)
 				{
-					shouldStop = false;
+					shouldPlay = false;
 				}
 				else
 				{
@@ -33,7 +33,7 @@ namespace Handelabra.Bot9.View
 				}
 			}
 				
-			if (shouldStop)
+			if (shouldPlay)
 			{
 				playing = AudioController.PlayMusic(musicID, fadeInTime, fadeOutTime);
 				if (playing == null)

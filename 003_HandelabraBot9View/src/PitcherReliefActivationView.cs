@@ -16,19 +16,19 @@ namespace Handelabra.Bot9.View
 		public override void Activate(Activation activation)
 		{
 			Debug.LogFormat("PitcherReliefActivationView Activate: {0}", activation);
-			PitcherReliefActivation pitcherFatigueActivation = activation as PitcherReliefActivation;
+			PitcherReliefActivation pitcherReliefActivation = activation as PitcherReliefActivation;
 
-			bool showReliefPitchers = pitcherFatigueActivation.ReliefPitchers != null && pitcherFatigueActivation.ReliefPitchers.Count() > 0;
+			bool showReliefPitchers = pitcherReliefActivation.ReliefPitchers != null && pitcherReliefActivation.ReliefPitchers.Count() > 0;
 			if (showReliefPitchers) {
-				Debug.LogFormat("Relief pitchers available: {0}", pitcherFatigueActivation.ReliefPitchers.ToRecursiveString(", "));
+				Debug.LogFormat("Relief pitchers available: {0}", pitcherReliefActivation.ReliefPitchers.ToRecursiveString(", "));
 			}
 
-			PitcherCard pitcherCardModel = pitcherFatigueActivation.GameController.Game.ActivePitcher;
+			PitcherCard pitcherCardModel = pitcherReliefActivation.GameController.Game.ActivePitcher;
 			// Relief is offered only if some remains and at least one fatigue value is above its
 			// minimum.
-			bool showFatigueRelief = pitcherFatigueActivation.AmountOfReliefToUse > 0 && (pitcherCardModel.LocationFatigue > pitcherCardModel.MinimumLocationFatigue || pitcherCardModel.DirectionFatigue > pitcherCardModel.MinimumDirectionFatigue);
+			bool showFatigueRelief = pitcherReliefActivation.AmountOfReliefToUse > 0 && (pitcherCardModel.LocationFatigue > pitcherCardModel.MinimumLocationFatigue || pitcherCardModel.DirectionFatigue > pitcherCardModel.MinimumDirectionFatigue);
 			if (showFatigueRelief) {
-				Debug.LogFormat("Fatigue relief available: {0} total, {1} location, {2} direction", pitcherFatigueActivation.AmountOfReliefToUse, pitcherFatigueActivation.MaximumLocationRelief, pitcherFatigueActivation.MaximumDirectionRelief);
+				Debug.LogFormat("Fatigue relief available: {0} total, {1} location, {2} direction", pitcherReliefActivation.AmountOfReliefToUse, pitcherReliefActivation.MaximumLocationRelief, pitcherReliefActivation.MaximumDirectionRelief);
 			}
 
 			// The tutorial hides relief pitchers but still allows fatigue relief.
@@ -37,17 +37,17 @@ namespace Handelabra.Bot9.View
 			}
 
 			if (showReliefPitchers || showFatigueRelief) {
-				FatiguePanel.ConfigureWithReliefActivation(pitcherFatigueActivation, showReliefPitchers, delegate(int loc, int dir, PitcherCardController reliefPitcher) {
+				FatiguePanel.ConfigureWithReliefActivation(pitcherReliefActivation, showReliefPitchers, delegate(int loc, int dir, PitcherCardController reliefPitcher) {
 					Debug.LogFormat("PitcherReliefActivationView GiveInfo: {0} location, {1} direction, {2} pitcher", loc, dir, reliefPitcher);
 					// A null pitcher means the player chose fatigue relief rather than a pitching
 					// change.
 					if (reliefPitcher == null) {
-						pitcherFatigueActivation.GiveInfo(loc, dir);
+						pitcherReliefActivation.GiveInfo(loc, dir);
 					}
 					else {
-						pitcherFatigueActivation.GiveInfo(reliefPitcher);
+						pitcherReliefActivation.GiveInfo(reliefPitcher);
 					}
-					ProceedWithActivation(pitcherFatigueActivation);
+					ProceedWithActivation(pitcherReliefActivation);
 				});
 				if (activation.Team.IsLocalPlayer) {
 					HintPanel.ShowNarrowSize();
@@ -58,7 +58,7 @@ namespace Handelabra.Bot9.View
 				// left waiting.
 				if (activation.Team.IsLocalPlayer) {
 					Debug.LogFormat("PitcherReliefActivationView can't do anything, proceeding.");
-					ProceedWithActivation(pitcherFatigueActivation);
+					ProceedWithActivation(pitcherReliefActivation);
 				}
 			}
 		}

@@ -19,11 +19,11 @@ namespace Handelabra.Bot9.View
 
 		public override void DidPerformAction(GameAction action)
 		{
-			SetRunWinningTeamAction setLeadingTeamErrorRollWinner = action as SetRunWinningTeamAction;
-			Debug.Log("SetRunWinningTeamActionView DidPerformAction Winner: " + setLeadingTeamErrorRollWinner.RunWinningTeam.TeamRole);
+			SetRunWinningTeamAction setRunWinningTeamAction = action as SetRunWinningTeamAction;
+			Debug.Log("SetRunWinningTeamActionView DidPerformAction Winner: " + setRunWinningTeamAction.RunWinningTeam.TeamRole);
 			// A previous winner means this run was already announced, so the action finishes at
 			// once with nothing shown.
-			if (setLeadingTeamErrorRollWinner.PreviousRunWinningTeam != null)
+			if (setRunWinningTeamAction.PreviousRunWinningTeam != null)
 			{
 				// no need to show a notification since the previous team that won must
 				// already have already won in this same run
@@ -37,7 +37,7 @@ namespace Handelabra.Bot9.View
 				bool usedGoodJumpWorkaround = false;
 				// Exactly one physical run ability this pitch, with the batting side winning and
 				// no Good Jump run to second, triggers the workaround path.
-				if (setLeadingTeamErrorRollWinner.RunWinningTeam.IsBatting && !GameBackgroundBase.Instance.IsGoodJumpRunningToSecond && journalEntries.Count() == 1)
+				if (setRunWinningTeamAction.RunWinningTeam.IsBatting && !GameBackgroundBase.Instance.IsGoodJumpRunningToSecond && journalEntries.Count() == 1)
 				{
 					// Apparently we're in a scenario where the game controller works differently than how it behaves for Good Jump.
 					// For the regular run play (without Good Jump active) the player has not performed any physical run ability yet.
@@ -49,7 +49,7 @@ namespace Handelabra.Bot9.View
 					FinishProcessingGameAction(action);
 					usedGoodJumpWorkaround = true;
 				}
-				StartCoroutine(this.ShowResultWhenBackgroundFinished(setLeadingTeamErrorRollWinner, usedGoodJumpWorkaround));
+				StartCoroutine(this.ShowResultWhenBackgroundFinished(setRunWinningTeamAction, usedGoodJumpWorkaround));
 			}
 		}
 

@@ -250,11 +250,11 @@ namespace Handelabra.Bot9.View
 
             // Stays true when the accomplished goal was not on the active list; it is passed to
             // analytics.
-            bool replaceActiveGoal = true;
+            bool accomplishedEarly = true;
 
             if (IsGoalActive(identifier))
             {
-                replaceActiveGoal = false;
+                accomplishedEarly = false;
 
                 // Find the child goal, if any
                 TutorialGoal childGoal = _dataModel.FindNextGoal(goal);
@@ -273,7 +273,7 @@ namespace Handelabra.Bot9.View
             // Counts every accomplished goal, active or not, e.g. three done gives 3 for this
             // step.
             int goalsFinished = _dataModel.Goals.Where(g => g.Value.Accomplished).Count();
-            AnalyticsHelper.LogTutorialStep(goalsFinished, identifier, replaceActiveGoal, TutorialMode, GameViewController.GameController.Game);
+            AnalyticsHelper.LogTutorialStep(goalsFinished, identifier, accomplishedEarly, TutorialMode, GameViewController.GameController.Game);
         }
     }
 }

@@ -705,10 +705,10 @@ namespace Handelabra.Bot9.Engine.Controller
             if (result && batterIsRunning.HasValue)
             {
                 // This cast is safe because IsGoingToState already confirmed a StateChangeAction
-                // with a non-null target. The target must be a RunRollsStateController, or src is
+                // with a non-null target. The target must be a RunRollsStateController, or runRollsState is
                 // null and reading it throws.
-                var src = ((action as StateChangeAction).ToStateController as RunRollsStateController);
-                result &= batterIsRunning.Value == src.IsBatterRunning;
+                var runRollsState = ((action as StateChangeAction).ToStateController as RunRollsStateController);
+                result &= batterIsRunning.Value == runRollsState.IsBatterRunning;
             }
             return (result);
         }

@@ -1645,8 +1645,8 @@ namespace Handelabra.Bot9.Engine.Controller
 
         public void SetPitchTokens(PitchTokens pitchTokens, Location location, Direction direction)
         {
-            var humanCoin = new SetPitchTokensAction(this, pitchTokens, location, direction);
-            DoAction(humanCoin);
+            var action = new SetPitchTokensAction(this, pitchTokens, location, direction);
+            DoAction(action);
         }
 
 

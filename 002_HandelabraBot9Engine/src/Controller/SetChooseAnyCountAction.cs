@@ -12,15 +12,12 @@ namespace Handelabra.Bot9.Engine.Controller
         public IEnumerable<AbilityType> AbilityTypeChoices { get; private set; }
         public int NumberOfChoices { get; private set; }
 
-        /// <summary>
-        /// The adjustment argument holds the number of choices, not a die change.
-        /// </summary>
-        public SetChooseAnyCountAction(GameController gameController, PlayerCardController playerCardController, IEnumerable<AbilityType> types, int adjustment, AbilityController abilitySource = null)
+        public SetChooseAnyCountAction(GameController gameController, PlayerCardController playerCardController, IEnumerable<AbilityType> types, int numberOfChoices, AbilityController abilitySource = null)
             : base(gameController, abilitySource)
         {
             PlayerCardController = playerCardController;
             AbilityTypeChoices = types;
-            NumberOfChoices = adjustment;
+            NumberOfChoices = numberOfChoices;
         }
         /// <summary>
         /// Each listed ability that the player's card has is marked as earned this pitch. Types the

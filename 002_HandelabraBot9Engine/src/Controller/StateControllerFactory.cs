@@ -69,12 +69,12 @@ namespace Handelabra.Bot9.Engine.Controller
             string stateClassName = $"{typeof(CustomStateController).Namespace}.{stateType}{nameof(StateController)}";
             try
             {
-                Type stateType1 = Type.GetType(stateClassName);
-                if (stateType1 != null)
+                Type customStateClass = Type.GetType(stateClassName);
+                if (customStateClass != null)
                 {
                     // Custom states need a constructor taking (GameController, State,
                     // AbilityController), with no PhaseController.
-                    object s = Activator.CreateInstance(stateType1, gameController, state, abilitySource);
+                    object s = Activator.CreateInstance(customStateClass, gameController, state, abilitySource);
                     if (s != null && s is CustomStateController)
                     {
                         stateController = (CustomStateController)s;
