@@ -805,8 +805,7 @@ namespace Handelabra.Bot9.AI
             RollDiceActivation possibleRollDiceActivation = FindRollDiceActivation();
             if (possibleRollDiceActivation != null && activationCriteria(possibleRollDiceActivation))
             {
-                ActivationScore temporaryScore = GenerateActivationScore(possibleRollDiceActivation);
-                activationScores.Add(temporaryScore);
+                activationScores.Add(GenerateActivationScore(possibleRollDiceActivation));
             }
 
             #endregion // Roll dice specialAbility
@@ -1171,8 +1170,7 @@ namespace Handelabra.Bot9.AI
 
                             if (abilityPotential.GainFatigue is not null)
                             {
-                                var fatigueScore = FatigueValue(Team.TeamRole);
-                                AdjustTemporaryScore(ref tempCumulativeScore, fatigueScore);
+                                AdjustTemporaryScore(ref tempCumulativeScore, FatigueValue(Team.TeamRole));
                             }
 
                             #endregion // Gain fatigue

@@ -132,7 +132,7 @@ namespace Handelabra.Bot9.View
                 // the base they were heading to.
                 if(stats.OutJournalEntry is OutJournalEntry)
                 {
-                    var outEntry = (OutJournalEntry) stats.OutJournalEntry;
+                    var outEntry = stats.OutJournalEntry;
                     Graphic graphic = OutIndicators[(int)outEntry.BaseTheyWereRunningTo.Value];
                     graphic.gameObject.SetActive(true);
                     isOut = true;

@@ -25,8 +25,7 @@ namespace Handelabra.Bot9.View
 
 		public override void UpdateDisplay( AbilityActivation activation )
 		{
-			AbilityActivation _activation = activation as AbilityActivation;
-			FlipDieAbilityController fdac = _activation.AbilityController as FlipDieAbilityController;
+			FlipDieAbilityController fdac = activation.AbilityController as FlipDieAbilityController;
             // Relabels every button, since the flipped value can change while the activation stays
             // open.
             foreach (AbilityButton data in _buttons)

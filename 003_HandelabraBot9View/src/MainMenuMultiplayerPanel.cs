@@ -528,7 +528,7 @@ namespace Handelabra.Bot9.View
                 TeamType? teamType = null;
                 if (MultiplayerManager.Instance.UseDeveloperSetup && MultiplayerManager.Instance.DeveloperSetupTeamType != null)
                 {
-                    teamType = (TeamType)MultiplayerManager.Instance.DeveloperSetupTeamType.Value;
+                    teamType = MultiplayerManager.Instance.DeveloperSetupTeamType.Value;
                     Log("Using developer specified team: " + teamType);
                 }
                 else

@@ -187,7 +187,7 @@ namespace Handelabra.Bot9.View
                     GameObject showPanel = (myTeam.HasValue && myTeam.Value == TeamType.Away) ?
                         this.ChoosePitchersPanel.gameObject :
                         this.ChooseBattersPanel.gameObject;
-                    ShowPanel(showPanel.gameObject, NewGameViewController.SubmitButtonTitle);
+                    ShowPanel(showPanel, NewGameViewController.SubmitButtonTitle);
                 }
 
                 // After submitting, the button stays hidden and the label reports whether the
@@ -271,7 +271,7 @@ namespace Handelabra.Bot9.View
                     GameObject showPanel = (myTeam.HasValue && myTeam.Value == TeamType.Away) ?
                         this.ChoosePitchersPanel.gameObject :
                         this.ChooseBattersPanel.gameObject;
-                    ShowPanel(showPanel.gameObject, NewGameViewController.SubmitButtonTitle);
+                    ShowPanel(showPanel, NewGameViewController.SubmitButtonTitle);
                 }
                 else
                 {

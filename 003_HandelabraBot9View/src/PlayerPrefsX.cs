@@ -37,8 +37,7 @@ public class PlayerPrefsX {
     
     public static string GetString(string key) {
         key = TransformKey(key);
-        string val = PlayerPrefs.GetString(key);
-        return val;
+        return PlayerPrefs.GetString(key);
 	}
 	
 	public static string GetString (string key, string defaultValue) {

@@ -29,7 +29,7 @@ namespace Handelabra.Bot9.Engine.Controller
 
         public override Engine.Model.StateType? GetNextState()
         {
-            return new Handelabra.Bot9.Engine.Model.StateType?(StateType.ChoosePitchTokens);
+            return StateType.ChoosePitchTokens;
         }
         public override string ToString()
         {

@@ -1672,9 +1672,7 @@ namespace Handelabra.Bot9.Engine.Controller
                 abilityCriteria = ac => true;
             }
 
-            var t = ActiveAbilityControllers.Where(abilityCriteria);
-
-            foreach ( var ac in t )
+            foreach ( var ac in ActiveAbilityControllers.Where(abilityCriteria) )
             {
                 var response = questionToAsk(ac);
                 if ( response != null )

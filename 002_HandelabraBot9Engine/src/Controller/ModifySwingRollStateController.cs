@@ -28,7 +28,7 @@ namespace Handelabra.Bot9.Engine.Controller
 
         public override Engine.Model.StateType? GetNextState()
         {
-            return new Handelabra.Bot9.Engine.Model.StateType?(StateType.ThrowPitch);
+            return StateType.ThrowPitch;
         }
 
         public override string ToString()

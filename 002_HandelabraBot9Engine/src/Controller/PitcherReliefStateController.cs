@@ -27,7 +27,7 @@ namespace Handelabra.Bot9.Engine.Controller
 
         public override Engine.Model.StateType? GetNextState()
         {
-            return new Handelabra.Bot9.Engine.Model.StateType?(StateType.BatterSwitch);
+            return StateType.BatterSwitch;
         }
         public override string ToString()
         {

@@ -54,15 +54,15 @@ namespace Handelabra.Bot9.Engine.Controller
             {
                 if (pitchResult == PitchResult.Contact)
                 {
-                    return new Model.StateType?(StateType.RunRolls);
+                    return StateType.RunRolls;
                 }
                 else if (pitchResult == PitchResult.Crush)
                 {
-                    return new Model.StateType?(StateType.CrushRoll);
+                    return StateType.CrushRoll;
                 }
             }
             // Any other result, or none at all, starts the next pitch with token choice.
-            return new Model.StateType?(StateType.ChoosePitchTokens);
+            return StateType.ChoosePitchTokens;
         }
 
         public override void LeaveState(Controller.StateController nextState)

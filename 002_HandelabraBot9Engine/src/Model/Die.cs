@@ -104,8 +104,7 @@ namespace Handelabra.Bot9.Engine.Model
             else
             {
             	// Next(n) yields 0..n-1, so every side index is equally likely.
-            	int random = Randomizer.Next(NumberOfSides);
-            	SideIndex = random;
+            	SideIndex = Randomizer.Next(NumberOfSides);
                 NaturalValue = SideMap[SideIndex];
                 CurrentValue = NaturalValue;
             }
@@ -169,8 +168,7 @@ namespace Handelabra.Bot9.Engine.Model
                 }
             }
 
-            int matchingIndex = matchingSideIndexes.TakeRandom(1, Randomizer).FirstOrDefault();
-            SideIndex = matchingIndex;
+            SideIndex = matchingSideIndexes.TakeRandom(1, Randomizer).FirstOrDefault();
         }
 
         public override string ToString()
