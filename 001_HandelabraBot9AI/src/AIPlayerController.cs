@@ -802,7 +802,7 @@ namespace Handelabra.Bot9.AI
                     // Fatigue is treated as full at 3 on each track. The loop stops only when both
                     // tracks are at 3, and it does not check whether one track alone is already
                     // full.
-                    if (locFatigue + locAmt == 3 && dirFatigue + dirAmt == 3)
+                    if (locFatigue + locAmt == Handelabra.Bot9.Engine.Constants.MaximumPitcherFatigue && dirFatigue + dirAmt == Handelabra.Bot9.Engine.Constants.MaximumPitcherFatigue)
                     {
                         amt = 0;
                     }
@@ -1208,7 +1208,7 @@ namespace Handelabra.Bot9.AI
                 Random random = new Random();
                 // The roster takes exactly six batters. A missed pick is logged and the loop keeps
                 // going, so a short pool gives fewer than six batters, not an exception.
-                for (int i = 0; i < 6; ++i)
+                for (int i = 0; i < Handelabra.Bot9.Engine.Constants.NumberOfBattersInAGame; ++i)
                 {
                     // Candidates come from the full selectable set, filtered against the batters
                     // already chosen. remainingIdentifiers is kept up to date but is not read.

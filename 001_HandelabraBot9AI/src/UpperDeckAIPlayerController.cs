@@ -127,7 +127,7 @@ namespace Handelabra.Bot9.AI
         /// </summary>
         public float OutValue(TeamRole perspective)
         {
-            return ThreeOutsGameOverValue(perspective) / 3 * (GetNumberOfOuts() + 1);
+            return ThreeOutsGameOverValue(perspective) / Handelabra.Bot9.Engine.Constants.NumberOfOutsInAnInning * (GetNumberOfOuts() + 1);
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace Handelabra.Bot9.AI
             // A strike is a third of an out, scaled by the strike count. From the pitcher's side
             // with 0 outs: 0 strikes gives 333.3 / 3 * 1 = 111.1, and 2 strikes gives 333.3, a
             // full out.
-            return OutValue(perspective) / 3 * (GetNumberOfStrikesInPitchCount() + 1);
+            return OutValue(perspective) / Handelabra.Bot9.Engine.Constants.NumberOfStrikesForAnOut * (GetNumberOfStrikesInPitchCount() + 1);
         }
 
         public float FoulValue(TeamRole perspective)
@@ -170,7 +170,7 @@ namespace Handelabra.Bot9.AI
         {
             // A ball is a quarter of a base advance, scaled by the ball count. From the pitcher's
             // side with 0 runners and 0 balls: -250 / 4 * 1 = -62.5.
-            return AdvanceOneBaseValue(perspective) / 4 * (GetNumberOfBallsInPitchCount() + 1);
+            return AdvanceOneBaseValue(perspective) / Handelabra.Bot9.Engine.Constants.NumberOfBallsForAWalk * (GetNumberOfBallsInPitchCount() + 1);
         }
 
         public float CrushValue(TeamRole perspective, int? batterSpeed = null, int? pitcherFielding = null)
@@ -209,12 +209,12 @@ namespace Handelabra.Bot9.AI
             float reliefValue = _reliefBaseValue;
             float valueMultiplier = _reliefValueMultiplier;
 
-            if (pitcher.LocationFatigue >= 3)
+            if (pitcher.LocationFatigue >= Handelabra.Bot9.Engine.Constants.MaximumPitcherFatigue)
             {
                 reliefValue *= valueMultiplier;
             }
 
-            if (pitcher.DirectionFatigue >= 3)
+            if (pitcher.DirectionFatigue >= Handelabra.Bot9.Engine.Constants.MaximumPitcherFatigue)
             {
                 reliefValue *= valueMultiplier;
             }
@@ -1568,8 +1568,8 @@ namespace Handelabra.Bot9.AI
                             bool isSpecial = outcome.AbilityController.IsSpecial;
                             int currentSwingDieValue = outcome.SwingDieResult.SwingValue;
                             // Clamp the swing die value to the die faces 1-6.
-                            currentSwingDieValue = Math.Max(1, currentSwingDieValue);
-                            currentSwingDieValue = Math.Min(6, currentSwingDieValue);
+                            currentSwingDieValue = Math.Max(Handelabra.Bot9.Engine.Constants.MinimumNumericalDieValue, currentSwingDieValue);
+                            currentSwingDieValue = Math.Min(Handelabra.Bot9.Engine.Constants.MaximumNumericalDieValue, currentSwingDieValue);
 
                             int maxOutcome = currentSwingDieValue;
                             int minOutcome = currentSwingDieValue;
@@ -1581,8 +1581,8 @@ namespace Handelabra.Bot9.AI
                             {
                                 int maximumPositiveAdjustment = GameController.GetMaximumNumericalDieAdjustmentPossibleForPlayer(ActiveBatterCardController, PositiveNegative.Positive, isSpecial);
                                 int maximumNegativeAdjustment = GameController.GetMaximumNumericalDieAdjustmentPossibleForPlayer(ActiveBatterCardController, PositiveNegative.Negative, isSpecial);
-                                maxOutcome = Math.Min(6, currentSwingDieValue + maximumPositiveAdjustment);
-                                minOutcome = Math.Max(1, currentSwingDieValue + maximumNegativeAdjustment);
+                                maxOutcome = Math.Min(Handelabra.Bot9.Engine.Constants.MaximumNumericalDieValue, currentSwingDieValue + maximumPositiveAdjustment);
+                                minOutcome = Math.Max(Handelabra.Bot9.Engine.Constants.MinimumNumericalDieValue, currentSwingDieValue + maximumNegativeAdjustment);
                             }
 
                             // A mandatory trait is applied as rolled, with no choice of value.
@@ -1650,8 +1650,8 @@ namespace Handelabra.Bot9.AI
                     foreach (int adjustment in GameController.GetAllAdjustmentPossibilities(ActiveBatterCardController))
                     {
                         int adjustedValue = swingValue + adjustment;
-                        adjustedValue = Math.Max(1, adjustedValue);
-                        adjustedValue = Math.Min(6, adjustedValue);
+                        adjustedValue = Math.Max(Handelabra.Bot9.Engine.Constants.MinimumNumericalDieValue, adjustedValue);
+                        adjustedValue = Math.Min(Handelabra.Bot9.Engine.Constants.MaximumNumericalDieValue, adjustedValue);
 
                         BattingScore tempScore = GenerateBattingScore(pitchType, controlValue, naturalControlValue, adjustedValue, swingValue, null, null);
                         if (tempScore.Score > battingScore.Score)

@@ -782,8 +782,8 @@ namespace Handelabra.Bot9.Engine.Controller
         public bool IsPitcherFullyFatigued()
         {
             // Full fatigue means both tracks are at 3. Fatigue on only one track does not count.
-            return GameController.ActivePitcherCardController.PitcherCard.DirectionFatigue == 3 &&
-                GameController.ActivePitcherCardController.PitcherCard.LocationFatigue == 3;
+            return GameController.ActivePitcherCardController.PitcherCard.DirectionFatigue == Constants.MaximumPitcherFatigue &&
+                GameController.ActivePitcherCardController.PitcherCard.LocationFatigue == Constants.MaximumPitcherFatigue;
         }
         protected bool IsControlDieLessThanOrEqualTo(int value, bool mustBeNatural)
         {

@@ -52,8 +52,8 @@ namespace Handelabra.Bot9.Engine.Controller
                 foreach (int adjustment in AdjustmentChoices)
                 {
                     if (die + adjustment != die
-                        && die + adjustment >= 1
-                        && die + adjustment <= 6)
+                        && die + adjustment >= Constants.MinimumNumericalDieValue
+                        && die + adjustment <= Constants.MaximumNumericalDieValue)
                     {
                         AdjustDieAbilityController generatedController = (AdjustDieAbilityController)this.Clone();
                         generatedController.GiveInfo(adjustment);
@@ -167,8 +167,8 @@ namespace Handelabra.Bot9.Engine.Controller
             {
                 if (this.AdjustmentToMake.HasValue)
                 {
-                    int newValue = Math.Max(1, initialControlValue.Value + AdjustmentToMake.Value);
-                    newValue = Math.Min(6, newValue);
+                    int newValue = Math.Max(Constants.MinimumNumericalDieValue, initialControlValue.Value + AdjustmentToMake.Value);
+                    newValue = Math.Min(Constants.MaximumNumericalDieValue, newValue);
                     ret.Add(new AbilityOutcome(this, initialPitchTypeValue.Value, newValue, false, 1));
                 }
             }
@@ -178,8 +178,8 @@ namespace Handelabra.Bot9.Engine.Controller
             if (this.AdjustmentToMake.HasValue && initialSwingValue.HasValue && DieToAdjust.DieType == DieType.Swing)
             {
                 int newValue = initialSwingValue.Value + AdjustmentToMake.Value*numberOfTimesUsed;
-                newValue = Math.Min(6, newValue);
-                newValue = Math.Max(1, newValue);
+                newValue = Math.Min(Constants.MaximumNumericalDieValue, newValue);
+                newValue = Math.Max(Constants.MinimumNumericalDieValue, newValue);
                 ret.Add(new AbilityOutcome(this, newValue, initialSwingValue.Value, 1));
             }
 

@@ -24,7 +24,7 @@ namespace Handelabra.Bot9.Engine.Controller
             if (isStartingPitcher)
             {
                 // Evaluates to -1, so the starting pitcher begins one point lower.
-                return 0 - 1;
+                return Constants.StartingPitcherMinimumFatigue - 1;
             }
             else
             {

@@ -36,7 +36,7 @@ namespace Handelabra.Bot9.Engine.Controller
                 int newValue = (int)initialSwingValue + modifier;
                 // The predicted value is capped at 6; for example, swing 4 with 2 strikes gives
                 // min(6, 8) = 6.
-                newValue = Math.Min(6, newValue);
+                newValue = Math.Min(Constants.MaximumNumericalDieValue, newValue);
                 AbilityOutcome outcome = new AbilityOutcome(this, newValue, (int)initialSwingValue, 1f);
                 return new AbilityOutcome[] { outcome };
             }

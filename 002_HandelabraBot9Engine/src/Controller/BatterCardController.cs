@@ -11,7 +11,7 @@ namespace Handelabra.Bot9.Engine.Controller
         public override int GetMinimumWinningRunRoll()
         {
             // Speed lowers the roll needed in the same way; Speed 1 gives a minimum roll of 4.
-            return 5 - BatterCard.Speed;
+            return Constants.MinimumRunRoll - BatterCard.Speed;
         }
 
         public bool IsOnBase => GetBaseThisRunnerIsOn != null;

@@ -28,10 +28,10 @@ namespace Handelabra.Bot9.Engine.Controller
                 // Falls back to fatigue 1 when no initial fatigue is given.
                 int? fatigue = GameController.AskForInitialFatigue(false);
                 if (!fatigue.HasValue)
-                    fatigue = 1;
+                    fatigue = Constants.ReliefPitcherMinimumFatigue;
                 // The minimum of 1 is set before the fatigue value, so relief can never lower it
                 // below 1.
-                nextPitcherCard.SetMinimumFatigue(1, 1, false);
+                nextPitcherCard.SetMinimumFatigue(Constants.ReliefPitcherMinimumFatigue, Constants.ReliefPitcherMinimumFatigue, false);
                 nextPitcherCard.SetFatigue(fatigue.Value, fatigue.Value, true);
 
                 GameController.Game.SetActivePitcher(nextPitcherCard);

@@ -58,9 +58,9 @@ namespace Handelabra.Bot9.Engine.Controller
                 else if (this.DieToReroll.DieType == DieType.Control && initialPitchTypeValue.HasValue)
                 {
                     // generate a possibility for each possible control result.
-                    for (int value = 1; value <= 6; value++)
+                    for (int value = Constants.MinimumNumericalDieValue; value <= Constants.MaximumNumericalDieValue; value++)
                     {
-                        float probability = 1.0f / 6.0f;
+                        float probability = 1.0f / Constants.NumberOfDieSides;
                         var outcome = new AbilityOutcome(this, initialPitchTypeValue.Value, value, true, probability);
                         outcomes.Add(outcome);
                     }
@@ -68,9 +68,9 @@ namespace Handelabra.Bot9.Engine.Controller
                 else if (this.DieToReroll.DieType == DieType.Swing && initialSwingValue.HasValue)
                 {
                     // generate a possibility for each possible swing result and natural swing result (might be the same number).
-                    for (int value = 1; value <= 6; value++)
+                    for (int value = Constants.MinimumNumericalDieValue; value <= Constants.MaximumNumericalDieValue; value++)
                     {
-                        float probability = 1.0f / 6.0f;
+                        float probability = 1.0f / Constants.NumberOfDieSides;
                         var outcome = new AbilityOutcome(this, value, value, probability);
                         outcomes.Add(outcome);
                     }

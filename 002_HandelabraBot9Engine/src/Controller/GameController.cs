@@ -341,7 +341,7 @@ namespace Handelabra.Bot9.Engine.Controller
         /// </summary>
         public int? AskForInitialFatigue(bool isStartingPitcher)
         {
-            int returnValue = isStartingPitcher ? 0 : 1; // by default the starting pitcher is set to 0 fatigue, other players to 1.
+            int returnValue = isStartingPitcher ? Constants.StartingPitcherMinimumFatigue : Constants.ReliefPitcherMinimumFatigue; // by default the starting pitcher is set to 0 fatigue, other players to 1.
 
             // Only abilities of the away team are asked. Example: no answer gives 0 for the
             // starting pitcher and 1 for a relief.
@@ -764,7 +764,7 @@ namespace Handelabra.Bot9.Engine.Controller
         public void CheckForWalk()
         {
             // The walk check runs only at exactly four balls.
-            if ( Game.Balls == 4 )
+            if ( Game.Balls == Constants.NumberOfBallsForAWalk )
             {
                 // batter walks
                 this.AdvanceRunners(AdvanceRunnersReason.FourBalls, 1, true);
@@ -774,7 +774,7 @@ namespace Handelabra.Bot9.Engine.Controller
         public void CheckForOut()
         {
             // Each third strike adds an out and then checks for game over.
-            if ( Game.Strikes >= 3 )
+            if ( Game.Strikes >= Constants.NumberOfStrikesForAnOut )
             {
                 this.IncreaseOuts(OutReason.ThreeStrikes);
 
@@ -819,7 +819,7 @@ namespace Handelabra.Bot9.Engine.Controller
         {
             // Three outs end the game as an away win. Otherwise the home side wins as soon as it
             // leads. The outs check comes first, so three outs wins for away even if home leads.
-            if ( Game.Outs >= 3 )
+            if ( Game.Outs >= Constants.NumberOfOutsInAnInning )
             {
                 this.GameOver(EndingResult.AwayWins);
             }
@@ -885,7 +885,7 @@ namespace Handelabra.Bot9.Engine.Controller
 
             // A crush needs both the adjusted and the natural swing value to be 6, so a die
             // adjusted up to 6 never crushes.
-            if ( currentSwingValue == 6 && naturalSwingValue == 6 )
+            if ( currentSwingValue == Constants.CrushRoll && naturalSwingValue == Constants.CrushRoll )
             {
                 // roll natural 6, if it was a natural 6 it's a possible crush, check if uncrushable
                 if ( IsPitchCrushable() )
@@ -953,13 +953,13 @@ namespace Handelabra.Bot9.Engine.Controller
             PitcherCard pitcher = Game.ActivePitcher;
 
             // Fatigued means the pitch is at the ace location and location fatigue is 3 or more.
-            return pitcher.AcePitchLocation == location && !( pitcher.LocationFatigue < 3 );
+            return pitcher.AcePitchLocation == location && !( pitcher.LocationFatigue < Constants.MaximumPitcherFatigue );
         }
         public bool IsPitcherFatigued(Direction location)
         {
             PitcherCard pitcher = Game.ActivePitcher;
 
-            return pitcher.AcePitchDirection == location && !( pitcher.DirectionFatigue < 3 );
+            return pitcher.AcePitchDirection == location && !( pitcher.DirectionFatigue < Constants.MaximumPitcherFatigue );
         }
 
         public string GetBaseStatusString()
@@ -1579,13 +1579,13 @@ namespace Handelabra.Bot9.Engine.Controller
         {
             // Example: speed 3 gives 5-3=2. The value never drops below 1, so speed 4 or more
             // gives 1.
-            return Math.Max(1, 5 - Game.ActiveBatter.Speed);
+            return Math.Max(Constants.MinimumNumericalDieValue, Constants.MinimumRunRoll - Game.ActiveBatter.Speed);
         }
 
         public int GetContactMinimumOutRoll()
         {
             // Same formula as the safe roll, but using fielding. Example: fielding 1 gives 4.
-            return Math.Max(1, 5 - Game.ActivePitcher.Fielding);
+            return Math.Max(Constants.MinimumNumericalDieValue, Constants.MinimumRunRoll - Game.ActivePitcher.Fielding);
         }
 
         public void AbilityTakesEffect(AbilityController abilityController, bool remainInEffect = false, AbilityController abilitySource = null)
@@ -2036,12 +2036,12 @@ namespace Handelabra.Bot9.Engine.Controller
 
         public bool IsPitcherLocationFatigued()
         {
-            return ActivePitcherCardController.PitcherCard.LocationFatigue >= 3;
+            return ActivePitcherCardController.PitcherCard.LocationFatigue >= Constants.MaximumPitcherFatigue;
         }
 
         public bool IsPitcherDirectionFatigued()
         {
-            return ActivePitcherCardController.PitcherCard.DirectionFatigue >= 3;
+            return ActivePitcherCardController.PitcherCard.DirectionFatigue >= Constants.MaximumPitcherFatigue;
         }
 
         /// <summary>
@@ -2343,15 +2343,15 @@ namespace Handelabra.Bot9.Engine.Controller
         {
             if ( pitchType == PitchType.Ball )
             {
-                return 3;
+                return Constants.NumberOfPitchDieSidesWithABall;
             }
             else if ( pitchType == PitchType.Corner )
             {
-                return 1;
+                return Constants.NumberOfPitchDieSidesWithACorner;
             }
             else
             {
-                return 2;
+                return Constants.NumberOfPitchDieSidesWithAStrike;
             }
         }
 

@@ -18,7 +18,7 @@ namespace Handelabra.Bot9.Engine.Controller
         {
            // The higher the Fielding, the lower the roll needed; Fielding 2 gives a minimum roll
            // of 3.
-           return 5 - PitcherCard.Fielding;
+           return Constants.MinimumRunRoll - PitcherCard.Fielding;
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Handelabra.Bot9.Engine.Controller
                 if (pitcherCard.LocationFatigue <= pitcherCard.DirectionFatigue)
                 {
                     locationFatigue = Math.Min(
-                        AmountOfFatigueToApply, 3 - pitcherCard.LocationFatigue);
+                        AmountOfFatigueToApply, Constants.MaximumPitcherFatigue - pitcherCard.LocationFatigue);
 
                     remainingFatigueToApply =
                         AmountOfFatigueToApply - locationFatigue;
@@ -57,7 +57,7 @@ namespace Handelabra.Bot9.Engine.Controller
                 if (remainingFatigueToApply > 0)
                 {
                     directionFatigue = Math.Min(
-                        remainingFatigueToApply, 3 - pitcherCard.DirectionFatigue);
+                        remainingFatigueToApply, Constants.MaximumPitcherFatigue - pitcherCard.DirectionFatigue);
                 }
             }
 

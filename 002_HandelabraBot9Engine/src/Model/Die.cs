@@ -79,8 +79,8 @@ namespace Handelabra.Bot9.Engine.Model
 
             // Only warns: other side counts are kept, but FlipDie and GetFlippedValue still assume
             // six sides and index 5 - SideIndex.
-            if(SideMap.Count() != 6)
-                Log.Warning("SideMap for die " + type + " does not have exactly " + 6 + " sides.");
+            if(SideMap.Count() != Constants.NumberOfDieSides)
+                Log.Warning("SideMap for die " + type + " does not have exactly " + Constants.NumberOfDieSides + " sides.");
 		}
 		#endregion Constructors
 
@@ -120,7 +120,7 @@ namespace Handelabra.Bot9.Engine.Model
         public void FlipDie()
         {
             // rearrange the SideIndex
-            SideIndex = 6 - SideIndex - 1; // -1 because NumberSides 6 should be index 5
+            SideIndex = Constants.NumberOfDieSides - SideIndex - 1; // -1 because NumberSides 6 should be index 5
             // flip the value
             CurrentValue = SideMap[SideIndex];
         }
@@ -129,7 +129,7 @@ namespace Handelabra.Bot9.Engine.Model
         /// Same opposite-face rule as FlipDie, without changing the die.
         /// </summary>
         public T GetFlippedValue() {
-            int index = 6 - SideIndex - 1;
+            int index = Constants.NumberOfDieSides - SideIndex - 1;
             return SideMap[index];
         }
 

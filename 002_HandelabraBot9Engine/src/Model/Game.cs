@@ -301,7 +301,7 @@ namespace Handelabra.Bot9.Engine.Model
 		{
 			// Balls stop at 4. A further call is logged as a warning and leaves the count
 			// unchanged.
-			if (Balls < 4)
+			if (Balls < Constants.NumberOfBallsForAWalk)
 			{
 				Balls++;
 			}
@@ -318,7 +318,7 @@ namespace Handelabra.Bot9.Engine.Model
 		{
 			// Strikes stop at 3. A further call is logged as a warning and leaves the count
 			// unchanged.
-			if (Strikes < 3)
+			if (Strikes < Constants.NumberOfStrikesForAnOut)
 			{
 				Strikes++;
 			}
@@ -395,13 +395,13 @@ namespace Handelabra.Bot9.Engine.Model
 		{
 			// Outs stop at 3. A further call is logged as a warning and leaves the count
 			// unchanged.
-			if (Outs < 3)
+			if (Outs < Constants.NumberOfOutsInAnInning)
 			{
 				Outs++;
 			}
 			else
 			{
-				Log.Warning("Cannot increase outs past " + 3 + "!");
+				Log.Warning("Cannot increase outs past " + Constants.NumberOfOutsInAnInning + "!");
 			}
 		}
 

@@ -25,8 +25,8 @@ namespace Handelabra.Bot9.Engine.Model
             {
                 int oldValue = (int)CurrentValue;
                 int newValue = (int)CurrentValue + adjustment;
-                newValue = Math.Max(1, newValue);
-                newValue = Math.Min(6, newValue);
+                newValue = Math.Max(Constants.MinimumNumericalDieValue, newValue);
+                newValue = Math.Min(Constants.MaximumNumericalDieValue, newValue);
                 SetValue(newValue, false);
                 return (int)CurrentValue - oldValue;
             }

@@ -32,7 +32,7 @@ namespace Handelabra.Bot9.Engine.Model
 
             Control = -1;
 
-            for (int i = 1; i <= 6; i++) {
+            for (int i = Constants.MinimumNumericalDieValue; i <= Constants.MaximumNumericalDieValue; i++) {
                 if (pairDescription.Contains("" + i)) {
                     Control = i;
                     break;

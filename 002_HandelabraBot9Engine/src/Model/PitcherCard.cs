@@ -62,19 +62,19 @@ namespace Handelabra.Bot9.Engine.Model
 		/// gives 4.
 		/// </summary>
 		public void IncreaseDirectionFatigue(int amount = 1) {
-			if(DirectionFatigue < 3) {
+			if(DirectionFatigue < Constants.MaximumPitcherFatigue) {
 				DirectionFatigue += amount;
 			}
 			else {
-				Log.Warning("Could not increase Pitcher direction fatigue beyond " + 3);
+				Log.Warning("Could not increase Pitcher direction fatigue beyond " + Constants.MaximumPitcherFatigue);
 			}
 		}
 		public void IncreaseLocationFatigue(int amount = 1) {
-			if(LocationFatigue < 3) {
+			if(LocationFatigue < Constants.MaximumPitcherFatigue) {
 				LocationFatigue += amount;
 			}
 			else {
-				Log.Warning("Could not increase Pitcher location fatigue beyond " + 3);
+				Log.Warning("Could not increase Pitcher location fatigue beyond " + Constants.MaximumPitcherFatigue);
 			}
 		}
 
