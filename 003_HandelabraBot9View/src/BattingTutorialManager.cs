@@ -82,7 +82,7 @@ namespace Handelabra.Bot9.View
                             if (game.PitchDie.CurrentValue == PitchType.Strike
                                 && Random.value > 0.25f)
                             {
-                                game.SwingDie.FixNextDieRollResult(6);
+                                game.SwingDie.FixNextDieRollResult(Engine.Constants.CrushRoll);
                             }
                         }
                     }
@@ -190,7 +190,7 @@ namespace Handelabra.Bot9.View
                 {
                     // A Balls value of 0 after a ball is taken as the count having reset on a
                     // walk. A value of 4 is accepted too.
-                    if (game.Balls == 0 || game.Balls == 4)
+                    if (game.Balls == 0 || game.Balls == Engine.Constants.NumberOfBallsForAWalk)
                     {
                         AccomplishGoal(TutorialDataModel.Goal.EarnWalk);
                     }

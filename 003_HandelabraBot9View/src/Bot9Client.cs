@@ -248,14 +248,13 @@ namespace Handelabra.Bot9.View
 						OnPlayerLeft(senderID.Value, isInactive);
 					}
 					break;
-				// These codes match ActivationInfoEventCode and RunRollSuccessEventCode.
-				case 0:
+				case ActivationInfoEventCode:
 					if (OnActivationInfoReceived != null)
 					{
 						OnActivationInfoReceived(data as ExitGames.Client.Photon.Hashtable);
 					}
 					break;
-				case 1:
+				case RunRollSuccessEventCode:
 					// The direct cast throws if the payload is missing or is not a float.
 					float timeElapsed = (float)data;
 					if (OnRunRollSuccessReceived != null)

@@ -547,7 +547,7 @@ namespace Handelabra.Bot9.View
         {
             var number = die.GetShownNumber();
             // Clamped to 1..6. Shown 5 with +2 gives 6, and shown 1 with -1 stays 1.
-            var newNumber = Mathf.Clamp(number + change, 1, 6);
+            var newNumber = Mathf.Clamp(number + change, Engine.Constants.MinimumNumericalDieValue, Engine.Constants.MaximumNumericalDieValue);
             yield return StartCoroutine(ShowFaceAnimated(die, newNumber));
         }
 

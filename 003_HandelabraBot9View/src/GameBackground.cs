@@ -1022,7 +1022,7 @@ namespace Handelabra.Bot9.View
                         EffectsHelper.PlayEffect("pitch_catch");
                         string umpireEffect = "Ball";
                         // A ball count of 0 or 4 plays the ball-four call.
-                        if (game.Balls == 0 || game.Balls == 4)
+                        if (game.Balls == 0 || game.Balls == Engine.Constants.NumberOfBallsForAWalk)
                         {
                             umpireEffect = "BallFour";
                         }
@@ -1075,7 +1075,7 @@ namespace Handelabra.Bot9.View
                         string umpireEffect = null;
                         // Three strikes always gets its own call; otherwise a strike is called
                         // only when the batter did not swing.
-                        if (tpa.GameController.Game.Strikes == 3)
+                        if (tpa.GameController.Game.Strikes == Engine.Constants.NumberOfStrikesForAnOut)
                         {
                             umpireEffect = "StrikeThree";
                         }

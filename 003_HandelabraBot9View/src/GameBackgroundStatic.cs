@@ -52,7 +52,7 @@ namespace Handelabra.Bot9.View
                         var ballSound = "Ball";
                         // By this point the count has already been updated, so a walk can show as
                         // 4 or as the count reset to 0; both get the ball-four call.
-                        if (game.Balls == 0 || game.Balls == 4) // 0 is the base state
+                        if (game.Balls == 0 || game.Balls == Engine.Constants.NumberOfBallsForAWalk) // 0 is the base state
                         {
                             ballSound = "BallFour";
                         }
@@ -84,7 +84,7 @@ namespace Handelabra.Bot9.View
                         string soundName = null;
                         var strikes = gameAction.GameController.Game.Strikes;
                         // Strike three is always called aloud, swinging or not.
-                        if (strikes == 3)
+                        if (strikes == Engine.Constants.NumberOfStrikesForAnOut)
                         {
                             soundName = "StrikeThree";
                         }

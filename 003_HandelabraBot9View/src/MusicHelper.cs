@@ -28,8 +28,8 @@ namespace Handelabra.Bot9.View
 				{
 					// The old track fades over 2 s, and that same time is passed as the new
 					// track's fadeOutTime.
-					AudioController.StopCategory("Music", 2f);
-					fadeOutTime = 2f;
+					AudioController.StopCategory("Music", GameConstants.MusicFadeOutTime);
+					fadeOutTime = GameConstants.MusicFadeOutTime;
 				}
 			}
 				
@@ -122,8 +122,8 @@ namespace Handelabra.Bot9.View
 			{
 				if (stopCurrent)
 				{
-					AudioController.StopCategory("Music", 2f);
-					fadeOutTime = 2f;
+					AudioController.StopCategory("Music", GameConstants.MusicFadeOutTime);
+					fadeOutTime = GameConstants.MusicFadeOutTime;
 				}
 
 				playing = AudioController.PlayMusic(mainMenuMusicID, fadeInTime, fadeOutTime);
@@ -156,14 +156,14 @@ namespace Handelabra.Bot9.View
 		public static void StopMusicAndEffects(bool fadeOut = true)
 		{
 			CreateAudioControllerIfNecessary();
-			float fadeLength = fadeOut ? 2f : 0f;
+			float fadeLength = fadeOut ? GameConstants.MusicFadeOutTime : 0f;
 			AudioController.StopAll(fadeLength);
 		}
 
 		public static void StopMusic(bool fadeOut = true)
 		{
 			CreateAudioControllerIfNecessary();
-			float fadeLength = fadeOut ? 2f : 0f;
+			float fadeLength = fadeOut ? GameConstants.MusicFadeOutTime : 0f;
 			AudioController.StopCategory("Music", fadeLength);
 		}
 	}

@@ -191,11 +191,11 @@ namespace Handelabra.Bot9.View
             }
             // Both sides start with one fixed lineup: six copies of the batter and two of the
             // pitcher.
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Engine.Constants.NumberOfBattersInAGame; i++)
             {
                 HomeTeamSetup.BatterIdentifiers.Add(batterIdentifier);
             }
-            for (int i = 0; i < 2; i++)
+            for (int i = 0; i < Engine.Constants.NumberOfPitchersInAGame; i++)
             {
                 AwayTeamSetup.PitcherIdentifiers.Add(pitcherIdentifier);
             }

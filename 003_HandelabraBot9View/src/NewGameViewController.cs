@@ -218,12 +218,12 @@ namespace Handelabra.Bot9.View
             {
                 // The away side needs exactly 2 pitchers and the home side exactly 6 batters.
                 // Fewer or more keeps Proceed disabled.
-                shouldEnable = dataContainer.AwayTeamSetup.PitcherIdentifiers.Count == 2;
+                shouldEnable = dataContainer.AwayTeamSetup.PitcherIdentifiers.Count == Engine.Constants.NumberOfPitchersInAGame;
             }
             else if (this.ChooseBattersPanel.gameObject.activeSelf)
             {
                 // Batter: need full lineup
-                shouldEnable = dataContainer.HomeTeamSetup.BatterIdentifiers.Count == 6;
+                shouldEnable = dataContainer.HomeTeamSetup.BatterIdentifiers.Count == Engine.Constants.NumberOfBattersInAGame;
             }
 
             // Hide the proceed button when polling

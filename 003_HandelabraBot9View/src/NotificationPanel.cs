@@ -55,7 +55,7 @@ namespace Handelabra.Bot9.View
             else
             {
                 // With no duration given, the notification stays up for 3 seconds.
-                var actualDuration = duration ?? 3.0f;
+                var actualDuration = duration ?? GameConstants.NotificationDuration;
                 yield return new WaitForSeconds(actualDuration);
             }
 

@@ -22,13 +22,13 @@ namespace Handelabra.Bot9.View
             // than "Strike 0!".
             if (balls == 0)
             {
-                balls = 4;
+                balls = Engine.Constants.NumberOfBallsForAWalk;
             }
 
             var strikes = action.GameController.Game.Strikes;
             if (strikes == 0)
             {
-                strikes = 3;
+                strikes = Engine.Constants.NumberOfStrikesForAnOut;
             }
 
             var message = string.Empty;

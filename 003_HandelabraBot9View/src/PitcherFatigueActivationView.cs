@@ -18,7 +18,7 @@ namespace Handelabra.Bot9.View
 			PitcherFatigueActivation pitcherFatigueActivation = activation as PitcherFatigueActivation;
 
 			PitcherCard pitcherCardModel = pitcherFatigueActivation.GameController.Game.ActivePitcher;
-			if (pitcherCardModel.DirectionFatigue < 3 && pitcherCardModel.LocationFatigue < 3) {
+			if (pitcherCardModel.DirectionFatigue < Engine.Constants.MaximumPitcherFatigue && pitcherCardModel.LocationFatigue < Engine.Constants.MaximumPitcherFatigue) {
 				// The panel is configured for either team; only the hint panel resize depends on
 				// local play.
 				FatiguePanel.ConfigureWithFatigueActivation(pitcherFatigueActivation, delegate(int loc, int dir) {

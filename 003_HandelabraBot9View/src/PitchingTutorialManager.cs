@@ -200,7 +200,7 @@ namespace Handelabra.Bot9.View
                 // Strikeout
                 if (CanGoalBeAccomplished(TutorialDataModel.Goal.StrikeOut)
                     && throwPitchAction.PitchResult == PitchResult.Strike
-                    && game.Strikes == 3)
+                    && game.Strikes == Engine.Constants.NumberOfStrikesForAnOut)
                 {
                     AccomplishGoal(TutorialDataModel.Goal.StrikeOut);
                 }

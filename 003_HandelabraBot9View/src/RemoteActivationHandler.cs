@@ -101,8 +101,8 @@ namespace Handelabra.Bot9.View
                 content["w"] = (activation as RunRollsActivation).WinningTeam.TeamRole.ToString();
             }
 
-            // Event code 0, with the reliable flag set.
-            MultiplayerManager.Instance.Client.OpRaiseEvent(0, content, true, null);
+            // Sent with the reliable flag set.
+            MultiplayerManager.Instance.Client.OpRaiseEvent(Bot9Client.ActivationInfoEventCode, content, true, null);
         }
 
         /// <summary>
