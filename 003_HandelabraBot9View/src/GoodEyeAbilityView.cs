@@ -61,10 +61,7 @@ namespace Handelabra.Bot9.View
 		{
 			foreach (Coroutine pending in _pendingButtons)
 			{
-				if (pending != null)
-				{
-					StopCoroutine( pending );
-				}
+				StopCoroutine( pending );
 			}
 			_pendingButtons.Clear();
 			GoodEyeAbilityController geac = activation.AbilityController as GoodEyeAbilityController;
