@@ -323,7 +323,8 @@ namespace Handelabra.Bot9.AI
             // then estimates the swing instead of reading it.
             swingValue ??= SwingDie.CurrentValue is null ? null : GetSwingDieCurrentValue();
 
-            AbilityController supportAbility = FindSupportAbility(GameController.Game.BattingTeam.TeamType);
+            // From the pitcher's side the support is applied once, by the batter's-side call below.
+            AbilityController supportAbility = perspective == TeamRole.Batting ? FindSupportAbility(GameController.Game.BattingTeam.TeamType) : null;
             if (supportAbility != null && swingValue.HasValue)
             {
                 foreach (AbilityOutcome supportOutcome in supportAbility.GetAbilityOutcomePossibilities(pitchType, controlValue, swingValue, 1, PitchResult.Contact) ?? Enumerable.Empty<AbilityOutcome>())
@@ -399,9 +400,9 @@ namespace Handelabra.Bot9.AI
                 }
                 float multiplyByNegativeOne = -1;
                 // This recursion always ends after one level, because the batter perspective never
-                // calls ContactValue again. The batter's value is negated to give the pitcher's
-                // view, then multiplied by the number of runs.
-                var batterValue = multiplyByNegativeOne * ContactValue(TeamRole.Batting, batterSpeed, pitcherFielding, numberOfRuns, unopposedRunRolls);
+                // calls ContactValue again. It scores the same pitch and dice. The batter's value is
+                // negated to give the pitcher's view, then multiplied by the number of runs.
+                var batterValue = multiplyByNegativeOne * ContactValue(TeamRole.Batting, batterSpeed, pitcherFielding, numberOfRuns, unopposedRunRolls, pitchType, controlValue, swingValue);
                 return batterValue * numberOfRuns;
             }
             // Batter is supporting, need to treat the pitcher better than it should
@@ -622,7 +623,7 @@ namespace Handelabra.Bot9.AI
             List<BattingScore> battingScores = new();
 
             // Non-modified default
-            battingScores.Add(GenerateBattingScore(initialPitchType, initialControl, initialSwing, initialControl, nautralSwingValue, null, null));
+            battingScores.Add(GenerateBattingScore(initialPitchType, initialControl, initialControl, initialSwing, nautralSwingValue, null, null));
 
             return battingScores;
         }
@@ -1108,7 +1109,7 @@ namespace Handelabra.Bot9.AI
 
                             #region TreatPitchTypeAsPitchType score
 
-                            if (abilityPotential.TreatPitchTypeAsPitchType is not null && pitchTypeCopy.HasValue && abilityPotential.TreatPitchTypeAsPitchType.ContainsKey(pitchTypeCopy.Value) && controlValue.HasValue)
+                            if (abilityPotential.TreatPitchTypeAsPitchType is not null && pitchTypeCopy.HasValue && abilityPotential.TreatPitchTypeAsPitchType.ContainsKey(pitchTypeCopy.Value) && controlValue.HasValue && swingValue.HasValue)
                             {
                                 PitchType pitchTypeOutcome = abilityPotential.TreatPitchTypeAsPitchType[pitchTypeCopy.Value];
                                 // An added TieBreaker makes a pitch-type swap win over an equal
@@ -1464,9 +1465,9 @@ namespace Handelabra.Bot9.AI
                     // 6 out of 36 chance
                     temporaryScore.Probability = 1 / 6f;
 
-                    int numberOfChooseAny = ActivePitcherCardController.PlayerCard.ChooseAnyCount;
-                    int numberOfRedAvailable = ActivePitcherCardController.PlayerCard.RedAbilityCount - numberOfChooseAny;
-                    int numberOfWhiteAvailable = ActivePitcherCardController.PlayerCard.WhiteAbilityCount - numberOfChooseAny;
+                    int numberOfChooseAny = ActiveBatterCardController.PlayerCard.ChooseAnyCount;
+                    int numberOfRedAvailable = ActiveBatterCardController.PlayerCard.RedAbilityCount - numberOfChooseAny;
+                    int numberOfWhiteAvailable = ActiveBatterCardController.PlayerCard.WhiteAbilityCount - numberOfChooseAny;
 
                     int currentValue = temporaryScore.SwingValue;
 
@@ -1638,7 +1639,7 @@ namespace Handelabra.Bot9.AI
 
                         if (outcome.MayAlwaysRerollDie)
                         {
-                            if (batterAimsForEqual && swingValue != controlValue || batterAimsForHigher && swingValue <= controlValue || batterAimsForLower && swingValue >= controlValue)
+                            if (!(batterAimsForEqual && swingValue == controlValue || batterAimsForHigher && swingValue > controlValue || batterAimsForLower && swingValue < controlValue))
                             {
                                 mayAlwaysRerollDie = false;
                             }

@@ -258,7 +258,7 @@ namespace Handelabra.Bot9.View
             {
                 _DismissModalViewController();
             }
-            else if (PushedViewControllerStack.Count > 0)
+            else if (PushedViewControllerStack.Count > 1)
             {
                 _PopViewController();
             }

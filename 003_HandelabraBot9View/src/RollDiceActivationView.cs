@@ -51,8 +51,10 @@ namespace Handelabra.Bot9.View
 			Debug.Log("ShowDiceWhenReady start: " + rda);
 			bool wait = true;
 			// Waits frame by frame until no dice are active, viewed dice remain only for rerolls,
-			// and no other roll is in progress.
+			// and no other roll is in progress. The check follows the frame's wait, so the box is
+			// still free when this roll takes it.
 			while (wait) {
+				yield return null;
 				if (DiceBox.ActiveDice.Count > 0) {
 					wait = true;
 				}
@@ -62,7 +64,6 @@ namespace Handelabra.Bot9.View
 				else {
 					wait = DiceBox.RollDiceActivationInProgress;
 				}
-				yield return null;
 			}
 			Debug.Log("ShowDiceWhenReady finished waiting: " + rda);
 			HintPanel.gameObject.SetActive(true);

@@ -10,7 +10,7 @@ namespace HandelabraBot9.Tests
 {
     /// <summary>
     /// The main menu's debug continue from a URL: the button pressed, then frames stepped until the
-    /// download has been handled.
+    /// download has been handled. And back pressed on the menu's screen history.
     /// </summary>
     [Collection("Frames")]
     public class MainMenuTests : IDisposable
@@ -76,6 +76,16 @@ namespace HandelabraBot9.Tests
             Assert.StartsWith("Could not download file: ", _mainMenu.DebugErrorLabel.text);
             Assert.Equal(bytes, File.ReadAllBytes(GameSerializer.GetSaveFilePath(GameConstants.ContinueFilename)));
             GameSerializer.RemoveContinue();
+        }
+
+        [Fact]
+        public void BackWithOneSceneInTheHistoryStaysOnIt()
+        {
+            MenuController.PushViewController("MainMenu");
+
+            MenuController.GoBack();
+
+            Assert.Equal("MainMenu", MenuController.TopViewController);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace Handelabra.Bot9.Engine.Controller
     /// </summary>
     public class ChallengeCallStateController : CustomStateController
     {
-        public ChallengeCallStateController(GameController gameController, State state, AbilityController abilitySource) : base(gameController, state, StateType.ChoosePinchHitter, abilitySource)
+        public ChallengeCallStateController(GameController gameController, State state, AbilityController abilitySource) : base(gameController, state, StateType.ChallengeCall, abilitySource)
         {
         }
 

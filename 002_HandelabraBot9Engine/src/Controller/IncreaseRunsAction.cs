@@ -3,7 +3,7 @@ using Handelabra.Bot9.Engine.Model;
 namespace Handelabra.Bot9.Engine.Controller
 {
     /// <summary>
-    /// Adds runs to the batting team's score.
+    /// Adds runs to the score of the team that was batting when the action was created.
     /// </summary>
     public class IncreaseRunsAction : GameAction
 	{
@@ -21,7 +21,7 @@ namespace Handelabra.Bot9.Engine.Controller
 
         public override void DoAction()
         {
-            GameController.Game.IncreaseRuns(NumberOfRuns);
+            TeamThatScoredRuns.ScoreRuns(NumberOfRuns);
         }
     }
 }

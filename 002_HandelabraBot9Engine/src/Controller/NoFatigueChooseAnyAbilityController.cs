@@ -38,8 +38,9 @@ namespace Handelabra.Bot9.Engine.Controller
 
         public override void AfterAction(GameAction action)
         {
-            // In Or mode, losing a choice ends the no-fatigue effect.
-            if (action is AdjustChooseAnyCountAction && IsInEffectByController && IsOr() && ((AdjustChooseAnyCountAction)action).Adjustment < 0)
+            // In Or mode, this player losing a choice ends the no-fatigue effect.
+            if (action is AdjustChooseAnyCountAction && IsInEffectByController && IsOr() && ((AdjustChooseAnyCountAction)action).Adjustment < 0
+                && PlayerCardController != null && ((AdjustChooseAnyCountAction)action).PlayerCard == PlayerCardController.PlayerCard)
             {
                 SetToNotInEffect();
             }
