@@ -40,7 +40,7 @@ namespace Handelabra.Bot9.Engine.Controller
         {
             // In Or mode, this player losing a choice ends the no-fatigue effect.
             if (action is AdjustChooseAnyCountAction && IsInEffectByController && IsOr() && ((AdjustChooseAnyCountAction)action).Adjustment < 0
-                && PlayerCardController != null && ((AdjustChooseAnyCountAction)action).PlayerCard == PlayerCardController.PlayerCard)
+                && ((AdjustChooseAnyCountAction)action).PlayerCard == PlayerCardController.PlayerCard)
             {
                 SetToNotInEffect();
             }
